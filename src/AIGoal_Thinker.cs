@@ -1,0 +1,62 @@
+using UnityEngine;
+using System;
+
+public class AIGoal_Thinker : AIGoal_Think {
+	public AIGoal_Thinker(AController aCtl) : base(aCtl, 0) {
+	}
+		
+	/// <summary>
+	/// Queue adds the goal behind current goals, while Add pushes it in front.
+	/// </summary>
+	public void QueueGoal_MoveToPosition(Vector3 pos)	{
+		QueueSubgoal(new AIGoal_MoveToPosition(Instigator, pos));
+	}
+	
+	public void AddGoal_MoveToPosition(Vector3 pos)	{
+		PushSubgoal(new AIGoal_MoveToPosition(Instigator, pos));
+	}
+
+	public void AddGoal_Wander() {
+		if(IsNotPresent(AI_GOAL.WANDER)) {
+			RemoveAllSubgoals();
+			PushSubgoal(new AIGoal_Wander(Instigator));
+		}
+	}
+
+	public void AddGoal_FollowTarget() {
+		// The check uses FOLLOW_PATH, not FOLLOW_TARGET.
+		if(IsNotPresent(AI_GOAL.FOLLOW_PATH)) {
+			RemoveAllSubgoals();
+			PushSubgoal(new AIGoal_FollowTarget(Instigator));
+		}
+	}
+
+	public void AddGoal_Explore() {
+		if(IsNotPresent(AI_GOAL.FREE_EXPLORE)) {
+			RemoveAllSubgoals();
+			PushSubgoal(new AIGoal_FreeExplore(Instigator));
+		}
+	}
+
+	public void PushEval_BattleFront(int i, bool isReversed) {
+		const float minWobble = 0.5f;
+		const float maxWobble = 1.5f;
+		float randWobble = UnityEngine.Random.Range(minWobble, maxWobble);
+		// Inserted at the front of the list, with a random bias from 0.5 to 1.5.
+		EvalList.Insert(0, new AIEval_BattleFront(randWobble, i, isReversed));
+	}
+
+	public void AddGoal_BattleFront(int i, bool isReversed) {
+		if(IsNotPresent(AI_GOAL.BATTLE_FRONT)) {
+			RemoveAllSubgoals();
+			PushSubgoal(new AIGoal_BattleFrontMoved(Instigator, i, isReversed));
+		}
+	}
+
+	public void AddGoal_AttackTarget() {
+		if(IsNotPresent(AI_GOAL.ATTACK_TARGET)) {
+			RemoveAllSubgoals();
+			PushSubgoal(new AIGoal_AttackTarget(Instigator));
+		}
+	}
+}

@@ -1,0 +1,15 @@
+namespace AnimationOrTween
+{
+    /// <summary>
+    /// Direction to play tweens in.
+    /// </summary>
+    public enum Direction
+    {
+        /// <summary>
+        /// Reverse and Forward are -1 and 1, so the value can serve as a sign.
+        /// </summary>
+        Reverse = -1,
+        Toggle = 0,
+        Forward = 1,
+    }
+}

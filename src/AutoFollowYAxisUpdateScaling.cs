@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class AutoFollowYAxisUpdateScaling : MonoBehaviour
+{
+	private bool bPauseAI;
+
+	public float MinY = 1f;
+
+	public float MaxY = 5f;
+
+	public float MinScale = 1f;
+
+	public float MaxScale = 2f;
+
+	public AutoFollowYAxisUpdateScaling()
+	{
+	}
+
+	private void Awake()
+	{
+		this.bPauseAI = false;
+	}
+
+	private void Update()
+	{
+		if (!this.bPauseAI)
+		{
+			float num = base.transform.position.y;
+			num = Mathf.Max(this.MinY, num);
+			num = Mathf.Min(this.MaxY, num);
+			// The clamped height maps linearly to scale. With the defaults, y=3 gives t=0.5 and
+			// scale 1.5. MinY must differ from MaxY.
+			float num2 = (num - this.MinY) / (this.MaxY - this.MinY);
+			base.transform.localScale = Vector3.one * (this.MinScale + num2 * (this.MaxScale - this.MinScale));
+			// Once at or below MinY, updates stop for good, leaving the scale at MinScale.
+			this.bPauseAI = (base.transform.position.y <= this.MinY);
+		}
+	}
+}

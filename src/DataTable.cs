@@ -1,0 +1,70 @@
+using UnityEngine;
+using System;
+using System.IO;
+
+public class DataTable : Singleton<DataTable> {
+	/// <summary>
+	/// Names are shared by all instances and loaded once, on first request.
+	/// </summary>
+	private static string[] sAllName;
+
+	//------------------------------------------------
+	private static int sIndexName = -1;
+	
+	private void parseNameTable() {
+		TextAsset textAsset = (TextAsset)Resources.Load( "TextAssets/Names_Tbl", typeof(TextAsset) ) as TextAsset;
+		if( null == textAsset ) { return; }
+
+		string[] split;
+		using(var ms = new MemoryStream(textAsset.bytes)) {
+			using(var reader = new StreamReader(ms)) {
+				string content = reader.ReadToEnd();
+				// Splits on the platform newline, so a file with other line endings may come out
+				// as a single entry.
+				split = content.Split( new string[]{ Environment.NewLine }, StringSplitOptions.None );
+			}
+		}
+		
+		sAllName = split;
+	}
+	
+
+	//--------------------------------
+
+	public string RandomAIName() {
+		if(sAllName == null) {
+			this.parseNameTable();
+		}
+		
+		if(sAllName != null) {
+			int countName = sAllName.Length;
+			if(sIndexName == -1) {
+				// The first index is random, but Range with int bounds excludes countName-1, so
+				// the last name is never the start; later calls go through the list in order and
+				// wrap around.
+				sIndexName = UnityEngine.Random.Range(0, countName-1);
+			}
+			sIndexName %= countName;
+			return sAllName[sIndexName++];
+		}
+		
+		// Returned when the name table resource cannot be loaded.
+		return "UNKNOW";
+	}
+	
+	public int GetTotalKilledAgentCount() {
+		return PlayerPrefs.GetInt( "TotalKilledAgentCount", 0 );
+	}
+
+	public void SetTotalKilledAgentCount( int Val ) {
+		PlayerPrefs.SetInt( "TotalKilledAgentCount", Val );
+	}
+
+	public int GetTotalBegunPlayCount() {
+		return PlayerPrefs.GetInt( "TotalBegunPlayCount", 0 );
+	}
+
+	public void SetTotalBegunPlayCount( int Val ) {
+		PlayerPrefs.SetInt( "TotalBegunPlayCount", Val );
+	}
+}

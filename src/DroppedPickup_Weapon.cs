@@ -1,0 +1,91 @@
+using System;
+using UnityEngine;
+
+public class DroppedPickup_Weapon : DroppedPickup
+{
+    [System.Serializable]
+    public class TRandomElems
+    {
+        public int WeaponID = 0;
+        public int Rate = 0;
+    }
+    protected int[] AllRandID;
+    public TRandomElems[] AllRandList;
+    protected MeshRenderer BodyMesh = null;
+    protected bool bShouldRand = true;
+    public override void Awake()
+    {
+        base.Awake();
+        BodyMesh = GetComponentInChildren<MeshRenderer>();
+        genAllRandID();
+    }
+
+    public override void Start()
+    {
+        base.Start();
+        // Called once more after base.Start, so the pickup always shows at start and a new weapon
+        // value is rolled.
+        this.doWaitActive();
+    }
+
+    public override void SetPickupHidden(bool isHide)
+    {
+        base.SetPickupHidden(isHide);
+        if (null != BodyMesh)
+        {
+            BodyMesh.enabled = !isHide;
+        }
+    }
+
+    /// <summary>
+    /// Turns off the random roll so getValue gives back this weapon ID.
+    /// </summary>
+    public void SetPickupValue(int Val)
+    {
+        bShouldRand = false;
+        this.Value = Val;
+    }
+
+    protected int getAllRate()
+    {
+        int Val = 0;
+        foreach (var elem in AllRandList)
+            Val += elem.Rate;
+        return Mathf.CeilToInt(Val);
+    }
+
+    /// <summary>
+    /// Fills a table with each WeaponID repeated Rate times, so drawing a random slot picks weapons
+    /// by weight; e.g. rates 3 and 1 give a 3 in 4 chance for the first.
+    /// </summary>
+    protected void genAllRandID()
+    {
+        var arate = getAllRate();
+        int k = 0;
+        AllRandID = new int[arate];
+        foreach (var elem in AllRandList)
+        {
+            for(int i=0; i < elem.Rate; ++i)
+            {
+                AllRandID[k++] = elem.WeaponID;
+            }
+        }
+        // Swaps slots in the first half with their mirror slots in the second half.
+        for(int i=0, len=arate/2; i < len; ++i)
+        {
+            var j = UnityEngine.Random.Range(i, len);
+            int temp = AllRandID[j];
+            AllRandID[j] = AllRandID[arate - 1 - j];
+            AllRandID[arate - 1 - j] = temp;
+        }
+    }
+    protected override int getValue()
+    {
+        if(bShouldRand && 0 < AllRandID.Length)
+        {
+            var id = UnityEngine.Random.Range(0, AllRandID.Length);
+            return AllRandID[id];
+        }
+        return base.getValue();
+    }
+}

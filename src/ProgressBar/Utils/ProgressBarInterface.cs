@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+// Progress bar increment/decrement interface.
+namespace ProgressBar.Utils
+{
+    /// <summary>
+    /// Takes the amount to add, as a float.
+    /// </summary>
+    public interface IIncrementable
+    {
+        void IncrementValue(float inc);
+    }
+
+    public interface IDecrementable
+    {
+        void DecrementValue(float dec);
+    }
+}
