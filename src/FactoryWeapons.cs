@@ -14,7 +14,7 @@ public class FactoryWeapons : MonoSingleton<FactoryWeapons>
         thisPool = GetComponent<PoolManager>();
         thisPool.InitializeCached();
     }
-    public int RandomWeaponID(bool needDual, bool isLocal, bool needHeavy = false)
+    public int RandomWeaponID(bool needDual = false, bool isLocal = false, bool needHeavy = false)
     {
         // Random.Range with integers leaves out the upper end: plain picks 10 to 14, dual 10 to
         // 19, heavy 10 to 22, and local dual starts at 15.

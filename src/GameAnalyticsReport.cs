@@ -236,6 +236,7 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport> {
     }
 
     public void doExitGameReport() {
+        DestroyReport();
     }
 
     /// <summary>

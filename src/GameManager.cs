@@ -26,6 +26,7 @@ public class GameManager : MonoSingleton<GameManager>
         Messenger<int, int>.AddListener(MessageTypes.GameOver, GameOver);
         Messenger.AddListener(MessageTypes.GameReady, ReadyGame);
         Messenger<AIAgent>.AddListener(MessageTypes.SoldierDie, onSoldierDie);
+        Messenger<AIMonster>.AddListener(MessageTypes.MonsterDie, onMonsterDie);
         Messenger.AddListener(MessageTypes.PlayerDie, onPlayerDie);
         Messenger<AITower, bool>.AddListener(MessageTypes.TowerDie, onTowerDie);
 

@@ -15,7 +15,7 @@ public class PathNode
         EN    = 5,  // ↖
         WS    = 1,  // ↘
         WN    = 3,  // ↗
-        MAX   = 8,
+        DIR_MAX = 8,
     }
 
     public PathNode parent = null;
