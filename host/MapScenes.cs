@@ -36,6 +36,11 @@ namespace Host
         /// </summary>
         private const float FieldHalf = 20.0f;
 
+        /// <summary>
+        /// Half the width of the Dota field, a little larger to hold the two bases.
+        /// </summary>
+        private const float DotaHalf = 22.0f;
+
         private static readonly Vector3[] freeAllSpawns =
         {
             new Vector3(-15.0f, 0.0f, -15.0f), new Vector3(15.0f, 0.0f, -15.0f), new Vector3(-15.0f, 0.0f, 15.0f),
@@ -60,7 +65,7 @@ namespace Host
                 new Block("IceWall_NW", -8.0f, 8.0f, 1.0f, 5.0f), new Block("IceWall_SE", 8.0f, -8.0f, 1.0f, 5.0f),
                 new Block("IceRock", 0.0f, 0.0f, 2.0f, 2.0f)
             };
-            buildFreeAll("Map_FreeAll_ICE", blocks, new Vector3(6.0f, 1.0f, 0.0f));
+            buildFreeAll(blocks, new Block("Crate", 6.0f, 0.0f, 1.0f, 1.0f));
         }
 
         public static void BuildFreeAllDesert()
@@ -71,16 +76,21 @@ namespace Host
                 new Block("Dune_N", 0.0f, 10.0f, 6.0f, 1.0f), new Block("Dune_S", 0.0f, -10.0f, 6.0f, 1.0f),
                 new Block("Cactus_SW", -5.0f, -5.0f, 1.0f, 1.0f), new Block("Cactus_NE", 5.0f, 5.0f, 1.0f, 1.0f)
             };
-            buildFreeAll("Map_FreeAll_Desert", blocks, new Vector3(-6.0f, 1.0f, 3.0f));
+            buildFreeAll(blocks, new Block("Crate", -6.0f, 3.0f, 1.0f, 1.0f));
         }
 
         public static void BuildDota()
         {
+            buildDota();
         }
         #endregion
 
         #region Free for all
-        private static void buildFreeAll(string mapName, Block[] blocks, Vector3 cratePos)
+        /// <summary>
+        /// A free-for-all map: walls (the border, the map's blocks and a crate), six spawn points,
+        /// waypoints, pickups, a coin burst and a supply drop.
+        /// </summary>
+        private static void buildFreeAll(Block[] blocks, Block crateBlock)
         {
             Prefabs p = Prefabs.Build();
             List<GameObject> roots = new List<GameObject>();
@@ -104,13 +114,13 @@ namespace Host
 
             GameObject walls = Make.Root("Walls", Vector3.zero);
             roots.Add(walls);
-            buildBorder(walls);
+            buildBorder(walls, FieldHalf);
             foreach (Block b in blocks)
             {
                 wall(walls, b);
             }
             // A crate that stands in the way; nothing breaks it.
-            GameObject crate = wall(walls, new Block("Crate", cratePos.x, cratePos.z, 1.0f, 1.0f));
+            GameObject crate = wall(walls, crateBlock);
             crate.AddComponent<Destructible>();
 
             GameObject spawns = Make.Root("SpawnPoints", Vector3.zero);
@@ -156,6 +166,208 @@ namespace Host
             {
                 Make.Serialize(root);
             }
+        }
+        #endregion
+
+        #region Dota
+        /// <summary>
+        /// The lanes, west to east: the battle-front routes from the blue base (south, team 0) to
+        /// the red base (north, team 1). Route i has EdgeID i, the battle-front ID of its spawners.
+        /// </summary>
+        private static readonly Vector3[][] dotaLanes =
+        {
+            new Vector3[] { new Vector3(-10.0f, 0.0f, -19.0f), new Vector3(-17.0f, 0.0f, -12.0f), new Vector3(-17.0f, 0.0f, 0.0f), new Vector3(-17.0f, 0.0f, 12.0f), new Vector3(-10.0f, 0.0f, 19.0f) },
+            new Vector3[] { new Vector3(0.0f, 0.0f, -13.0f), new Vector3(0.0f, 0.0f, -6.0f), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 6.0f), new Vector3(0.0f, 0.0f, 13.0f) },
+            new Vector3[] { new Vector3(10.0f, 0.0f, -19.0f), new Vector3(17.0f, 0.0f, -12.0f), new Vector3(17.0f, 0.0f, 0.0f), new Vector3(17.0f, 0.0f, 12.0f), new Vector3(10.0f, 0.0f, 19.0f) }
+        };
+
+        private static readonly string[] laneNames = { "West", "Mid", "East" };
+
+        private static readonly Vector3[] dotaWaypoints =
+        {
+            new Vector3(-12.0f, 0.0f, -15.0f), new Vector3(-13.0f, 0.0f, 0.0f), new Vector3(-12.0f, 0.0f, 15.0f),
+            new Vector3(-4.0f, 0.0f, -4.0f), new Vector3(4.0f, 0.0f, 4.0f), new Vector3(12.0f, 0.0f, -15.0f),
+            new Vector3(13.0f, 0.0f, 0.0f), new Vector3(12.0f, 0.0f, 15.0f)
+        };
+
+        private static void buildDota()
+        {
+            Prefabs p = Prefabs.Build();
+            List<GameObject> roots = new List<GameObject>();
+
+            GameObject manager = Make.Root("GameManager", Vector3.zero);
+            roots.Add(manager);
+            manager.AddComponent<GameManager>();
+            GameMode_Dota mode = manager.AddComponent<GameMode_Dota>();
+            mode.bTeamGame = true;
+            mode.PlayerTeam = 0;
+            mode.RedTeam = 1;
+            mode.TeamInitNums = 5;
+            mode.TeamMaxNums = 10;
+            mode.bShouldDropHealth = true;
+            mode.RegenerationTime = 5.0f;
+            manager.AddComponent<CheatManager>();
+
+            roots.Add(buildLevelLoader(p));
+            roots.Add(buildHud(p, true));
+            roots.Add(buildNavigation());
+            roots.Add(buildCamera());
+
+            GameObject walls = Make.Root("Walls", Vector3.zero);
+            roots.Add(walls);
+            buildBorder(walls, DotaHalf);
+            wall(walls, new Block("Jungle_SW", -8.0f, -7.0f, 2.0f, 4.0f));
+            wall(walls, new Block("Jungle_NE", 8.0f, 7.0f, 2.0f, 4.0f));
+            wall(walls, new Block("Jungle_NW", -8.0f, 8.0f, 4.0f, 1.0f));
+            wall(walls, new Block("Jungle_SE", 8.0f, -8.0f, 4.0f, 1.0f));
+
+            // Each team's spawn point, in its base.
+            GameObject spawns = Make.Root("SpawnPoints", Vector3.zero);
+            roots.Add(spawns);
+            SpawnPoint blue = Make.Child(spawns, "SpawnBlue", new Vector3(-4.0f, 0.0f, -20.0f)).AddComponent<SpawnPoint>();
+            blue.Radius = 1.5f;
+            blue.TeamID = mode.PlayerTeam;
+            SpawnPoint red = Make.Child(spawns, "SpawnRed", new Vector3(4.0f, 0.0f, 20.0f)).AddComponent<SpawnPoint>();
+            red.Radius = 1.5f;
+            red.TeamID = mode.RedTeam;
+
+            GameObject waypoints = Make.Root("Waypoints", Vector3.zero);
+            roots.Add(waypoints);
+            for (int i = 0; i < dotaWaypoints.Length; i++)
+            {
+                Make.Child(waypoints, "Waypos" + (i + 1), dotaWaypoints[i]).AddComponent<Waypos>().CurrGroups = i % 4;
+            }
+
+            // The battle-front routes, nodes in order from the blue base to the red one.
+            GameObject routes = Make.Root("NavigationRoutes", Vector3.zero);
+            roots.Add(routes);
+            for (int lane = 0; lane < dotaLanes.Length; lane++)
+            {
+                GameObject go = Make.Child(routes, "Route" + laneNames[lane], dotaLanes[lane][0]);
+                NavigationRoute route = go.AddComponent<NavigationRoute>();
+                route.EdgeID = lane;
+                route.AllWaypos = new List<NavigationNode>();
+                route.AllReversed = new List<NavigationNode>();
+                NavigationNode prev = null;
+                for (int n = 0; n < dotaLanes[lane].Length; n++)
+                {
+                    GameObject nodeGO = Make.Child(go, "Node" + (n + 1));
+                    nodeGO.transform.position = dotaLanes[lane][n];
+                    NavigationNode node = nodeGO.AddComponent<NavigationNode>();
+                    node.Parent = route;
+                    node.GroupID = lane;
+                    if (null != prev)
+                    {
+                        prev.Next = node;
+                    }
+                    prev = node;
+                    route.AllWaypos.Add(node);
+                }
+                for (int n = route.AllWaypos.Count - 1; n >= 0; n--)
+                {
+                    route.AllReversed.Add(route.AllWaypos[n]);
+                }
+            }
+
+            // Towers: one per lane and team, and a primary one in each base that stays
+            // invincible until one of its team's lane towers falls.
+            GameObject towers = Make.Root("Towers", Vector3.zero);
+            roots.Add(towers);
+            Vector3[] blueTowers = { new Vector3(-15.0f, 0.0f, -8.0f), new Vector3(2.0f, 0.0f, -9.0f), new Vector3(15.0f, 0.0f, -8.0f) };
+            Vector3[] redTowers = { new Vector3(-15.0f, 0.0f, 8.0f), new Vector3(-2.0f, 0.0f, 9.0f), new Vector3(15.0f, 0.0f, 8.0f) };
+            buildTeamTowers(p, towers, "Blue", mode.PlayerTeam, blueTowers, new Vector3(0.0f, 0.0f, -17.0f));
+            buildTeamTowers(p, towers, "Red", mode.RedTeam, redTowers, new Vector3(0.0f, 0.0f, 17.0f));
+
+            // Lane spawners: each team sends foot soldiers along each lane, blue along the
+            // route's nodes, red along them reversed.
+            GameObject spawners = Make.Root("Spawners", Vector3.zero);
+            roots.Add(spawners);
+            for (int lane = 0; lane < dotaLanes.Length; lane++)
+            {
+                Vector3[] nodes = dotaLanes[lane];
+                spawner(spawners, "Spawner" + laneNames[lane] + "Blue", nodes[0], lane, false, mode.PlayerTeam);
+                spawner(spawners, "Spawner" + laneNames[lane] + "Red", nodes[nodes.Length - 1], lane, true, mode.RedTeam);
+            }
+            // Field monsters of neither team roam the jungle.
+            spawner(spawners, "SpawnerField", new Vector3(9.0f, 0.0f, 0.0f), -1, false, 2);
+
+            GameObject bossGO = Make.Child(spawners, "SpawnerBoss", new Vector3(-9.0f, 0.0f, 0.0f));
+            AISpawner_Boss boss = bossGO.AddComponent<AISpawner_Boss>();
+            boss.monsterList = new int[] { 1, 2 };
+            boss.spawnTimer = 15.0f;
+            boss.limitSpawn = 1;
+            boss.areaRadius = 1.5f;
+            boss.ShowArea = false;
+            boss.areaColor = Color.red;
+            boss.IDTeam = 2;
+
+            GameObject pickups = Make.Root("Pickups", Vector3.zero);
+            roots.Add(pickups);
+            place(pickups, p.HealthPack, "HealthPackBlue", new Vector3(-6.0f, 0.0f, -17.0f));
+            place(pickups, p.HealthPack, "HealthPackRed", new Vector3(6.0f, 0.0f, 17.0f));
+            place(pickups, p.BigHealthPack, "BigHealthPack", new Vector3(-4.0f, 0.0f, 2.0f));
+            place(pickups, p.AmmoBox, "AmmoBoxWest", new Vector3(-12.0f, 0.0f, -3.0f));
+            place(pickups, p.AmmoBox, "AmmoBoxEast", new Vector3(12.0f, 0.0f, 3.0f));
+            place(pickups, p.WeaponCrate, "WeaponCrate", new Vector3(4.0f, 0.0f, -2.0f));
+
+            GameObject pawnContainer = Make.Root("Pawns", Vector3.zero);
+            roots.Add(pawnContainer);
+            mode.AllPawnContainer = pawnContainer;
+
+            foreach (GameObject root in roots)
+            {
+                Make.Serialize(root);
+            }
+        }
+
+        private static void buildTeamTowers(Prefabs p, GameObject parent, string team, int teamID, Vector3[] lanePos, Vector3 primaryPos)
+        {
+            List<AITower> laneTowers = new List<AITower>();
+            for (int lane = 0; lane < lanePos.Length; lane++)
+            {
+                AITower t = tower(p, parent, "Tower" + team + laneNames[lane], lanePos[lane], teamID, lane, false);
+                laneTowers.Add(t);
+            }
+            AITower primary = tower(p, parent, "Tower" + team + "Primary", primaryPos, teamID, 1, true);
+            primary.PrevTowers = laneTowers;
+        }
+
+        /// <summary>
+        /// A tower of a team: its ATargetable body, gun, radar and health bar (see
+        /// Prefabs.Tower); PrevTowers stays empty unless set after.
+        /// </summary>
+        private static AITower tower(Prefabs p, GameObject parent, string name, Vector3 pos, int teamID, int lane, bool primary)
+        {
+            GameObject go = Make.Child(parent, name, pos);
+            ATargetable body = go.AddComponent<ATargetable>();
+            p.Tower(go, body, primary ? 500 : 300, 6.0f);
+            AITower t = go.GetComponent<AITower>();
+            t.TeamIndex = teamID;
+            t.IDBattleFront = lane;
+            Make.Set(t, "isPrimer", primary);
+            Make.Set(t, "NeedResetAiming", true);
+            return t;
+        }
+
+        /// <summary>
+        /// A monster spawner: lane foot soldiers (battle front lane, walking the route in order or
+        /// reversed) or, with lane -1, field monsters.
+        /// </summary>
+        private static AISpawner spawner(GameObject parent, string name, Vector3 pos, int lane, bool reversed, int team)
+        {
+            AISpawner s = Make.Child(parent, name, pos).AddComponent<AISpawner>();
+            s.monsterList = new int[] { 0, 1, 2 };
+            s.spawnTimer = 8.0f;
+            s.limitSpawn = 2;
+            s.areaRadius = 1.0f;
+            s.ShowArea = false;
+            s.areaColor = Color.yellow;
+            s.IDReversed = reversed;
+            s.spawnRD1 = 3;
+            s.spawnRD2 = 10;
+            s.IDBattleFront = lane;
+            s.IDTeam = team;
+            return s;
         }
         #endregion
 
@@ -217,10 +429,13 @@ namespace Host
             return go;
         }
 
-        private static void buildBorder(GameObject walls)
+        /// <summary>
+        /// The four walls around a square field of half width half.
+        /// </summary>
+        private static void buildBorder(GameObject walls, float half)
         {
-            float len = FieldHalf * 2.0f + 2.0f;
-            float at = FieldHalf + 0.5f;
+            float len = half * 2.0f + 2.0f;
+            float at = half + 0.5f;
             wall(walls, new Block("Wall_North", 0.0f, at, len, 1.0f));
             wall(walls, new Block("Wall_South", 0.0f, -at, len, 1.0f));
             wall(walls, new Block("Wall_East", at, 0.0f, 1.0f, len));

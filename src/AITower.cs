@@ -84,6 +84,8 @@ public class AITower : AController {
         AiTeam = TeamIndex;
 
         ControllTarget.Respawn();
+        // The body's Respawn clears invincibility; the rule of Awake applies again.
+        ControllTarget.IsInvincible = PrevTowers.Count > 0;
         Possess(ControllTarget);
 
         VelAngle = 0f;

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,50 +8,15 @@ using Xunit;
 /// <summary>
 /// J1 Boot and J2 Menu, played through the start program's own scenes and typed commands.
 /// </summary>
-public class HostMenuTests : IDisposable
+public class HostMenuTests : HostTestBase
 {
-    #region Helpers
-
-    private readonly string prefsFile = Path.Combine(Path.GetTempPath(), "hostmenutests_prefs.txt");
-    private readonly TextWriter oldOut = Console.Out;
-    private readonly StringWriter output = new StringWriter();
-
-    public HostMenuTests()
-    {
-        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsFile);
-        PlayerPrefs.DeleteAll();
-        Console.SetOut(output);
-    }
-
-    public void Dispose()
-    {
-        Console.SetOut(oldOut);
-        Engine.Reset();
-        PlayerPrefs.DeleteAll();
-        File.Delete(prefsFile);
-    }
-
-    private static Session startGame()
-    {
-        Session session = new Session();
-        session.Start();
-        return session;
-    }
-
-    private static string scene()
-    {
-        return SceneManager.GetActiveScene().name;
-    }
-
-    #endregion
-
     [Fact]
     public void Boot_LoadsTheMenu_AndUmengManagerSurvivesTheLoads()
     {
-        startGame();
+        StartGame();
 
-        Assert.Equal("MenuScene", scene());
-        string log = output.ToString();
+        Assert.Equal("MenuScene", SceneName);
+        string log = Log;
         Assert.Contains("[scene] Loader", log);
         Assert.Contains("[scene] MenuScene", log);
         Assert.Contains("[analytics] Event Open_Times", log);
@@ -68,25 +31,25 @@ public class HostMenuTests : IDisposable
     public void Menu_PrefillsTheSavedName()
     {
         PlayerPrefs.SetString("PreviousName", "Ann");
-        Session session = startGame();
+        Session session = StartGame();
 
         Assert.Equal("Ann", GameObject.Find("InputName").GetComponent<InputField>().text);
         session.Execute("show");
-        Assert.Contains("field InputName: Ann", output.ToString());
-        Assert.Contains("button BtnModeFree", output.ToString());
-        Assert.Contains("button BtnModeDota", output.ToString());
+        Assert.Contains("field InputName: Ann", Log);
+        Assert.Contains("button BtnModeFree", Log);
+        Assert.Contains("button BtnModeDota", Log);
     }
 
     [Fact]
     public void Menu_OneLetterName_StaysOnTheMenu()
     {
-        Session session = startGame();
+        Session session = StartGame();
 
         session.Execute("type InputName A");
         session.Execute("click BtnModeFree");
         session.Execute("click BtnModeDota");
 
-        Assert.Equal("MenuScene", scene());
+        Assert.Equal("MenuScene", SceneName);
         Assert.False(PlayerPrefs.HasKey("PreviousName"));
     }
 
@@ -96,11 +59,8 @@ public class HostMenuTests : IDisposable
         HashSet<string> maps = new HashSet<string>();
         for (int seed = 1; seed <= 8; seed++)
         {
-            Session session = startGame();
-            UnityEngine.Random.InitState(seed);
-            session.Execute("type InputName Ann");
-            session.Execute("click BtnModeFree");
-            maps.Add(scene());
+            StartMap("BtnModeFree", "Ann", seed);
+            maps.Add(SceneName);
             Assert.Equal("Ann", PlayerPrefs.GetString("PreviousName"));
         }
 
@@ -111,23 +71,23 @@ public class HostMenuTests : IDisposable
     [Fact]
     public void Menu_DotaButton_LoadsMapDota_AndUmengManagerSurvives()
     {
-        Session session = startGame();
+        Session session = StartGame();
         GameObject umeng = GameObject.Find("UmengManager");
 
         session.Execute("type InputName Bob");
         session.Execute("click BtnModeDota");
 
-        Assert.Equal("Map_Dota", scene());
+        Assert.Equal("Map_Dota", SceneName);
         Assert.Same(umeng, GameObject.Find("UmengManager"));
     }
 
     [Fact]
     public void Menu_BackKey_RequestsQuit_AndEndsTheSession()
     {
-        Session session = startGame();
+        Session session = StartGame();
 
         session.Execute("click NoSuchButton");
-        Assert.Contains("[host] no active object named NoSuchButton", output.ToString());
+        Assert.Contains("[host] no active object named NoSuchButton", Log);
         Assert.False(session.Finished);
 
         bool goOn = session.Execute("key Escape");
@@ -135,6 +95,7 @@ public class HostMenuTests : IDisposable
         Assert.False(goOn);
         Assert.True(Application.QuitRequested);
         Assert.True(session.Finished);
-        Assert.Contains("[app] quit", output.ToString());
+        Assert.Contains("[analytics] OnEnd", Log);
+        Assert.Contains("[app] quit", Log);
     }
 }

@@ -267,7 +267,9 @@ namespace UnityEngine
             }
             foreach (Collider c in new List<Collider>(lastCenter.Keys))
             {
-                if (c.isDestroyed) lastCenter.Remove(c);
+                // A collider switched off (a pooled object put away) starts afresh where it is
+                // switched on again, instead of being swept from where it was switched off.
+                if (c.isDestroyed || !start.ContainsKey(c)) lastCenter.Remove(c);
             }
         }
 
