@@ -1,5 +1,6 @@
 // The map scenes of the start program: built in code with the objects and fields a Unity scene would
-// hold, in the order a map needs them (GameManager first, so its Start runs before the others').
+// hold, in the order a map needs them (GameManager first, so its Start runs before the others', but
+// for the upgrade shop, whose own Start must come before it).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -95,6 +96,10 @@ namespace Host
             Prefabs p = Prefabs.Build();
             List<GameObject> roots = new List<GameObject>();
 
+            // The upgrade shop's object is made first, so that its Start (which hooks the offer
+            // buttons and hides the shop) runs before GameManager's Start hides the HUD, as the
+            // shop's Start expects.
+            GameObject upgrades = Make.Root("UpgradeRegion", Vector3.zero);
             GameObject manager = Make.Root("GameManager", Vector3.zero);
             roots.Add(manager);
             manager.AddComponent<GameManager>();
@@ -108,7 +113,7 @@ namespace Host
             manager.AddComponent<CheatManager>();
 
             roots.Add(buildLevelLoader(p));
-            roots.Add(buildHud(p, false));
+            roots.Add(buildHud(p, false, upgrades));
             roots.Add(buildNavigation());
             roots.Add(buildCamera());
 
@@ -195,6 +200,10 @@ namespace Host
             Prefabs p = Prefabs.Build();
             List<GameObject> roots = new List<GameObject>();
 
+            // The upgrade shop's object is made first, so that its Start (which hooks the offer
+            // buttons and hides the shop) runs before GameManager's Start hides the HUD, as the
+            // shop's Start expects.
+            GameObject upgrades = Make.Root("UpgradeRegion", Vector3.zero);
             GameObject manager = Make.Root("GameManager", Vector3.zero);
             roots.Add(manager);
             manager.AddComponent<GameManager>();
@@ -209,7 +218,7 @@ namespace Host
             manager.AddComponent<CheatManager>();
 
             roots.Add(buildLevelLoader(p));
-            roots.Add(buildHud(p, true));
+            roots.Add(buildHud(p, true, upgrades));
             roots.Add(buildNavigation());
             roots.Add(buildCamera());
 
@@ -494,7 +503,7 @@ namespace Host
         /// the upgrade button, the mode's panel, the warning panel and the skill, weapon and
         /// upgrade regions.
         /// </summary>
-        private static GameObject buildHud(Prefabs p, bool dota)
+        private static GameObject buildHud(Prefabs p, bool dota, GameObject upgrades)
         {
             GameObject go = Make.Root("GameHUD", Vector3.zero);
             go.layer = MapLayers.UI;
@@ -545,7 +554,7 @@ namespace Host
 
             hud.hudSkillRegion = buildSkillRegion(go);
             hud.hudWeaponRegion = buildWeaponRegion(go, p);
-            hud.hudWeaponModifier = buildUpgradeRegion(go);
+            hud.hudWeaponModifier = buildUpgradeRegion(go, upgrades);
             return go;
         }
 
@@ -686,9 +695,10 @@ namespace Host
         /// The upgrade shop: three offers, each a button with its icon, count, price, description,
         /// lock and grey mask.
         /// </summary>
-        private static HUDWeaponModifier buildUpgradeRegion(GameObject hud)
+        private static HUDWeaponModifier buildUpgradeRegion(GameObject hud, GameObject go)
         {
-            GameObject go = Make.Child(hud, "UpgradeRegion");
+            go.layer = hud.layer;
+            go.transform.SetParent(hud.transform, false);
             HUDWeaponModifier region = go.AddComponent<HUDWeaponModifier>();
             region.WeaponIcon = Make.Picture(go, "UpgradeWeaponIcon");
             region.hudList = new HUDWeaponModifier.HUDManufacturer[3];

@@ -320,12 +320,13 @@ namespace Host
 
         /// <summary>
         /// Prints the screen: the active texts, fields, buttons, toggles and sticks by object name,
-        /// then each live character.
+        /// then each live character, then each live tower.
         /// </summary>
         public void Show()
         {
             Console.WriteLine("[show] scene " + SceneManager.GetActiveScene().name + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s");
             List<ACharacter> characters = new List<ACharacter>();
+            List<AITower> towers = new List<AITower>();
             foreach (GameObject go in Engine.LiveObjects())
             {
                 foreach (Component c in go.GetComponents<Component>())
@@ -340,12 +341,41 @@ namespace Host
                     {
                         characters.Add(pawn);
                     }
+                    AITower tower = c as AITower;
+                    if (null != tower && tower.enabled && null != tower.ControllTarget)
+                    {
+                        towers.Add(tower);
+                    }
                 }
             }
             foreach (ACharacter pawn in characters)
             {
                 Console.WriteLine("  " + describeCharacter(pawn));
             }
+            foreach (AITower tower in towers)
+            {
+                Console.WriteLine("  " + describeTower(tower));
+            }
+        }
+
+        private static string describeTower(AITower tower)
+        {
+            ATargetable body = tower.ControllTarget;
+            Vector3 pos = tower.transform.position;
+            StringBuilder sb = new StringBuilder("tower ");
+            sb.Append(tower.name).Append(", team ").Append(tower.AiTeam);
+            sb.Append(", at (").Append(pos.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(", ");
+            sb.Append(pos.z.ToString("0.0", CultureInfo.InvariantCulture)).Append(")");
+            sb.Append(", health ").Append(body.Health).Append("/").Append(body.MaxHealth);
+            if (body.IsInvincible)
+            {
+                sb.Append(" (invincible)");
+            }
+            if (!body.IsAlive)
+            {
+                sb.Append(" (dead)");
+            }
+            return sb.ToString();
         }
 
         private static string describeControl(Component c)

@@ -198,6 +198,13 @@ public class AIAgent : AIController
 		Weapon currWeapon = this.ControllPawn.CurrWeapon;
 		// Degrees to radians after difficulty scaling, e.g. 90 * 1.0 gives about 1.571 rad.
 		float num = 0.0174532924f * (Singleton<GlobalDifficulty>.Instance.Ratio_FieldOfView * this.goalParams.FieldOfView);
+		// The transform's right axis points forward only when facing right, so it is flipped
+		// otherwise (as in FindLOSAimTarget).
+		Vector3 facing = this.cachedTransform.right;
+		if (!this.ControllPawn.HasFaceRight)
+		{
+			facing *= -1f;
+		}
 		foreach (AController current in allCtls)
 		{
 			if (!this.isValidTarget(current))
@@ -216,7 +223,7 @@ public class AIAgent : AIController
 				// The difficulty-scaled radian FOV applies only to AIPlayer targets; others get
 				// goalParams.FieldOfView unconverted.
 				float fov = (!(null != current as AIPlayer)) ? this.goalParams.FieldOfView : num;
-				if (MathUtility.IsSecondInFOVOfFirst(this.Location, this.cachedTransform.right, current.Location, fov))
+				if (MathUtility.IsSecondInFOVOfFirst(this.Location, facing, current.Location, fov))
 				{
 					noticedTarget.TimeLastSensed = Time.time;
 					noticedTarget.LastSensedPosition = current.Location;

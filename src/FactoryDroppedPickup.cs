@@ -30,6 +30,9 @@ public class FactoryDroppedPickup : MonoSingleton<FactoryDroppedPickup>
                 // Must be set before the pickup's Start runs so it times out instead of
                 // respawning.
                 thisPickup.IsDropped = true;
+                // A pickup reused from the pool ran its Start on its first drop, so it is
+                // started again here (it was hidden when put back).
+                if (thisPickup.HasHidden) thisPickup.Start();
                 return thisPickup;
             }
         }
@@ -47,6 +50,7 @@ public class FactoryDroppedPickup : MonoSingleton<FactoryDroppedPickup>
                 // The class must be one the prefab lists in AllAmmoClass, or the pickup keeps its
                 // previous class.
                 thisPickup.SetPickupClass(AmmoClass);
+                if (thisPickup.HasHidden) thisPickup.Start();
                 return thisPickup;
             }
         }
@@ -63,6 +67,7 @@ public class FactoryDroppedPickup : MonoSingleton<FactoryDroppedPickup>
                 thisPickup.IsDropped = true;
                 // Fixes the weapon ID so the pickup does not pick a random one.
                 thisPickup.SetPickupValue(weaponID);
+                if (thisPickup.HasHidden) thisPickup.Start();
                 return thisPickup;
             }
         }

@@ -422,7 +422,8 @@ public class PathFinder
         float dz = posEnd.z - posStart.z;
 
         if (dx == 0) {
-            return (0 <= dz) ? PathNode.PATH_DIR.NORTH : PathNode.PATH_DIR.SOUTH;
+            // SOUTH steps +z (the move table's row 0), as in the slope test below.
+            return (0 <= dz) ? PathNode.PATH_DIR.SOUTH : PathNode.PATH_DIR.NORTH;
         }
         if (dz == 0) {
             return (0 <= dx) ? PathNode.PATH_DIR.EAST : PathNode.PATH_DIR.WEST;

@@ -25,13 +25,12 @@ public class SoundManager : MonoSingleton<SoundManager> {
 	}
 	public void playHitSound(int i, Transform t) {
 		
-		// Plays from shootSound, the same as playShootAudio; hitSound is not read here.
-		if (audioSource != null && shootSound[i] != null) {
+		if (audioSource != null && hitSound[i] != null) {
 			GameObject go = Instantiate (audioSource.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
             go.transform.parent = t;
-			go.GetComponent<AudioSource> ().clip = shootSound [i];
+			go.GetComponent<AudioSource> ().clip = hitSound [i];
 			go.GetComponent<AudioSource> ().Play ();
-			Destroy (go.gameObject, shootSound[i].length);
+			Destroy (go.gameObject, hitSound[i].length);
 		}
 	}
 }

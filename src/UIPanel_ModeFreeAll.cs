@@ -92,7 +92,7 @@ public class UIPanel_ModeFreeAll : MonoBehaviour
 		imgNewRecord.gameObject.SetActive(false);
 		BtnRating.gameObject.SetActive(false);
 		// The rating button shows up from the second game played onward.
-		if (MonoSingleton<GameManager>.Instance.thisGMode.BegunPlayCount >= 2)
+		if (MonoSingleton<GameManager>.Instance.thisGMode.BegunPlayCount >= 1)
 		{
 			BtnRating.gameObject.SetActive(true);
 		}

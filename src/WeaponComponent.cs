@@ -265,13 +265,13 @@ public class WeaponFire_Firearms : WeaponFireComponent
         for (int i = 0; i < MuzzleTrans.Length; ++i)
         {
             Vector3 TraceStart = GetAimStartTrace(i);
-            // ImpactList is rebuilt for each muzzle, so only the last muzzle's impacts receive
-            // damage.
+            // ImpactList is rebuilt for each muzzle, so each muzzle's impacts are dealt before the
+            // next muzzle fires.
             CalcFireAllPellets(i, TraceStart,  out ImpactList);
-        }
-        foreach (var currImpact in ImpactList)
-        {
-            ProcessInstantHit(currImpact, currImpact.HitCount );
+            foreach (var currImpact in ImpactList)
+            {
+                ProcessInstantHit(currImpact, currImpact.HitCount );
+            }
         }
     }
     protected void instantFirearms()
@@ -282,10 +282,10 @@ public class WeaponFire_Firearms : WeaponFireComponent
             Vector3 TraceStart = GetAimStartTrace(i);
             Vector3 TraceEnd = GetAimEndTrace(i, TraceStart, MaxFireRange);
             CalcWeaponFire(TraceStart, TraceEnd, out ImpactList, Vector2.one * (MaxFireCaliber * 0.5f) );
-        }
-        foreach (var currImpact in ImpactList)
-        {
-            ProcessInstantHit(currImpact);
+            foreach (var currImpact in ImpactList)
+            {
+                ProcessInstantHit(currImpact);
+            }
         }
     }
 

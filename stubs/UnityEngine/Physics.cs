@@ -229,7 +229,9 @@ namespace UnityEngine
                     bool overlapEnd = Sweep(ca, ca, rA, ha, cb, rB, hb, out float t2, out Vector2 n2);
                     if (overlapEnd) now.Add(p);
                     if (touching.Contains(p)) continue;
-                    Vector2 at = ca - rel * (1f - t);
+                    // The contact point lies where the surfaces touch: the edge of a's circle at that
+                    // moment, or the edge of b's circle facing a when a is a box.
+                    Vector2 at = rA > 0f ? ca - (ca - start[a]) * (1f - t) - normal * rA : cb - (cb - start[b]) * (1f - t) + normal * rB;
                     Vector3 point = new Vector3(at.x, a.transform.position.y, at.y);
                     Vector3 n = new Vector3(normal.x, 0f, normal.y);
                     if (!ReferenceEquals(p.a, a)) n = -n;
