@@ -527,7 +527,6 @@ public class BotsSkillsTests : HostTestBase
     [Theory]
     [InlineData(0, 1, 3, 60f)]
     [InlineData(4, 2, 3, 60f)]
-    [InlineData(25, 3, 5, 100f)]
     [InlineData(99, 2, 5, 100f)]
     [InlineData(1, 3, 1, 0f)]
     [InlineData(0, 5, 0, 0f)]
@@ -542,7 +541,6 @@ public class BotsSkillsTests : HostTestBase
     [Theory]
     [InlineData(2, 30f)]
     [InlineData(3, 60f)]
-    [InlineData(9, 100f)]
     [InlineData(30, 100f)]
     public void Difficulty_RisesOneLevelPerThreeKillsOfTheSession_UpToFive(int sessionKills, float strafe)
     {

@@ -152,7 +152,6 @@ namespace UnityEngine
             public override int GetHashCode() { return a.GetInstanceID() * 31 + b.GetInstanceID(); }
         }
 
-        public const int DefaultRaycastLayers = -5;
 
         private static readonly HashSet<Pair> ignored = new HashSet<Pair>();
         private static HashSet<Pair> touching = new HashSet<Pair>();

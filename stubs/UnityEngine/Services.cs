@@ -63,7 +63,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("[warning] " + message); }
         public static void LogError(object message)
         {
             Engine.ErrorCount++;
@@ -137,16 +136,10 @@ namespace UnityEngine
             string v = Get(key, 'f');
             return null == v ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
         }
-        public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, 's') ?? defaultValue; }
         public static void SetString(string key, string value) { Set(key, 's', value); }
         public static bool HasKey(string key) { return Data.ContainsKey(key); }
-        public static void DeleteKey(string key)
-        {
-            Data.Remove(key);
-            Save();
-        }
         public static void DeleteAll()
         {
             Data.Clear();

@@ -27,7 +27,6 @@ namespace UnityEngine
             }
         }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
         public bool IsChildOf(Transform p)
         {
@@ -76,16 +75,6 @@ namespace UnityEngine
             Engine.Refresh(gameObjectRef);
         }
         private static float Div(float a, float b) { return b == 0f ? a : a / b; }
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray()) c.SetParent(null, true);
-        }
-        public void SetAsLastSibling()
-        {
-            if (null == (object)parentRef) return;
-            parentRef.children.Remove(this);
-            parentRef.children.Add(this);
-        }
         #endregion
 
         #region World space
@@ -123,7 +112,6 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
         #endregion
 
         #region Moving
