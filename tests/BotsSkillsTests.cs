@@ -14,20 +14,6 @@ using Xunit;
 public class BotsSkillsTests : HostTestBase
 {
     #region Helpers
-    private static GameMode Mode { get { return GameManager.Instance.thisGMode; } }
-
-    private static AIPlayer Player { get { return GameManager.Instance.thisPlayer; } }
-
-    private static List<AISoldier> Bots { get { return Mode.AllControllers.OfType<AISoldier>().ToList(); } }
-
-    /// <summary>Runs `show` and answers only what it printed.</summary>
-    private string Show()
-    {
-        int from = Log.Length;
-        Run("show");
-        return Log.Substring(from);
-    }
-
     /// <summary>A hit of that much damage on the pawn, dealt by the other controller's pawn.</summary>
     private static void Hit(AController victim, AController by, int damage)
     {

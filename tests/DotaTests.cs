@@ -10,21 +10,11 @@ using Xunit;
 public class DotaTests : HostTestBase
 {
     #region Helpers
-    private static GameMode_Dota Mode { get { return (GameMode_Dota)GameManager.Instance.thisGMode; } }
-
-    private static AIPlayer Player { get { return GameManager.Instance.thisPlayer; } }
+    private static GameMode_Dota Dota { get { return (GameMode_Dota)GameManager.Instance.thisGMode; } }
 
     private static AITower Tower(string name)
     {
-        return Mode.AllTowers.Single(t => t.name == name);
-    }
-
-    /// <summary>Runs `show` and answers only what it printed.</summary>
-    private string Show()
-    {
-        int from = Log.Length;
-        Run("show");
-        return Log.Substring(from);
+        return Dota.AllTowers.Single(t => t.name == name);
     }
 
     /// <summary>A lethal hit on that body, dealt by the player's pawn.</summary>
@@ -43,8 +33,8 @@ public class DotaTests : HostTestBase
 
         Run("wait 3.5", "key Alpha0", "key Alpha7");
         Assert.Equal(0, Player.AiTeam);
-        Assert.Equal(4, Mode.AllControllers.OfType<AISoldier>().Count(b => b.AiTeam == Mode.PlayerTeam));
-        Assert.Equal(5, Mode.AllControllers.OfType<AISoldier>().Count(b => b.AiTeam == Mode.RedTeam));
+        Assert.Equal(4, Dota.AllControllers.OfType<AISoldier>().Count(b => b.AiTeam == Dota.PlayerTeam));
+        Assert.Equal(5, Dota.AllControllers.OfType<AISoldier>().Count(b => b.AiTeam == Dota.RedTeam));
         string screen = Show();
         Assert.Contains("character Ann, team 0", screen);
         Assert.Contains("tower TowerRedPrimary, team 1, at (0.0, 17.0), health 500/500 (invincible)", screen);
@@ -103,7 +93,7 @@ public class DotaTests : HostTestBase
         Assert.Equal(explosions + 1, Engine.LiveObjects().Count(go => go.name == "Explosion(Clone)"));
         Run("wait 0.2");
         Assert.False(redWest.gameObject.activeSelf);
-        Assert.DoesNotContain(redWest, Mode.AllControllers);
+        Assert.DoesNotContain(redWest, Dota.AllControllers);
         Assert.False(redPrimary.ControllTarget.IsInvincible);
         Assert.True(bluePrimary.ControllTarget.IsInvincible);
         HitByPlayer(redPrimary.ControllTarget, 100);
@@ -132,14 +122,14 @@ public class DotaTests : HostTestBase
         // The slot empties when the monster is announced dead (0.7 s), and refills spawnTimer later.
         Run("wait 0.8");
         Assert.Null(slots[0]);
-        Assert.DoesNotContain(dead, Mode.AllControllers);
+        Assert.DoesNotContain(dead, Dota.AllControllers);
         Run("wait 1.6");
         Assert.Null(slots[0]);
         Run("wait 0.5");
         Assert.NotNull(slots[0]);
         Assert.True(slots[0].IsAlive);
         Assert.Equal(field.IDTeam, slots[0].AiTeam);
-        Assert.Contains(slots[0], Mode.AllControllers);
+        Assert.Contains(slots[0], Dota.AllControllers);
     }
     #endregion
 }

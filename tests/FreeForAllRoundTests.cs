@@ -15,21 +15,7 @@ using Xunit;
 public class FreeForAllRoundTests : HostTestBase
 {
     #region Helpers
-    private static GameMode Mode { get { return GameManager.Instance.thisGMode; } }
-
-    private static AIPlayer Player { get { return GameManager.Instance.thisPlayer; } }
-
-    private static List<AISoldier> Bots { get { return Mode.AllControllers.OfType<AISoldier>().ToList(); } }
-
     private static List<AISoldier> LiveBots { get { return Bots.Where(b => b.gameObject.activeSelf && b.IsAlive).ToList(); } }
-
-    /// <summary>Runs `show` and answers only what it printed.</summary>
-    private string Show()
-    {
-        int from = Log.Length;
-        Run("show");
-        return Log.Substring(from);
-    }
 
     /// <summary>A lethal hit on that pawn, dealt by the other controller's pawn.</summary>
     private static void Kill(AController victim, AController killer)

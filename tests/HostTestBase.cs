@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -54,6 +56,20 @@ public abstract class HostTestBase : IDisposable
     }
 
     protected static string SceneName { get { return SceneManager.GetActiveScene().name; } }
+
+    protected static GameMode Mode { get { return GameManager.Instance.thisGMode; } }
+
+    protected static AIPlayer Player { get { return GameManager.Instance.thisPlayer; } }
+
+    protected static List<AISoldier> Bots { get { return Mode.AllControllers.OfType<AISoldier>().ToList(); } }
+
+    /// <summary>Runs `show` and answers only what it printed.</summary>
+    protected string Show()
+    {
+        int from = Log.Length;
+        Run("show");
+        return Log.Substring(from);
+    }
 
     /// <summary>What the console printed so far.</summary>
     protected string Log { get { return output.ToString(); } }
