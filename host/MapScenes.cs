@@ -575,20 +575,32 @@ namespace Host
             return nums;
         }
 
+        /// <summary>
+        /// The over screen of both modes: score, best, kills, survival time, the new-record badge
+        /// and the restart button.
+        /// </summary>
+        private static GameObject overScreen(GameObject panel, out Text score, out Text best, out Text killed,
+            out Text survival, out Image newRecord, out Button restart)
+        {
+            GameObject over = Make.Child(panel, "OverPanel");
+            Make.Label(over, "GameOver", "GAME OVER");
+            score = Make.Label(over, "OverScore", "0");
+            best = Make.Label(over, "OverBest", "BEST: 0");
+            killed = Make.Label(over, "OverKilled", " x 0");
+            survival = Make.Label(over, "OverTime", " 00 : 00");
+            newRecord = Make.Picture(over, "NewRecord");
+            Make.Label(newRecord.gameObject, "NewRecordText", "NEW RECORD!");
+            restart = Make.Press(over, "BtnRestart");
+            return over;
+        }
+
         private static UIPanel_ModeFreeAll buildFreeAllPanel(GameObject hud)
         {
             GameObject go = Make.Child(hud, "PanelModeFreeAll");
             UIPanel_ModeFreeAll panel = go.AddComponent<UIPanel_ModeFreeAll>();
 
-            panel.goUIOver = Make.Child(go, "OverPanel");
-            Make.Label(panel.goUIOver, "GameOver", "GAME OVER");
-            panel.TextCurrentScore = Make.Label(panel.goUIOver, "OverScore", "0");
-            panel.TextBestScore = Make.Label(panel.goUIOver, "OverBest", "BEST: 0");
-            panel.textKilled = Make.Label(panel.goUIOver, "OverKilled", " x 0");
-            panel.textSurvival = Make.Label(panel.goUIOver, "OverTime", " 00 : 00");
-            panel.imgNewRecord = Make.Picture(panel.goUIOver, "NewRecord");
-            Make.Label(panel.imgNewRecord.gameObject, "NewRecordText", "NEW RECORD!");
-            panel.BtnRestart = Make.Press(panel.goUIOver, "BtnRestart");
+            panel.goUIOver = overScreen(go, out panel.TextCurrentScore, out panel.TextBestScore, out panel.textKilled,
+                out panel.textSurvival, out panel.imgNewRecord, out panel.BtnRestart);
             panel.BtnRating = Make.Press(panel.goUIOver, "BtnRating");
             panel.BtnRestart.onClick.AddListener(panel.OnBtnRestart);
             panel.BtnRating.onClick.AddListener(panel.OnBtnRating);
@@ -632,15 +644,8 @@ namespace Host
             GameObject go = Make.Child(hud, "PanelModeDota");
             UIPanel_ModeDota panel = go.AddComponent<UIPanel_ModeDota>();
 
-            panel.goUIOver = Make.Child(go, "OverPanel");
-            Make.Label(panel.goUIOver, "GameOver", "GAME OVER");
-            panel.TextCurrentScore = Make.Label(panel.goUIOver, "OverScore", "0");
-            panel.TextBestScore = Make.Label(panel.goUIOver, "OverBest", "BEST: 0");
-            panel.textKilled = Make.Label(panel.goUIOver, "OverKilled", " x 0");
-            panel.textSurvival = Make.Label(panel.goUIOver, "OverTime", " 00 : 00");
-            panel.imgNewRecord = Make.Picture(panel.goUIOver, "NewRecord");
-            Make.Label(panel.imgNewRecord.gameObject, "NewRecordText", "NEW RECORD!");
-            panel.BtnRestart = Make.Press(panel.goUIOver, "BtnRestart");
+            panel.goUIOver = overScreen(go, out panel.TextCurrentScore, out panel.TextBestScore, out panel.textKilled,
+                out panel.textSurvival, out panel.imgNewRecord, out panel.BtnRestart);
             panel.BtnRestart.onClick.AddListener(panel.OnBtnRestart);
             panel.goUIOver.SetActive(false);
 

@@ -364,9 +364,7 @@ namespace Host
             Vector3 pos = tower.transform.position;
             StringBuilder sb = new StringBuilder("tower ");
             sb.Append(tower.name).Append(", team ").Append(tower.AiTeam);
-            sb.Append(", at (").Append(pos.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(", ");
-            sb.Append(pos.z.ToString("0.0", CultureInfo.InvariantCulture)).Append(")");
-            sb.Append(", health ").Append(body.Health).Append("/").Append(body.MaxHealth);
+            appendPlace(sb, pos, body);
             if (body.IsInvincible)
             {
                 sb.Append(" (invincible)");
@@ -376,6 +374,16 @@ namespace Host
                 sb.Append(" (dead)");
             }
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// Where a body stands on the ground (x, z) and its health.
+        /// </summary>
+        private static void appendPlace(StringBuilder sb, Vector3 pos, ATargetable body)
+        {
+            sb.Append(", at (").Append(pos.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(", ");
+            sb.Append(pos.z.ToString("0.0", CultureInfo.InvariantCulture)).Append(")");
+            sb.Append(", health ").Append(body.Health).Append("/").Append(body.MaxHealth);
         }
 
         private static string describeControl(Component c)
@@ -420,9 +428,7 @@ namespace Host
             sb.Append(name);
             sb.Append(", team ").Append(null != ctl ? ctl.AiTeam.ToString() : "-");
             Vector3 pos = pawn.transform.position;
-            sb.Append(", at (").Append(pos.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(", ");
-            sb.Append(pos.z.ToString("0.0", CultureInfo.InvariantCulture)).Append(")");
-            sb.Append(", health ").Append(pawn.Health).Append("/").Append(pawn.MaxHealth);
+            appendPlace(sb, pos, pawn);
             if (!pawn.IsAlive)
             {
                 sb.Append(" (dead)");
