@@ -86,6 +86,35 @@ namespace Host
         }
         #endregion
 
+        #region Every map
+        /// <summary>
+        /// What every map begins with, in this order: the game manager with its mode and the cheat
+        /// keys, the level loader, the HUD, navigation, the camera and the walls' border. The
+        /// upgrade shop's object is made first, so that its Start (which hooks the offer buttons
+        /// and hides the shop) runs before GameManager's Start hides the HUD, as the shop's Start
+        /// expects.
+        /// </summary>
+        private static T buildCommon<T>(Prefabs p, List<GameObject> roots, bool dota, float half, out GameObject walls) where T : GameMode
+        {
+            GameObject upgrades = Make.Root("UpgradeRegion", Vector3.zero);
+            GameObject manager = Make.Root("GameManager", Vector3.zero);
+            roots.Add(manager);
+            manager.AddComponent<GameManager>();
+            T mode = manager.AddComponent<T>();
+            manager.AddComponent<CheatManager>();
+
+            roots.Add(buildLevelLoader(p));
+            roots.Add(buildHud(p, dota, upgrades));
+            roots.Add(buildNavigation());
+            roots.Add(buildCamera());
+
+            walls = Make.Root("Walls", Vector3.zero);
+            roots.Add(walls);
+            buildBorder(walls, half);
+            return mode;
+        }
+        #endregion
+
         #region Free for all
         /// <summary>
         /// A free-for-all map: walls (the border, the map's blocks and a crate), six spawn points,
@@ -96,30 +125,14 @@ namespace Host
             Prefabs p = Prefabs.Build();
             List<GameObject> roots = new List<GameObject>();
 
-            // The upgrade shop's object is made first, so that its Start (which hooks the offer
-            // buttons and hides the shop) runs before GameManager's Start hides the HUD, as the
-            // shop's Start expects.
-            GameObject upgrades = Make.Root("UpgradeRegion", Vector3.zero);
-            GameObject manager = Make.Root("GameManager", Vector3.zero);
-            roots.Add(manager);
-            manager.AddComponent<GameManager>();
-            GameMode_FreeAll mode = manager.AddComponent<GameMode_FreeAll>();
+            GameObject walls;
+            GameMode_FreeAll mode = buildCommon<GameMode_FreeAll>(p, roots, false, FieldHalf, out walls);
             mode.bTeamGame = false;
             mode.PlayerTeam = 0;
             mode.bShouldDropHealth = true;
             mode.MaxEnemiesNums = 31;
             mode.InitialEnemiesNums = 4;
             mode.RegenerationTime = 5.0f;
-            manager.AddComponent<CheatManager>();
-
-            roots.Add(buildLevelLoader(p));
-            roots.Add(buildHud(p, false, upgrades));
-            roots.Add(buildNavigation());
-            roots.Add(buildCamera());
-
-            GameObject walls = Make.Root("Walls", Vector3.zero);
-            roots.Add(walls);
-            buildBorder(walls, FieldHalf);
             foreach (Block b in blocks)
             {
                 wall(walls, b);
@@ -200,14 +213,8 @@ namespace Host
             Prefabs p = Prefabs.Build();
             List<GameObject> roots = new List<GameObject>();
 
-            // The upgrade shop's object is made first, so that its Start (which hooks the offer
-            // buttons and hides the shop) runs before GameManager's Start hides the HUD, as the
-            // shop's Start expects.
-            GameObject upgrades = Make.Root("UpgradeRegion", Vector3.zero);
-            GameObject manager = Make.Root("GameManager", Vector3.zero);
-            roots.Add(manager);
-            manager.AddComponent<GameManager>();
-            GameMode_Dota mode = manager.AddComponent<GameMode_Dota>();
+            GameObject walls;
+            GameMode_Dota mode = buildCommon<GameMode_Dota>(p, roots, true, DotaHalf, out walls);
             mode.bTeamGame = true;
             mode.PlayerTeam = 0;
             mode.RedTeam = 1;
@@ -215,16 +222,6 @@ namespace Host
             mode.TeamMaxNums = 10;
             mode.bShouldDropHealth = true;
             mode.RegenerationTime = 5.0f;
-            manager.AddComponent<CheatManager>();
-
-            roots.Add(buildLevelLoader(p));
-            roots.Add(buildHud(p, true, upgrades));
-            roots.Add(buildNavigation());
-            roots.Add(buildCamera());
-
-            GameObject walls = Make.Root("Walls", Vector3.zero);
-            roots.Add(walls);
-            buildBorder(walls, DotaHalf);
             wall(walls, new Block("Jungle_SW", -8.0f, -7.0f, 2.0f, 4.0f));
             wall(walls, new Block("Jungle_NE", 8.0f, 7.0f, 2.0f, 4.0f));
             wall(walls, new Block("Jungle_NW", -8.0f, 8.0f, 4.0f, 1.0f));
