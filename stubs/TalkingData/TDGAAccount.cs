@@ -11,12 +11,12 @@ public class TDGAAccount
 
     public static TDGAAccount SetAccount(string accountId)
     {
-        TalkingDataGA.print("SetAccount", accountId);
+        AnalyticsLine.Print("SetAccount", accountId);
         return new TDGAAccount(accountId);
     }
 
     public void SetLevel(int level)
     {
-        TalkingDataGA.print("SetLevel", level.ToString());
+        AnalyticsLine.Print("SetLevel", level.ToString());
     }
 }

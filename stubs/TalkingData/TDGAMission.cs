@@ -4,11 +4,11 @@ public class TDGAMission
 {
     public static void OnBegin(string missionId)
     {
-        TalkingDataGA.print("OnBegin", missionId);
+        AnalyticsLine.Print("OnBegin", missionId);
     }
 
     public static void OnCompleted(string missionId)
     {
-        TalkingDataGA.print("OnCompleted", missionId);
+        AnalyticsLine.Print("OnCompleted", missionId);
     }
 }

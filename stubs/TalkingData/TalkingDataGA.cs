@@ -7,12 +7,12 @@ public class TalkingDataGA
 {
     public static void OnStart(string appId, string channelId)
     {
-        print("OnStart", appId, channelId);
+        AnalyticsLine.Print("OnStart", appId, channelId);
     }
 
     public static void OnEnd()
     {
-        print("OnEnd");
+        AnalyticsLine.Print("OnEnd");
     }
 
     /// <summary>
@@ -22,15 +22,10 @@ public class TalkingDataGA
     {
         if (null == parameters)
         {
-            print("OnEvent", actionId);
+            AnalyticsLine.Print("OnEvent", actionId);
             return;
         }
-        List<string> pairs = new List<string>();
-        foreach (var kv in parameters)
-        {
-            pairs.Add(kv.Key + "=" + kv.Value);
-        }
-        print("OnEvent", actionId, "{" + string.Join(", ", pairs) + "}");
+        AnalyticsLine.Print("OnEvent", actionId, AnalyticsLine.Pairs(parameters));
     }
 
     /// <summary>
@@ -46,20 +41,5 @@ public class TalkingDataGA
             hash = (hash ^ ch) * 16777619;
         }
         return hash.ToString("x8");
-    }
-
-    /// <summary>
-    /// Prints "[analytics] name arg1 arg2 ...".
-    /// </summary>
-    internal static void print(string name, params string[] args)
-    {
-        List<string> parts = new List<string>();
-        parts.Add("[analytics]");
-        parts.Add(name);
-        foreach (var a in args)
-        {
-            parts.Add(null == a ? "null" : a);
-        }
-        Console.WriteLine(string.Join(" ", parts));
     }
 }

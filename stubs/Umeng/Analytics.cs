@@ -1,6 +1,5 @@
 // Stand-in for the Umeng analytics SDK's Analytics class: each call prints one line with its name
 // and arguments, e.g. "[analytics] Event Open_Times".
-using System;
 using System.Collections.Generic;
 
 namespace Umeng
@@ -17,17 +16,17 @@ namespace Umeng
         {
             AppKey = appKey;
             ChannelId = channelId;
-            print("StartWithAppKeyAndChannelId", appKey, channelId);
+            AnalyticsLine.Print("StartWithAppKeyAndChannelId", appKey, channelId);
         }
 
         public static void SetCheckDevice(bool value)
         {
-            print("SetCheckDevice", value.ToString());
+            AnalyticsLine.Print("SetCheckDevice", value.ToString());
         }
 
         public static void Event(string eventId)
         {
-            print("Event", eventId);
+            AnalyticsLine.Print("Event", eventId);
         }
 
         /// <summary>
@@ -35,7 +34,7 @@ namespace Umeng
         /// </summary>
         public static void Event(string eventId, string label)
         {
-            print("Event", eventId, label);
+            AnalyticsLine.Print("Event", eventId, label);
         }
 
         /// <summary>
@@ -43,45 +42,22 @@ namespace Umeng
         /// </summary>
         public static void Event(string eventId, Dictionary<string, string> attributes)
         {
-            List<string> pairs = new List<string>();
-            if (null != attributes)
-            {
-                foreach (var kv in attributes)
-                {
-                    pairs.Add(kv.Key + "=" + kv.Value);
-                }
-            }
-            print("Event", eventId, "{" + string.Join(", ", pairs) + "}");
+            AnalyticsLine.Print("Event", eventId, AnalyticsLine.Pairs(attributes));
         }
 
         public static void onResume(string appKey, string channelId)
         {
-            print("onResume", appKey, channelId);
+            AnalyticsLine.Print("onResume", appKey, channelId);
         }
 
         public static void onPause()
         {
-            print("onPause");
+            AnalyticsLine.Print("onPause");
         }
 
         public static void onKillProcess()
         {
-            print("onKillProcess");
-        }
-
-        /// <summary>
-        /// Prints "[analytics] name arg1 arg2 ...".
-        /// </summary>
-        internal static void print(string name, params string[] args)
-        {
-            List<string> parts = new List<string>();
-            parts.Add("[analytics]");
-            parts.Add(name);
-            foreach (var a in args)
-            {
-                parts.Add(null == a ? "null" : a);
-            }
-            Console.WriteLine(string.Join(" ", parts));
+            AnalyticsLine.Print("onKillProcess");
         }
     }
 }

@@ -6,17 +6,17 @@ namespace Umeng
     {
         public static void SetUserLevel(int level)
         {
-            Analytics.print("SetUserLevel", level.ToString());
+            AnalyticsLine.Print("SetUserLevel", level.ToString());
         }
 
         public static void StartLevel(string level)
         {
-            Analytics.print("StartLevel", level);
+            AnalyticsLine.Print("StartLevel", level);
         }
 
         public static void FinishLevel(string level)
         {
-            Analytics.print("FinishLevel", level);
+            AnalyticsLine.Print("FinishLevel", level);
         }
     }
 }
