@@ -258,15 +258,12 @@ public class BotsSkillsTests : HostTestBase
         Assert.Equal("Map_FreeAll_Desert", SceneName);
         NavigationManager nav = NavigationManager.Instance;
         Run("wait 0.3");
-        // Each roaming bot follows its navmesh path (start and end: the straight path), on its
-        // last edge by now, steering at the end.
-        FieldInfo pathField = typeof(AIGoal_FollowPath).GetField("followPath", BindingFlags.Instance | BindingFlags.NonPublic);
+        // Each roaming bot follows its navmesh path, steering at the end of its current edge.
         FieldInfo edgeField = typeof(AIGoal_TraverseEdge).GetField("destPos", BindingFlags.Instance | BindingFlags.NonPublic);
         foreach (AISoldier bot in Bots)
         {
             List<AIGoalBase> chain = FrontGoalChain(bot.ThinkerPtr);
-            AIGoal_FollowPath follow = chain.OfType<AIGoal_FollowPath>().Single();
-            Assert.Empty((List<Vector3>)pathField.GetValue(follow));
+            Assert.Single(chain.OfType<AIGoal_FollowPath>());
             Vector3 end = (Vector3)edgeField.GetValue(chain.OfType<AIGoal_TraverseEdge>().Single());
             Assert.Equal(end, bot.BehaviorPtr.TargetPos);
         }
@@ -297,6 +294,19 @@ public class BotsSkillsTests : HostTestBase
             }
             Assert.Equal(((int)astar[i].x, (int)astar[i].z), (x, z));
         }
+        // The navmesh path goes round the dune with room for a character, and is the straight
+        // line where nothing is in the way; a point inside the dune cannot be reached.
+        List<Vector3> navmesh = nav.FindBestPath(from, to);
+        Assert.Equal(from, navmesh.First());
+        Assert.Equal(to, navmesh.Last());
+        for (int i = 1; i < navmesh.Count; i++)
+        {
+            Vector3 leg = navmesh[i] - navmesh[i - 1];
+            Assert.Empty(Physics.SphereCastAll(navmesh[i - 1], 0.45f, leg, leg.magnitude, Host.MapLayers.WallMask));
+        }
+        Assert.Equal(new List<Vector3> { from, new Vector3(2.0f, 0.0f, 7.0f) }, nav.FindBestPath(from, new Vector3(2.0f, 0.0f, 7.0f)));
+        Assert.Null(nav.FindBestPath(from, new Vector3(0.0f, 0.0f, 10.0f)));
+
         // The straight-line walk stops at the dune.
         List<Vector3> line = new PathFinder().FindAStraightLine(from, to, 10);
         Assert.Equal(new Vector3(0.0f, 0.0f, 8.0f), line.First());

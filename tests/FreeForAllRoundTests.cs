@@ -83,6 +83,9 @@ public class FreeForAllRoundTests : HostTestBase
         Run("wait 0.5");
         Assert.True(Vector3.Distance(moved, Player.Location) < 0.3f, "the player kept moving after release");
         Assert.True(pawn.HasFaceRight);
+        // Held into the south wall (z -20 to -21), the player stops at it.
+        Run("stick StickMove 0 -1", "wait 3", "stick StickMove release");
+        Assert.InRange(Player.Location.z, -20.0f, -19.0f);
 
         int fired = pawn.AllWeaponFireCount;
         Run("stick StickAim -1 0", "wait 1");

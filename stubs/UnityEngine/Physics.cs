@@ -2,7 +2,7 @@
 // XZ plane, so shapes are rectangles and circles there), rigidbodies that move by their velocity (no gravity),
 // trigger and collision messages for pairs that begin or end to overlap, tested along the segment each collider
 // moved in the step, and the queries Linecast, SphereCast, SphereCastAll and OverlapSphere. Collisions are
-// reported, not resolved.
+// reported; the one resolved is a moving body against a static collider, which stops it at the surface.
 using System;
 using System.Collections.Generic;
 
@@ -86,6 +86,7 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public float mass = 1f;
+        public float drag;
         public bool isKinematic;
         public bool useGravity = true;
         public bool detectCollisions = true;
@@ -172,7 +173,7 @@ namespace UnityEngine
             lastCenter.Clear();
         }
 
-        private static List<Collider> ActiveColliders()
+        internal static List<Collider> ActiveColliders()
         {
             List<Collider> list = new List<Collider>();
             foreach (Object o in Engine.FindLive(typeof(Collider)))
@@ -186,10 +187,25 @@ namespace UnityEngine
         #region Simulation
         internal static void Simulate(float dt)
         {
+            List<Collider> statics = new List<Collider>();
+            Dictionary<Rigidbody, List<Collider>> solids = new Dictionary<Rigidbody, List<Collider>>(ReferenceEqualityComparer.Instance);
+            foreach (Collider c in ActiveColliders())
+            {
+                if (c.isTrigger) continue;
+                Rigidbody body = c.attachedRigidbody;
+                List<Collider> own;
+                if (null == body) statics.Add(c);
+                else if (solids.TryGetValue(body, out own)) own.Add(c);
+                else solids[body] = new List<Collider> { c };
+            }
             foreach (Object o in Engine.FindLive(typeof(Rigidbody)))
             {
                 Rigidbody rb = (Rigidbody)o;
-                if (!rb.isKinematic) rb.transform.position += rb.velocity * dt;
+                if (rb.isKinematic) continue;
+                List<Collider> own;
+                Vector3 delta = rb.velocity * dt;
+                rb.transform.position += solids.TryGetValue(rb, out own) ? Slide(rb, own, statics, delta) : delta;
+                rb.velocity *= Math.Max(0f, 1f - rb.drag * dt);
             }
             List<Collider> all = ActiveColliders();
             Dictionary<Collider, Vector2> start = new Dictionary<Collider, Vector2>(ReferenceEqualityComparer.Instance);
@@ -274,6 +290,50 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// The part of a body's move that its solid colliders can make without passing into a static
+        /// collider: it stops just short of the surface and goes on along it, and the body's velocity
+        /// loses the part that points into the surface.
+        /// </summary>
+        private static Vector3 Slide(Rigidbody rb, List<Collider> own, List<Collider> statics, Vector3 delta)
+        {
+            const float skin = 1E-03f;
+            Vector2 moved = Vector2.zero, left = new Vector2(delta.x, delta.z);
+            for (int pass = 0; pass < 3 && left.sqrMagnitude > 1E-12f; pass++)
+            {
+                float first = 1f;
+                Vector2 hit = Vector2.zero;
+                foreach (Collider c in own)
+                {
+                    Vector2 ca, ha, cb, hb;
+                    float rA, rB, t;
+                    Vector2 n;
+                    c.Shape(out ca, out rA, out ha);
+                    ca += moved;
+                    foreach (Collider s in statics)
+                    {
+                        s.Shape(out cb, out rB, out hb);
+                        if (Sweep(ca, ca + left, rA, ha, cb, rB, hb, out t, out n) && t <= first && Vector2.Dot(n, left) < 0f)
+                        {
+                            first = t;
+                            hit = n;
+                        }
+                    }
+                }
+                if (hit == Vector2.zero)
+                {
+                    moved += left;
+                    break;
+                }
+                moved += left * Math.Max(0f, first - skin / left.magnitude);
+                left *= 1f - first;
+                left -= hit * Vector2.Dot(left, hit);
+                float into = rb.velocity.x * hit.x + rb.velocity.z * hit.y;
+                if (into < 0f) rb.velocity -= new Vector3(hit.x, 0f, hit.y) * into;
+            }
+            return new Vector3(moved.x, delta.y, moved.y);
+        }
+
         private static void Tell(Collider self, string message, object arg)
         {
             if (self.isDestroyed || !self.gameObject.activeInHierarchy) return;
@@ -314,7 +374,7 @@ namespace UnityEngine
             return true;
         }
 
-        private static bool SegmentBox(Vector2 p0, Vector2 p1, Vector2 c, Vector2 half, out float t, out Vector2 normal)
+        internal static bool SegmentBox(Vector2 p0, Vector2 p1, Vector2 c, Vector2 half, out float t, out Vector2 normal)
         {
             Vector2 lo = c - half, hi = c + half, d = p1 - p0;
             float tmin = 0f, tmax = 1f;
