@@ -299,7 +299,7 @@ namespace Host
 
             GameObject bossGO = Make.Child(spawners, "SpawnerBoss", new Vector3(-9.0f, 0.0f, 0.0f));
             AISpawner_Boss boss = bossGO.AddComponent<AISpawner_Boss>();
-            boss.monsterList = new int[] { 1, 2 };
+            boss.monsterList = new int[] { 3 };
             boss.spawnTimer = 15.0f;
             boss.limitSpawn = 1;
             boss.areaRadius = 1.5f;
@@ -521,6 +521,8 @@ namespace Host
             GameObject aim = Make.Child(go, "AutoAim");
             aim.AddComponent<Image>().sprite = Make.Art("AutoAim");
             hud.etcJoyAim = aim.AddComponent<Toggle>();
+            // A toggle made in Unity's UI starts on.
+            hud.etcJoyAim.isOn = true;
 
             hud.btnModified = touchButton(go, "BtnUpgrade");
             TweenAlpha pulseAlpha = hud.btnModified.gameObject.AddComponent<TweenAlpha>();
@@ -708,6 +710,7 @@ namespace Host
             {
                 string n = "Upgrade" + (i + 1);
                 Button offer = Make.Press(go, n);
+                offer.gameObject.AddComponent<TypedName>().Name = n;
                 HUDWeaponModifier.HUDManufacturer slot = new HUDWeaponModifier.HUDManufacturer();
                 slot.GO = offer.gameObject;
                 slot.Icon = Make.Picture(offer.gameObject, n + "Icon");

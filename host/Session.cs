@@ -403,7 +403,7 @@ namespace Host
             }
             if (c is Button)
             {
-                return "button " + c.name + (((Button)c).interactable ? "" : " (not interactable)");
+                return "button " + typedName(c.gameObject) + (((Button)c).interactable ? "" : " (not interactable)");
             }
             if (c is ETCButton)
             {
@@ -466,7 +466,7 @@ namespace Host
             bool named = false;
             foreach (GameObject go in Engine.LiveObjects())
             {
-                if (go.name != name)
+                if (typedName(go) != name)
                 {
                     continue;
                 }
@@ -489,6 +489,16 @@ namespace Host
             return null;
         }
 
+        /// <summary>
+        /// The name a command types for an object: the one the README gives, even where the game
+        /// renames the object (an upgrade slot once locked).
+        /// </summary>
+        private static string typedName(GameObject go)
+        {
+            TypedName typed = go.GetComponent<TypedName>();
+            return null != typed ? typed.Name : go.name;
+        }
+
         private static void guard(Action action)
         {
             try
@@ -507,5 +517,11 @@ namespace Host
         }
 
         #endregion
+    }
+
+    /// <summary>The name the README gives an object that the game may rename.</summary>
+    public class TypedName : MonoBehaviour
+    {
+        public string Name;
     }
 }

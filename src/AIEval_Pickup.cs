@@ -63,7 +63,7 @@ public class AIEval_PickupAmmo : AIEval_Pickup {
 		DroppedPickup_Ammo dpa = dp.GetComponent<DroppedPickup_Ammo>();
 		if(base.checkDroppedType(aCtl, dp) && (null != dpa)) {
 			Weapon aw = aCtl.ControllPawn.CurrWeapon;
-			if((null != aw) && !aw.HasInfiniteSpareAmmo() && (aw.WeaponClass == dpa.DPClass) && dpa.IsAmmoClass(aw.WeaponAmmoClass)) {
+			if((null != aw) && !aw.HasInfiniteSpareAmmo() && dpa.IsAmmoClass(aw.WeaponAmmoClass)) {
 				return true;
 			}
 		}

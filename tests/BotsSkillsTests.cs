@@ -591,6 +591,30 @@ public class BotsSkillsTests : HostTestBase
     }
 
     [Fact]
+    public void AmmoPickup_ABotWantsOnlyAmmoThatFitsItsGun_AndWalksToIt()
+    {
+        StartMap("BtnModeFree", "Ann", 1);
+        Run("wait 3.2", "key Alpha0");
+        DroppedPickup_Ammo box = GameObject.Find("AmmoBox1").GetComponent<DroppedPickup_Ammo>();
+        for (int i = 0; i < 100 && box.HasHidden; i++) Run("wait 0.1");
+        AISoldier bot = Bots[0];
+        Weapon carbine = MonoSingleton<FactoryWeapons>.Instance.GiveOrSpawnWeapon(bot.ControllPawn, 1);
+        carbine.RemoveAmmo(60);
+        bot.ControllPawn.transform.position = box.transform.position + new Vector3(2.0f, 0.0f, 0.0f);
+        Run("wait 0.02");
+        AIEval_PickupAmmo eval = new AIEval_PickupAmmo(1.0f, "ammo");
+        box.SetPickupClass("ShotgunShells");
+        Assert.Equal(0.0f, eval.CalculateRating(bot));
+        box.SetPickupClass("RifleClips");
+        Assert.True(eval.CalculateRating(bot) > 0.5f);
+
+        int spare = carbine.AmmunitionComponent.TotalRemainingAmmoForHUD;
+        Run("wait 1");
+        Assert.True(box.HasHidden, "the bot did not take the ammo");
+        Assert.True(carbine.AmmunitionComponent.TotalRemainingAmmoForHUD > spare);
+    }
+
+    [Fact]
     public void AStar_StopsBesideAWalledEnd_AndGivesAPartialPathWhenItsStepsRunOut()
     {
         StartMap("BtnModeFree", "Ann", 1);

@@ -106,6 +106,33 @@ public class DotaTests : HostTestBase
     }
 
     [Fact]
+    public void Boss_DropsABigHealthPackOrACrateOfItsGun()
+    {
+        StartMap("BtnModeDota", "Ann", 1);
+        AISpawner_Boss spawner = UnityEngine.Object.FindObjectsOfType<AISpawner_Boss>().Single();
+        spawner.spawnTimer = 1.0f;
+        Run("wait 3.5", "key Alpha0");
+        AIMonster[] slots = (AIMonster[])typeof(AISpawner_Boss).GetField("spawnList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(spawner);
+        FieldInfo valueField = typeof(DroppedPickup).GetField("Value", BindingFlags.NonPublic | BindingFlags.Instance);
+        System.Collections.Generic.HashSet<string> drops = new System.Collections.Generic.HashSet<string>();
+        for (int i = 0; i < 10 && drops.Count < 2; i++)
+        {
+            for (int w = 0; w < 40 && !(null != slots[0] && slots[0].IsAlive); w++) Run("wait 0.1");
+            AIMonster boss = slots[0];
+            Assert.True(boss.GParamPtr.IsBoss);
+            int gun = boss.ControllPawn.CurrWeapon.WeaponID;
+            Vector3 at = boss.Location;
+            HitByPlayer(boss.ControllTarget, 100000);
+            DroppedPickup drop = UnityEngine.Object.FindObjectsOfType<DroppedPickup>()
+                .Single(d => d.IsDropped && !d.HasHidden && !(d is DroppedPickup_Money) && (d.transform.position - at).Size2D() < 0.01f);
+            Assert.True(drop.name.StartsWith("BigHealthPack") || (drop is DroppedPickup_Weapon && gun == (int)valueField.GetValue(drop)), "the boss dropped " + drop.name);
+            drops.Add(drop.GetType().Name);
+            drop.gameObject.SetActive(false);
+        }
+        Assert.Equal(2, drops.Count);
+    }
+
+    [Fact]
     public void Spawner_DeadMonstersSlotIsRefilledAfterSpawnTimer()
     {
         StartMap("BtnModeDota", "Ann", 1);

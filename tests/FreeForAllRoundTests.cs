@@ -64,6 +64,8 @@ public class FreeForAllRoundTests : HostTestBase
         {
             Assert.Contains(report, Log);
         }
+        // The auto-aim toggle starts on, as saved: nothing to report.
+        Assert.DoesNotContain("[analytics] Event UseAutoAiming", Log);
         Assert.Equal(0, Engine.ErrorCount);
     }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,13 +14,18 @@ public class HostMenuTests : HostTestBase
     [Fact]
     public void Boot_LoadsTheMenu_AndUmengManagerSurvivesTheLoads()
     {
+        // As in a fresh process, the reports are not started yet.
+        typeof(Singleton<GameAnalyticsReport>).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         StartGame();
 
         Assert.Equal("MenuScene", SceneName);
         string log = Log;
         Assert.Contains("[scene] Loader", log);
         Assert.Contains("[scene] MenuScene", log);
-        Assert.Contains("[analytics] Event Open_Times", log);
+        foreach (string once in new[] { "[analytics] StartWithAppKeyAndChannelId", "[analytics] OnStart", "[analytics] Event Open_Times" })
+        {
+            Assert.Single(log.Split('\n'), l => l.StartsWith(once));
+        }
         Assert.Null(GameObject.Find("Loader"));
         GameObject umeng = GameObject.Find("UmengManager");
         Assert.NotNull(umeng);
