@@ -187,9 +187,10 @@ namespace UnityEngine
         #region Simulation
         internal static void Simulate(float dt)
         {
+            List<Collider> all = ActiveColliders();
             List<Collider> statics = new List<Collider>();
             Dictionary<Rigidbody, List<Collider>> solids = new Dictionary<Rigidbody, List<Collider>>(ReferenceEqualityComparer.Instance);
-            foreach (Collider c in ActiveColliders())
+            foreach (Collider c in all)
             {
                 if (c.isTrigger) continue;
                 Rigidbody body = c.attachedRigidbody;
@@ -207,7 +208,6 @@ namespace UnityEngine
                 rb.transform.position += solids.TryGetValue(rb, out own) ? Slide(rb, own, statics, delta) : delta;
                 rb.velocity *= Math.Max(0f, 1f - rb.drag * dt);
             }
-            List<Collider> all = ActiveColliders();
             Dictionary<Collider, Vector2> start = new Dictionary<Collider, Vector2>(ReferenceEqualityComparer.Instance);
             Dictionary<Collider, Rigidbody> bodies = new Dictionary<Collider, Rigidbody>(ReferenceEqualityComparer.Instance);
             foreach (Collider c in all)
