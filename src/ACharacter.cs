@@ -502,7 +502,7 @@ public class ACharacter : ATargetable
     //////////////////////////////////////////////////////////////////////////
     public bool HasWeapon(Weapon thisWeapon)
     {
-        if (null != thisWeapon && (0 > AllEquipWeapon.IndexOf(thisWeapon)))
+        if (null != thisWeapon && (0 <= AllEquipWeapon.IndexOf(thisWeapon)))
         {
             return (null != FindWeaponType(thisWeapon.WeaponClass));
         }
@@ -542,11 +542,12 @@ public class ACharacter : ATargetable
         if (0 <= AllEquipWeapon.IndexOf(thisWeapon))
         {
             // The held weapon is switched away before it is removed, so CurrWeapon never points at
-            // a removed weapon. A lone weapon switches to itself.
+            // a removed weapon. A lone weapon switches to itself, so it is put down instead.
             if (thisWeapon == CurrWeapon)
             {
                 this.SwitchNextWeapon(false);
                 this.changeWeapon();
+                if (thisWeapon == CurrWeapon) this.ThrowActiveWeapon();
             }
             AllEquipWeapon.Remove(thisWeapon);
             if (null != OnNotify_RemoveWeapon)
@@ -558,9 +559,8 @@ public class ACharacter : ATargetable
     }
     public void PutdownAllWeapon()
     {
-        while (0 < AllEquipWeapon.Count)
+        foreach (var wpn in AllEquipWeapon)
         {
-            var wpn = AllEquipWeapon[0];
             wpn.TryPutdown();
         }
     }

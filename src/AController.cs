@@ -166,8 +166,7 @@ public class AController : MonoEnhance
     public virtual void NotifyTakeDamage(int dmgAmount, GameObject dmgInstigator)
     {
         // The hit is credited to the controller that last damaged this one. The pawn sets
-        // LastDamager after this point in TakeDamage, so this is the damager from the previous
-        // hit.
+        // LastDamager before it calls this in TakeDamage, so this is the current attacker.
         if (null != LastDamager)
         {
             LastDamager.NotifyHitTarget(dmgAmount, this.gameObject);

@@ -190,6 +190,10 @@ public class AIAgent : AIController
 		if (this.NoticedList.ContainsKey(Opponent))
 		{
 			this.NoticedList.Remove(Opponent);
+			if (Opponent == this.currEnemy)
+			{
+				this.currEnemy = null;
+			}
 		}
 	}
 
@@ -221,8 +225,8 @@ public class AIAgent : AIController
 			{
 				noticedTarget.WithinShootable = true;
 				// The difficulty-scaled radian FOV applies only to AIPlayer targets; others get
-				// goalParams.FieldOfView unconverted.
-				float fov = (!(null != current as AIPlayer)) ? this.goalParams.FieldOfView : num;
+				// goalParams.FieldOfView in radians, unscaled.
+				float fov = (!(null != current as AIPlayer)) ? 0.0174532924f * this.goalParams.FieldOfView : num;
 				if (MathUtility.IsSecondInFOVOfFirst(this.Location, facing, current.Location, fov))
 				{
 					noticedTarget.TimeLastSensed = Time.time;

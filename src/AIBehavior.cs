@@ -238,8 +238,8 @@ public class AIBehavior
 	protected Vector3 doFlee(Vector3 target)
 	{
 		float num = this.Instigator.MovementComponent.ModifiedMaxSpeed;
-		// The flee direction is not normalized, so the force grows with distance from the point.
-		Vector3 b = (this.Instigator.Location - target) * num;
+		// The flee direction is normalized, so the desired velocity is max speed away from the point.
+		Vector3 b = (this.Instigator.Location - target).normalized * num;
 		return b - this.Instigator.MovementComponent.Velocity;
 	}
 

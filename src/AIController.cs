@@ -229,8 +229,11 @@ public class AIController : PawnController
 		this.CurrentMoneys -= this.DropMoneys;
 		base.NotifyPawnDied(dmgKiller);
 		this.doNotifyBonusBar(dmgKiller);
-		this.HealthBar.doShowHealth(false);
-		this.HealthBar.doBlinkHealth(false);
+		if (null != this.HealthBar)
+		{
+			this.HealthBar.doShowHealth(false);
+			this.HealthBar.doBlinkHealth(false);
+		}
 		if (null != this.SkillComp)
 		{
 			this.SkillComp.NotifyPawnDied(this, dmgKiller);

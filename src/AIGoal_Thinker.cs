@@ -24,8 +24,7 @@ public class AIGoal_Thinker : AIGoal_Think {
 	}
 
 	public void AddGoal_FollowTarget() {
-		// The check uses FOLLOW_PATH, not FOLLOW_TARGET.
-		if(IsNotPresent(AI_GOAL.FOLLOW_PATH)) {
+		if(IsNotPresent(AI_GOAL.FOLLOW_TARGET)) {
 			RemoveAllSubgoals();
 			PushSubgoal(new AIGoal_FollowTarget(Instigator));
 		}

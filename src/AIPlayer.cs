@@ -125,7 +125,9 @@ public class AIPlayer : AIController {
 			Singleton<GameAnalyticsReport>.Instance.doReport_FirearmHitAndFire (ControllPawn.CurrWeapon.name, HitCount, ControllPawn.AllWeaponFireCount, MonoSingleton<GameManager>.Instance.thisGMode.KilledAgentCount);
 		}
 		base.NotifyPawnDied( dmgKiller );
-		this.reloadBars.doShowReloadBar( false, 0f );
+		if( null != this.reloadBars ) {
+			this.reloadBars.doShowReloadBar( false, 0f );
+		}
 		
 		// The death message is delayed 1 s, after which every coroutine on this controller is
 		// stopped, including any pending fire stop.

@@ -70,8 +70,9 @@ public class DroppedPickup_Money : DroppedPickup {
 				}
 			}
 			
+			// DoDestroy has already removed the coin, so GiveTo is told there is nothing to hide.
 			DoDestroy();
-			return true;
+			return false;
 		}
 		
 		return base.doGiveTo( thisPawn, Value );

@@ -23,9 +23,9 @@ public class DroppedPickup_Weapon : DroppedPickup
     public override void Start()
     {
         base.Start();
-        // Called once more after base.Start, so the pickup always shows at start and a new weapon
-        // value is rolled.
-        this.doWaitActive();
+        // Called once more after base.Start for a map pickup, so it shows at start and a new
+        // weapon value is rolled; a dropped one was already shown and listed by base.Start.
+        if (!IsDropped) this.doWaitActive();
     }
 
     public override void SetPickupHidden(bool isHide)

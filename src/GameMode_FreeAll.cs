@@ -195,9 +195,8 @@ public class GameMode_FreeAll : GameMode
                 int pix = spawnPosIdx;
                 pix  %= poss_count;
                 spawnPosIdx = (++spawnPosIdx) % poss_count;
-                // With a single spawn point this skip repeats for good once the player has taken
-                // it.
-                if ((!isLocalCtl) && (pix == playerSpawnIdx))
+                // With a single spawn point the bot shares it with the player.
+                if ((!isLocalCtl) && (pix == playerSpawnIdx) && (1 < poss_count))
                 {
                     Debug.Log("Skip playerSpawnIdx = " + playerSpawnIdx);
                     continue;

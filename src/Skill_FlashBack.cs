@@ -84,7 +84,8 @@ public class Skill_FlashBack : SkillComponent
 
         Weapon currWeapon = thisCtl.ControllPawn.CurrWeapon;
         // Ammo is saved only for finite-ammo weapons; the weapon ID check on restore stops it
-        // being applied to a weapon switched in since.
+        // being applied to a weapon switched in since, or to any weapon when none was saved.
+        CurrWeaponID = -1;
         if (currWeapon.HasInfiniteSpareAmmo() == false) {
             CurrWeaponID = currWeapon.WeaponID;
             CurrAmmoUsed = currWeapon.AmmunitionComponent.AmmoUsedCount;

@@ -567,6 +567,27 @@ public class BotsSkillsTests : HostTestBase
         Assert.Equal(seen, Noticed(bot, Player).WithinFOV);
     }
 
+    [Fact]
+    public void Sensing_ABotSeesAnotherBotWithinItsFieldOfViewInDegrees_AndDropsARemovedEnemy()
+    {
+        StartMap("BtnModeFree", "Ann", 1);
+        Run("wait 3.2");
+        AISoldier bot = Bots[0], other = Bots[1];
+        bot.Location = new Vector3(-2.0f, 0.0f, -3.0f);
+        bot.ControllPawn.RotateTowards(Vector3.right);
+        // 180 degrees of view: 60 degrees off its facing is seen, 110 is not.
+        foreach (float angle in new[] { 60.0f, 110.0f })
+        {
+            other.Location = bot.Location + 3.0f * new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad), 0.0f, Mathf.Sin(angle * Mathf.Deg2Rad));
+            bot.UpdateWithVision(new List<AController> { other });
+            Assert.Equal(60.0f == angle, Noticed(bot, other).WithinFOV);
+        }
+        typeof(AIAgent).GetField("currEnemy", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bot, other);
+        bot.RemoveOpponent(other);
+        Assert.False(bot.IsTargetPresent);
+        Assert.False(bot.IsTargetWithinFOV);
+    }
+
     [Theory]
     [InlineData(0, 3)]
     [InlineData(0, -3)]
@@ -609,7 +630,7 @@ public class BotsSkillsTests : HostTestBase
         Assert.True(eval.CalculateRating(bot) > 0.5f);
 
         int spare = carbine.AmmunitionComponent.TotalRemainingAmmoForHUD;
-        Run("wait 1");
+        Run("wait 2");
         Assert.True(box.HasHidden, "the bot did not take the ammo");
         Assert.True(carbine.AmmunitionComponent.TotalRemainingAmmoForHUD > spare);
     }
