@@ -6,6 +6,9 @@ using UnityEngine;
 /// </summary>
 public class CheatManager : MonoSingleton<CheatManager> {
 	public void FixedUpdate() {
+		if( null == MonoSingleton<GameManager>.Instance.thisPlayer ) {
+			return;
+		}
 		int WeaponID = -1;
 		if( Input.GetKeyDown( KeyCode.Alpha1 ) ) {
 			WeaponID = 15;
@@ -43,8 +46,7 @@ public class CheatManager : MonoSingleton<CheatManager> {
 			MonoSingleton<GameManager>.Instance.thisPlayer.CurrentSkillPoint += 100f;
 		}
 		
-		// -1 means no weapon key was pressed this step; only the weapon grant checks that the
-		// player exists.
+		// -1 means no weapon key was pressed this step.
 		if( null != MonoSingleton<GameManager>.Instance.thisPlayer && -1 < WeaponID ) {
 			MonoSingleton<FactoryWeapons>.Instance.GiveOrSpawnWeapon( MonoSingleton<GameManager>.Instance.thisPlayer.ControllPawn, WeaponID );
 		}

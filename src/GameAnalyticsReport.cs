@@ -170,12 +170,12 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport> {
     }
 
     public void doReport_HitAndKilled(int HitCount, int FireCount, int KilledCount) {
-        // Runs without the isInit check. A FireCount of 0 divides by zero in float; e.g. 3 hits of
-        // 4 shots gives 75.
+        // Runs without the isInit check. A FireCount of 0 reports 0; e.g. 3 hits of 4 shots gives
+        // 75.
         int TimeCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
         if( TimeCount <= 10 ) {
             string eveKey = "HitAndKilled";
-            float hitPercent = Mathf.RoundToInt(((float)HitCount / (float)FireCount) * 100f);
+            float hitPercent = Mathf.RoundToInt(((float)HitCount / (float)Mathf.Max(1, FireCount)) * 100f);
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("Killed", string.Empty + KilledCount);
@@ -192,7 +192,7 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport> {
         string acceptName = fname.Clone() as string;
         acceptName = acceptName.Replace("(Clone)", string.Empty);
         if( TimeCount <= 10 ) {
-            float hitPercent = Mathf.RoundToInt(((float)HitCount / (float)FireCount) * 100f);
+            float hitPercent = Mathf.RoundToInt(((float)HitCount / (float)Mathf.Max(1, FireCount)) * 100f);
 
             Debug.Log(string.Format("{0} - {1} - {2}", acceptName, fname, hitPercent));
 

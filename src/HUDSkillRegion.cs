@@ -36,6 +36,7 @@ public class HUDSkillRegion : MonoBehaviour
 
 	public void BindPlayer(AIPlayer newPlayer)
 	{
+		UnbindPlayer();
 		currPlayer = newPlayer;
 		currPlayer.OnNotify_SkillPointChanged += onNotifyChangedSkillPoint;
 		currSkill = currPlayer.GetComponent<SkillComponent>();

@@ -45,6 +45,7 @@ public class HUDWeaponModifier : MonoBehaviour
 	#region
 	public void BindPlayer(AIPlayer newPlayer)
 	{
+		UnbindPlayer();
 		currPlayer = newPlayer;
 
 		newPlayer.ControllPawn.OnNotify_AddWeapon += onNotifyAddWeapon;
@@ -75,7 +76,7 @@ public class HUDWeaponModifier : MonoBehaviour
 		currManufacturerManager.BindWeapon(thisWeapon);
 		
 		// 为一个武器时刷新GUI
-		if (thisPawn.WeaponNums >= 1)
+		if (thisPawn.WeaponNums == 1)
 		{
 			currWeaponModifier = currManufacturerManager.GetWeaponModifier(thisWeapon);
 			refreshView();

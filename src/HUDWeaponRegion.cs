@@ -19,8 +19,8 @@ public class HUDWeaponRegion : MonoBehaviour
 	
 	void Awake()
 	{
-		// Releasing the fire button toggles the weapon switch, not firing.
-		WeaponFire.onUp.AddListener(
+		// Releasing the switch button changes to the next weapon.
+		WeaponSwitch.onUp.AddListener(
 			delegate
 			{
 				MonoSingleton<GameManager>.Instance.ToggleWeaponSwitch();
@@ -69,6 +69,7 @@ public class HUDWeaponRegion : MonoBehaviour
 	
 	public void BindPlayer(AIPlayer newPlayer)
 	{
+		UnbindPlayer();
 		currPlayer = newPlayer;
 		
 		newPlayer.ControllPawn.OnNotify_AddWeapon += onNotifyAddWeapon;

@@ -68,6 +68,10 @@ public class ParabolaObject : MonoBehaviour
 	/// </summary>
 	public void OnDrawGizmos()
 	{
+		if (this.target == null)
+		{
+			return;
+		}
 		Vector3 position = base.transform.position;
 		Vector3 position2 = this.target.transform.position;
 		Vector3 vector = position2 - position;

@@ -26,7 +26,7 @@ public class UIPanel_Start : MonoBehaviour
     }
 
 
-    public void FixedUpdate()
+    public void Update()
     {
 
         //如果在Android端按返回鍵退出遊戲

@@ -4,10 +4,9 @@ using Umeng;
 public class UmengManager : MonoBehaviour
 {
     /// <summary>
-    /// Starts true so the first pause callback reports a pause; each callback flips it, so pause
-    /// and resume calls must alternate.
+    /// The pause state the engine last reported; the app starts running.
     /// </summary>
-    private bool isPause = true;
+    private bool isPause = false;
 
     // Use this for initialization
     void Start()
@@ -18,9 +17,9 @@ public class UmengManager : MonoBehaviour
         Analytics.onResume(Analytics.AppKey, Analytics.ChannelId);
     }
 
-    void OnApplicationPause()
+    void OnApplicationPause(bool pauseStatus)
     {
-        if( isPause )
+        if( pauseStatus )
         {
             Analytics.onPause();
         }
@@ -28,7 +27,7 @@ public class UmengManager : MonoBehaviour
         {
             Analytics.onResume(Analytics.AppKey, Analytics.ChannelId);
         }
-        isPause = !isPause;
+        isPause = pauseStatus;
     }
 
     void OnApplicationQuit()

@@ -31,6 +31,12 @@ public class HostMenuTests : HostTestBase
         Assert.NotNull(umeng);
         Assert.NotNull(umeng.GetComponent<UmengManager>());
         Assert.Equal(0, Engine.ErrorCount);
+
+        // The engine tells the pause state: running once at start, then each pause and resume.
+        Engine.SendToAll("OnApplicationPause", false);
+        Assert.DoesNotContain("[analytics] onPause", Log);
+        Engine.SendToAll("OnApplicationPause", true);
+        Assert.EndsWith("[analytics] onPause", Log.TrimEnd());
     }
 
     [Fact]
