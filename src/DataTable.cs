@@ -19,9 +19,8 @@ public class DataTable : Singleton<DataTable> {
 		using(var ms = new MemoryStream(textAsset.bytes)) {
 			using(var reader = new StreamReader(ms)) {
 				string content = reader.ReadToEnd();
-				// Splits on the platform newline, so a file with other line endings may come out
-				// as a single entry.
-				split = content.Split( new string[]{ Environment.NewLine }, StringSplitOptions.None );
+				// Splits on either line ending ("\r\n" or "\n"), whatever the platform newline.
+				split = content.Split( new string[]{ "\r\n", "\n" }, StringSplitOptions.None );
 			}
 		}
 		

@@ -144,7 +144,7 @@ public class Projectile : MonoBehaviour
 
 	protected void doDestroyed()
 	{
-		MoveComponent.isPauseAI = false;
+		MoveComponent.isPauseAI = true;
 		
 		// Fission children are destroyed outright; originals go back to the factory. This branch
 		// clears ignoreCollisions, which stays null unless ProcessIgnoreCollisions was called.
@@ -153,7 +153,8 @@ public class Projectile : MonoBehaviour
 		}
 		else
 		{
-			ignoreCollisions.Clear();
+			if(null != ignoreCollisions)
+				ignoreCollisions.Clear();
 			
 			MonoSingleton<FactoryProjectiles>.Instance.DestroyProjectile(this.gameObject);
 		}

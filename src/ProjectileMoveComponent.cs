@@ -97,6 +97,7 @@ public class ProjectileMoveComponent : MonoBehaviour {
         this.currAccel              = InDir.normalized;
         this.isPauseAI              = false;
         this.speedSmooth = 0.0f;
+        this.currMoveSpeed = this.InitialMoveSpeed;
 
         this.TracerTarget   = null;
         this.ImpactTarget   = null;
@@ -246,9 +247,8 @@ public class ProjectileMoveComponent : MonoBehaviour {
     /// </summary>
     protected void calcVelocity(float deltaTime)
     {
-        // Called with the same start value every step, so speed stays near InitialMoveSpeed and
-        // does not build up toward MaxMoveSpeed.
-        currMoveSpeed = Mathf.SmoothDamp(this.InitialMoveSpeed, MaxMoveSpeed, ref speedSmooth, deltaTime);
+        // Starts at InitialMoveSpeed (set in InitializeComponent) and builds up toward MaxMoveSpeed.
+        currMoveSpeed = Mathf.SmoothDamp(currMoveSpeed, MaxMoveSpeed, ref speedSmooth, deltaTime);
         currVelocity = currAccel.normalized * currMoveSpeed;
     }
 

@@ -69,9 +69,8 @@ public class TManufacturer_DataTable : Singleton<TManufacturer_DataTable>
             // column order must not change.
             string[] header = sr.ReadLine().Split(new char[] { _separator });
             string all = sr.ReadToEnd();
-            // Rows are split on the platform newline; a file saved with other line endings comes
-            // back as fewer, longer rows.
-            rowInfo = all.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None);
+            // Rows are split on either line ending ("\r\n" or "\n"), whatever the platform newline.
+            rowInfo = all.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
         }
 
         // 数据的解析工作，需要确定下文件的编码格式最好是utf-8
@@ -116,7 +115,7 @@ public class TManufacturer_DataTable : Singleton<TManufacturer_DataTable>
         {
             string[] header = sr.ReadLine().Split(new char[] { _separator });
             string all = sr.ReadToEnd();
-            rowInfo = all.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None);
+            rowInfo = all.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
         }
 
         for (int i = 0; i < rowInfo.Length; i++)

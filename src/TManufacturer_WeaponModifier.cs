@@ -100,8 +100,8 @@ public class TManufacturer_WeaponModifier
 		if (bShouldConstraint) {
 			ApplyShuffle ();
 			// Rotates the shuffled pool until its head costs 300 or less, judged on table prices;
-			// if no entry is that cheap this loop never ends.
-			for (;;) {
+			// if no entry is that cheap the pool is rotated once round and left as shuffled.
+			for (int n = 0; n < AllUpProps.Count; ++n) {
 				int HeaderPropID = AllUpProps [0];
 				TManufacturer_TPropertys HeaderProps = Singleton<TManufacturer_DataTable>.Instance.PropsTable [HeaderPropID];
 				if (300 >= HeaderProps.Price) {
@@ -112,8 +112,8 @@ public class TManufacturer_WeaponModifier
 				}
 			}
 
-			// Needs at least three entries in AllUpProps, otherwise indexing throws.
-			for (int j = 0; j < 3; ++j) {
+			// Slots past a pool of fewer than three stay empty (-1), as ApplyShuffle left them.
+			for (int j = 0; j < Mathf.Min(AllUpProps.Count, 3); ++j) {
 				AllUplvlMap [j] = AllUpProps [j];
 			}
 		}

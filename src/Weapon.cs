@@ -108,8 +108,9 @@ public abstract class Weapon : MonoEnhance
     //
     public void PossessedBy( ATargetable thisInstigator, bool IsBack = false)
     {
-        // Falls back to the weapon's own transform when the instigator is not an ACharacter.
-        Transform attachTrans = transform;
+        // Falls back to the weapon's own parent (a tower's turret) when the instigator is not an
+        // ACharacter.
+        Transform attachTrans = transform.parent;
         ACharacter thisChar = thisInstigator as ACharacter;
         if (null != thisChar)
         {

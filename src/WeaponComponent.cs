@@ -344,7 +344,7 @@ public class WeaponFire_Firearms : WeaponFireComponent
     //
     protected void ProcessInstantHit(TImpactInfo currImpact, int NumHits = 1)
     {
-        if (null != currImpact.HitComponent)
+        if (null != currImpact.HitTarget)
         {
             // Clamped to at least 1 so a single hit is never scaled by zero.
             NumHits = Mathf.Max(NumHits, 1);

@@ -88,13 +88,13 @@ public class WeaponModifierComponent : WeaponComponent
 
 	public int GetAdditionalMultiTapCount()
 	{
-		// Random.Range here returns 0.1 to 1, so a chance of 0.1 or less never triggers. One 0.12
-		// stack gives about 2%. The triple tap is tested first and wins.
-		if (Random.Range(0.1f, 1f) < this.allCachedValue[13])
+		// Each roll is 0 to 1, so a 0.12 stack triggers about 12% of the time. The triple tap is
+		// tested first and wins.
+		if (Random.Range(0f, 1f) < this.allCachedValue[13])
 		{
 			return 3;
 		}
-		if (Random.Range(0.1f, 1f) < this.allCachedValue[12])
+		if (Random.Range(0f, 1f) < this.allCachedValue[12])
 		{
 			return 2;
 		}

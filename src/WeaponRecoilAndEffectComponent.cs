@@ -64,7 +64,10 @@ public class WeaponRecoilAndEffectComponent : WeaponComponent
 			SpriteRenderer spriteRenderer = muzzleFlash[i];
 			spriteRenderer.gameObject.SetActive(false);
 		}
-		// The flashes are hidden above because stopping coroutines skips their end actions.
+		// The flashes are hidden and the weapon is set back to rest (origin, level) because stopping
+		// coroutines skips their end actions; the owner's recoil stop runs on the owner.
+		base.transform.localPosition = Vector3.zero;
+		this.OwnerWeapon.ResetAiming();
 		base.StopAllCoroutines();
 	}
 
@@ -133,7 +136,7 @@ public class WeaponRecoilAndEffectComponent : WeaponComponent
 				// Instigator_RecoilOffset.
 				Vector3 a = base.transform.right * -1f;
 				aCharacter.MovementComponent.ApplyVelocity(a * this.Instigator_RecoilOffset.magnitude);
-				base.StartCoroutine(this.doDelayAction(this.Instigator_RecoilDuration, delegate
+				aCharacter.StartCoroutine(this.doDelayAction(this.Instigator_RecoilDuration, delegate
 				{
 					aCharacter.MovementComponent.StopMovement();
 				}));

@@ -68,6 +68,8 @@ public class DotaTests : HostTestBase
         Assert.Equal("MenuScene", SceneName);
         Assert.True(Time.time > stopped + 0.5f);
         Assert.DoesNotContain("[exception]", Log);
+        // The towers' guns stay on their turrets: no parenting error.
+        Assert.DoesNotContain("[error]", Log);
     }
     #endregion
 
