@@ -279,7 +279,7 @@ public class ACharacter : ATargetable
             else if (SpecifiedAmount < 0)
             {
                 // add rest size, clear to max
-                SpecifiedAmount = magSize - SpecifiedAmount;
+                SpecifiedAmount = magSize + SpecifiedAmount;
             }
             foundWeapon.AddAmmo(SpecifiedAmount);
             return true;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// adds 100 skill points.
 /// </summary>
 public class CheatManager : MonoSingleton<CheatManager> {
-	public void FixedUpdate() {
+	public void Update() {
 		if( null == MonoSingleton<GameManager>.Instance.thisPlayer ) {
 			return;
 		}
@@ -46,7 +46,7 @@ public class CheatManager : MonoSingleton<CheatManager> {
 			MonoSingleton<GameManager>.Instance.thisPlayer.CurrentSkillPoint += 100f;
 		}
 		
-		// -1 means no weapon key was pressed this step.
+		// -1 means no weapon key was pressed this frame.
 		if( null != MonoSingleton<GameManager>.Instance.thisPlayer && -1 < WeaponID ) {
 			MonoSingleton<FactoryWeapons>.Instance.GiveOrSpawnWeapon( MonoSingleton<GameManager>.Instance.thisPlayer.ControllPawn, WeaponID );
 		}

@@ -165,7 +165,8 @@ public class DroppedPickup : MonoEnhance
         if (IsDropped)
         {
             elapsedTime = Time.time + TimeOut;
-            GameManager.Instance.thisGMode.AllDroppedPickups.Add(this);
+            // Listed once, though a subclass may list itself on creation or activate again.
+            if (!GameManager.Instance.thisGMode.AllDroppedPickups.Contains(this)) GameManager.Instance.thisGMode.AllDroppedPickups.Add(this);
         }
     }
 }

@@ -63,7 +63,6 @@ public class PathFinder
         posList.Add(oldPos.Clone());
         for (int i = 0; i < limitStep; i++) {
             if (oldPos.IsEquals(pe)) {
-                posList.Add(oldPos.Clone());
                 break;
             }
             pos.CopyFrom(oldPos);

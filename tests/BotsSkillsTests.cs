@@ -330,7 +330,8 @@ public class BotsSkillsTests : HostTestBase
         AISoldier bot = Bots[0];
         for (int k = 1; k <= 8; k++)
         {
-            Run("key Alpha" + k);
+            // The key is read in the frame; the new gun comes in at the next physics step.
+            Run("key Alpha" + k, "wait 0.02");
             Assert.Equal(14 + k, pawn.CurrWeapon.WeaponID);
             Assert.Matches(@"character Ann, team 0, at \([^)]*\), health \d+/\d+, weapon " + pawn.CurrWeapon.WeaponClass + ", ", Show());
         }
@@ -601,11 +602,11 @@ public class BotsSkillsTests : HostTestBase
         Vector3 from = new Vector3(-5.0f, 0.0f, -15.0f);
         Vector3 to = from + new Vector3(dx, 0.0f, dz);
         List<Vector3> line = new PathFinder().FindAStraightLine(from, to, 10);
-        // Reversed: the end first (listed twice), the start last.
+        // Reversed: the end first, the start last.
         Assert.Equal(to, line[0]);
         Assert.Equal(from, line.Last());
-        Assert.Equal(Math.Max(Math.Abs(dx), Math.Abs(dz)) + 2, line.Count);
-        for (int i = 1; i < line.Count - 1; i++)
+        Assert.Equal(Math.Max(Math.Abs(dx), Math.Abs(dz)) + 1, line.Count);
+        for (int i = 0; i < line.Count - 1; i++)
         {
             Assert.Equal(1.0f, Mathf.Max(Mathf.Abs(line[i].x - line[i + 1].x), Mathf.Abs(line[i].z - line[i + 1].z)));
         }
