@@ -201,7 +201,7 @@ public class AIAgent : AIController
 	{
 		Weapon currWeapon = this.ControllPawn.CurrWeapon;
 		// Degrees to radians after difficulty scaling, e.g. 90 * 1.0 gives about 1.571 rad.
-		float num = 0.0174532924f * (Singleton<GlobalDifficulty>.Instance.Ratio_FieldOfView * this.goalParams.FieldOfView);
+		float playerFov = 0.0174532924f * (Singleton<GlobalDifficulty>.Instance.Ratio_FieldOfView * this.goalParams.FieldOfView);
 		// The transform's right axis points forward only when facing right, so it is flipped
 		// otherwise (as in FindLOSAimTarget).
 		Vector3 facing = this.cachedTransform.right;
@@ -209,28 +209,28 @@ public class AIAgent : AIController
 		{
 			facing *= -1f;
 		}
-		foreach (AController current in allCtls)
+		foreach (AController opponent in allCtls)
 		{
-			if (!this.isValidTarget(current))
+			if (!this.isValidTarget(opponent))
 			{
 				continue;
 			}
-			if (!this.NoticedList.ContainsKey(current))
+			if (!this.NoticedList.ContainsKey(opponent))
 			{
-				this.NoticedList.Add(current, new NoticedTarget());
+				this.NoticedList.Add(opponent, new NoticedTarget());
 			}
-			NoticedTarget noticedTarget = this.NoticedList[current];
+			NoticedTarget noticedTarget = this.NoticedList[opponent];
 			// The check tests walkability between the two positions, not the weapon's range.
-			if (this.doCheckLOSTarget(currWeapon, current))
+			if (this.doCheckLOSTarget(currWeapon, opponent))
 			{
 				noticedTarget.WithinShootable = true;
 				// The difficulty-scaled radian FOV applies only to AIPlayer targets; others get
 				// goalParams.FieldOfView in radians, unscaled.
-				float fov = (!(null != current as AIPlayer)) ? 0.0174532924f * this.goalParams.FieldOfView : num;
-				if (MathUtility.IsSecondInFOVOfFirst(this.Location, facing, current.Location, fov))
+				float fov = (!(null != opponent as AIPlayer)) ? 0.0174532924f * this.goalParams.FieldOfView : playerFov;
+				if (MathUtility.IsSecondInFOVOfFirst(this.Location, facing, opponent.Location, fov))
 				{
 					noticedTarget.TimeLastSensed = Time.time;
-					noticedTarget.LastSensedPosition = current.Location;
+					noticedTarget.LastSensedPosition = opponent.Location;
 					noticedTarget.TimeLastVisible = Time.time;
 					// TimeBecameVisible is set only on the transition into view; the reaction
 					// delay in doTakeAimAndShoot counts from it.
@@ -294,9 +294,9 @@ public class AIAgent : AIController
 		}
 		// Rates spare ammo against the starting load; e.g. 30 rounds left of 10 * 3 gives 1, 15
 		// gives 0.5, capped at 1.
-		int num = ammunitionComponent.MaxMagSize * ammunitionComponent.InitialMagazines;
+		int initialAmmo = ammunitionComponent.MaxMagSize * ammunitionComponent.InitialMagazines;
 		int totalRemainingAmmoForHUD = ammoWeapon.AmmunitionComponent.TotalRemainingAmmoForHUD;
-		float result = (float)totalRemainingAmmoForHUD / (float)num;
+		float result = (float)totalRemainingAmmoForHUD / (float)initialAmmo;
 		return Mathf.Min(1f, result);
 	}
 
@@ -328,22 +328,22 @@ public class AIAgent : AIController
 	public float BotRatingFire()
 	{
 		Weapon currWeapon = this.ControllPawn.CurrWeapon;
-		float num = 0f;
+		float rating = 0f;
 		if (null != currWeapon)
 		{
 			if (!currWeapon.IsReloading)
 			{
-				num += 0.3f;
+				rating += 0.3f;
 			}
 			WeaponAmmunitionComponent ammunitionComponent = currWeapon.AmmunitionComponent;
 			if (ammunitionComponent.HasInfiniteSpareAmmo)
 			{
-				num += 0.1f;
+				rating += 0.1f;
 			}
 			// Passing false rates real remaining ammo even for infinite-ammo weapons.
-			num += this.doBotAmmoRating(currWeapon, false);
+			rating += this.doBotAmmoRating(currWeapon, false);
 		}
-		return num;
+		return rating;
 	}
 
 	protected void doBotAnalysis_UpdateVision()
@@ -352,10 +352,10 @@ public class AIAgent : AIController
 		{
 			return;
 		}
-		int num = UnityEngine.Random.Range(0, 100);
+		int roll = UnityEngine.Random.Range(0, 100);
 		// Ratio_UpdateVision acts as a percentage chance to run the vision pass on each ready
 		// tick.
-		if (num < Singleton<GlobalDifficulty>.Instance.Ratio_UpdateVision)
+		if (roll < Singleton<GlobalDifficulty>.Instance.Ratio_UpdateVision)
 		{
 			this.UpdateWithVision(GameManager.Instance.thisGMode.AllControllers);
 		}
@@ -375,58 +375,58 @@ public class AIAgent : AIController
 		{
 			return;
 		}
-		float num = this.goalParams.Aggressive * Singleton<GlobalDifficulty>.Instance.Ratio_Aggressive;
+		float aggression = this.goalParams.Aggressive * Singleton<GlobalDifficulty>.Instance.Ratio_Aggressive;
 		// Search radius is the weapon's fire range but never more than 10; with no weapon it is
 		// 10.
-		float num2 = (!(null != this.ControllPawn.CurrWeapon)) ? 10f : this.ControllPawn.CurrWeapon.FireRange;
-		float num3 = Mathf.Min(num2, 10f);
+		float weaponRange = (!(null != this.ControllPawn.CurrWeapon)) ? 10f : this.ControllPawn.CurrWeapon.FireRange;
+		float nearestDist = Mathf.Min(weaponRange, 10f);
 		float time = Time.time;
-		AController controller = null;
-		foreach (KeyValuePair<AController, NoticedTarget> current in this.NoticedList)
+		AController nearestEnemy = null;
+		foreach (KeyValuePair<AController, NoticedTarget> entry in this.NoticedList)
 		{
-			AController key = current.Key;
-			if (this.isValidTarget(key))
+			AController opponent = entry.Key;
+			if (this.isValidTarget(opponent))
 			{
 				// Only opponents sensed within the last NoticedSpan seconds (5 by default) are
 				// candidates.
-				if (this.NoticedSpan >= time - current.Value.TimeLastSensed)
+				if (this.NoticedSpan >= time - entry.Value.TimeLastSensed)
 				{
-					float num4 = UnityEngine.Random.Range(0f, 100f);
+					float roll = UnityEngine.Random.Range(0f, 100f);
 					// Players are picked only with probability equal to the scaled aggression
 					// percent per check; other bots are always eligible.
-					if (!(null != key as AIPlayer) || num > num4)
+					if (!(null != opponent as AIPlayer) || aggression > roll)
 					{
-						float num5 = Vector3Extensions.Size2D(key.Location - this.Location);
-						if (num5 < num3)
+						float dist = Vector3Extensions.Size2D(opponent.Location - this.Location);
+						if (dist < nearestDist)
 						{
-							num3 = num5;
-							controller = key;
+							nearestDist = dist;
+							nearestEnemy = opponent;
 						}
 					}
 				}
 			}
 		}
-		this.currEnemy = controller;
+		this.currEnemy = nearestEnemy;
 		if (null == this.currEnemy)
 		{
 			this.AdjustWeaponAiming(Vector3.zero, true);
 		}
-		AIPlayer aIPlayer = this.currEnemy as AIPlayer;
-		AIAgent aIAgent = this.currEnemy as AIAgent;
+		AIPlayer enemyPlayer = this.currEnemy as AIPlayer;
+		AIAgent enemyAgent = this.currEnemy as AIAgent;
 		// Separate from an AIAgent enemy unless it is already separating from this bot, so two
 		// bots do not both push apart from each other.
-		if (null != aIAgent)
+		if (null != enemyAgent)
 		{
-			if (!aIAgent.BehaviorPtr.SeparationOn || this != aIAgent.BehaviorPtr.TargetAgent)
+			if (!enemyAgent.BehaviorPtr.SeparationOn || this != enemyAgent.BehaviorPtr.TargetAgent)
 			{
-				this.goalBehavior.TargetAgent = aIAgent;
+				this.goalBehavior.TargetAgent = enemyAgent;
 				this.goalBehavior.SeparationOn = true;
 				return;
 			}
 		}
-		if (null != aIPlayer)
+		if (null != enemyPlayer)
 		{
-			this.goalBehavior.TargetAgent = aIPlayer;
+			this.goalBehavior.TargetAgent = enemyPlayer;
 			this.goalBehavior.SeparationOn = true;
 		}
 		else
@@ -444,9 +444,9 @@ public class AIAgent : AIController
 		{
 			// With no enemy, face the movement target horizontally; y is zeroed so the bot does
 			// not tilt.
-			Vector3 direction2 = this.goalBehavior.TargetPos - this.Location;
-			direction2.y = 0f;
-			this.RotateTowards(direction2);
+			Vector3 lookDirection = this.goalBehavior.TargetPos - this.Location;
+			lookDirection.y = 0f;
+			this.RotateTowards(lookDirection);
 		}
 	}
 
@@ -456,16 +456,16 @@ public class AIAgent : AIController
 	/// </summary>
 	protected Vector3 doPredictFuturePositionOfTarget(Vector3 aimingPos)
 	{
-		Vector3 b = aimingPos - this.Location;
-		float num = 1f;
-		AIController aIController = this.currEnemy as AIController;
-		if (null != aIController)
+		Vector3 toTarget = aimingPos - this.Location;
+		float baseSpeed = 1f;
+		AIController enemyController = this.currEnemy as AIController;
+		if (null != enemyController)
 		{
-			float num2 = b.magnitude;
+			float leadTime = toTarget.magnitude;
 			// The added 1 keeps the divisor positive when the target's max speed is zero.
-			num2 /= num + aIController.MovementComponent.ModifiedMaxSpeed;
-			Vector3 b2 = aIController.MovementComponent.Velocity * num2;
-			return aimingPos + b2;
+			leadTime /= baseSpeed + enemyController.MovementComponent.ModifiedMaxSpeed;
+			Vector3 lead = enemyController.MovementComponent.Velocity * leadTime;
+			return aimingPos + lead;
 		}
 		return aimingPos;
 	}
@@ -481,23 +481,23 @@ public class AIAgent : AIController
 		{
 			return 0f;
 		}
-		float num = this.goalParams.AimPersistance * Singleton<GlobalDifficulty>.Instance.Ratio_AimPersistance;
+		float aimPersistence = this.goalParams.AimPersistance * Singleton<GlobalDifficulty>.Instance.Ratio_AimPersistance;
 		NoticedTarget noticedTarget = this.NoticedList[this.currEnemy];
 		float time = Time.time;
 		// Keeps aiming for AimPersistance seconds after the enemy was last seen, even when it is
 		// no longer shootable.
-		if (noticedTarget.WithinShootable || time - noticedTarget.TimeLastVisible < num)
+		if (noticedTarget.WithinShootable || time - noticedTarget.TimeLastVisible < aimPersistence)
 		{
-			Vector3 vector = this.currEnemy.Location;
+			Vector3 aimPos = this.currEnemy.Location;
 			if (currWeapon.AimPredict)
 			{
-				vector = this.doPredictFuturePositionOfTarget(vector);
+				aimPos = this.doPredictFuturePositionOfTarget(aimPos);
 			}
-			float num2 = this.goalParams.ReactionTime * Singleton<GlobalDifficulty>.Instance.Ratio_ReactionTime;
+			float reactionTime = this.goalParams.ReactionTime * Singleton<GlobalDifficulty>.Instance.Ratio_ReactionTime;
 			// Fires only after the enemy has stayed in view longer than the scaled reaction time.
-			if (noticedTarget.WithinFOV && time - noticedTarget.TimeBecameVisible > num2)
+			if (noticedTarget.WithinFOV && time - noticedTarget.TimeBecameVisible > reactionTime)
 			{
-				this.AdjustWeaponAiming(vector, true);
+				this.AdjustWeaponAiming(aimPos, true);
 				if (!this.IsFiring)
 				{
 					this.StartFire();
@@ -553,8 +553,8 @@ public class AIAgent : AIController
 	{
 		// A single roll is shared by the tests below; in free-for-all ammo wins on success,
 		// otherwise health drops with a 50% chance of the big size.
-		int num = UnityEngine.Random.Range(0, 100);
-		if (this.GParamPtr.bShouldDropAmmo && num <= this.GParamPtr.DropAmmo_Factor)
+		int roll = UnityEngine.Random.Range(0, 100);
+		if (this.GParamPtr.bShouldDropAmmo && roll <= this.GParamPtr.DropAmmo_Factor)
 		{
 			this.doDroppedAmmo();
 			return;
@@ -564,21 +564,21 @@ public class AIAgent : AIController
 
 	public void NotifyDropped_Teamed()
 	{
-		int num = UnityEngine.Random.Range(0, 100);
+		int roll = UnityEngine.Random.Range(0, 100);
 		// Non-bosses can drop both health and ammo from the same roll; bosses drop big health or
 		// else their weapon.
 		if (!this.GParamPtr.IsBoss)
 		{
-			if (this.GParamPtr.bShouldDropHealth && num <= this.GParamPtr.DropHealth_Factor)
+			if (this.GParamPtr.bShouldDropHealth && roll <= this.GParamPtr.DropHealth_Factor)
 			{
 				this.doDroppedHealth(false);
 			}
-			if (this.GParamPtr.bShouldDropAmmo && num <= this.GParamPtr.DropAmmo_Factor)
+			if (this.GParamPtr.bShouldDropAmmo && roll <= this.GParamPtr.DropAmmo_Factor)
 			{
 				this.doDroppedAmmo();
 			}
 		}
-		else if (num <= this.GParamPtr.DropHealth_Factor)
+		else if (roll <= this.GParamPtr.DropHealth_Factor)
 		{
 			this.doDroppedHealth(true);
 		}
