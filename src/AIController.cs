@@ -34,11 +34,11 @@ public class AIController : PawnController
 		}
 		set
 		{
-			int num = this.currentMoneys;
+			int oldMoneys = this.currentMoneys;
 			// Money and score are clamped at 0, and change events fire only when the stored value
 			// actually changes.
 			this.currentMoneys = Mathf.Max(0, value);
-			if (num != this.currentMoneys && null != this.OnNotify_MoneyChanged)
+			if (oldMoneys != this.currentMoneys && null != this.OnNotify_MoneyChanged)
 			{
 				this.OnNotify_MoneyChanged(this, this.currentMoneys);
 			}
@@ -53,9 +53,9 @@ public class AIController : PawnController
 		}
 		set
 		{
-			int num = this.currentScore;
+			int oldScore = this.currentScore;
 			this.currentScore = Mathf.Max(0, value);
-			if (num != this.currentScore && null != this.OnNotify_ScoreChanged)
+			if (oldScore != this.currentScore && null != this.OnNotify_ScoreChanged)
 			{
 				this.OnNotify_ScoreChanged(this, this.currentScore);
 			}
@@ -79,10 +79,10 @@ public class AIController : PawnController
 		}
 		set
 		{
-			float num = this.currentSkillPoint;
+			float oldSkillPoint = this.currentSkillPoint;
 			this.currentSkillPoint = Mathf.Max(0f, value);
 			this.currentSkillPoint = Mathf.Min(100f, this.currentSkillPoint);
-			if (num != this.currentSkillPoint && null != this.OnNotify_SkillPointChanged)
+			if (oldSkillPoint != this.currentSkillPoint && null != this.OnNotify_SkillPointChanged)
 			{
 				// Listeners receive the skill value truncated to an int.
 				this.OnNotify_SkillPointChanged(this, (int)this.currentSkillPoint);
@@ -159,21 +159,21 @@ public class AIController : PawnController
 	public override void NotifyPawnKilled(AController dmgKilled)
 	{
 		base.NotifyPawnKilled(dmgKilled);
-		int num;
+		int moneyFactor;
 		// The locally controlled player earns the base amount; other controllers get it multiplied
 		// by difficulty.
 		if (this.IsLocalControll)
 		{
-			num = 1;
+			moneyFactor = 1;
 		}
 		else
 		{
-			num = Singleton<GlobalDifficulty>.Instance.Ratio_MoneyFactor;
+			moneyFactor = Singleton<GlobalDifficulty>.Instance.Ratio_MoneyFactor;
 		}
 		if (!dmgKilled.IsSameTeam(this))
 		{
-			this.CurrentScore += dmgKilled.DropMoneys * num;
-			this.CurrentMoneys += dmgKilled.DropMoneys * num;
+			this.CurrentScore += dmgKilled.DropMoneys * moneyFactor;
+			this.CurrentMoneys += dmgKilled.DropMoneys * moneyFactor;
 			// Skill gain is truncated to a whole number before adding, e.g. 15 money * 0.5 gives 7
 			// points.
 			this.CurrentSkillPoint += (float)((int)((float)dmgKilled.DropMoneys * this.goalParameter.SkillPoint_KillFactor));
@@ -212,11 +212,11 @@ public class AIController : PawnController
 	{
 		if (0 < this.DropMoneys && dmgKiller.IsLocalControll)
 		{
-			HUDBonusBar hUDBonusBar = GameHUD.Instance.CreateBonusBar();
-			if (null != hUDBonusBar)
+			HUDBonusBar bonusBar = GameHUD.Instance.CreateBonusBar();
+			if (null != bonusBar)
 			{
-				hUDBonusBar.SetPosition(base.transform.position);
-				hUDBonusBar.SetValue(this.DropMoneys);
+				bonusBar.SetPosition(base.transform.position);
+				bonusBar.SetValue(this.DropMoneys);
 			}
 		}
 	}
@@ -247,16 +247,16 @@ public class AIController : PawnController
 		Weapon currWeapon = this.ControllPawn.CurrWeapon;
 		// Distances are measured from the weapon's trace start, not the pawn's center.
 		Vector3 aimStartTrace = currWeapon.GetAimStartTrace(0);
-		float num = 9999999f;
-		foreach (AController current in allControllers)
+		float nearestDist = 9999999f;
+		foreach (AController candidate in allControllers)
 		{
-			if (this.isValidTarget(current) && this.doCheckLOSAimTarget(currWeapon, aimStartTrace, current, isTestCollider))
+			if (this.isValidTarget(candidate) && this.doCheckLOSAimTarget(currWeapon, aimStartTrace, candidate, isTestCollider))
 			{
-				float num2 = Vector3.Distance(current.Location, aimStartTrace);
-				if (num2 < num)
+				float dist = Vector3.Distance(candidate.Location, aimStartTrace);
+				if (dist < nearestDist)
 				{
-					result = current.ControllTarget;
-					num = num2;
+					result = candidate.ControllTarget;
+					nearestDist = dist;
 				}
 			}
 		}
@@ -269,35 +269,35 @@ public class AIController : PawnController
 		List<AController> allControllers = GameManager.Instance.thisGMode.AllControllers;
 		Weapon currWeapon = this.ControllPawn.CurrWeapon;
 		Vector3 location = this.Location;
-		Vector3 vector = this.cachedTransform.right;
+		Vector3 facing = this.cachedTransform.right;
 		// The transform's right axis points forward only when facing right, so it is flipped
 		// otherwise.
 		if (!this.ControllPawn.HasFaceRight)
 		{
-			vector *= -1f;
+			facing *= -1f;
 		}
 		// Half-width of pi means the whole half-plane in front of the facing direction.
 		float fOV = 3.14159274f;
-		float num = 9999999f;
-		foreach (AController current in allControllers)
+		float nearestDist = 9999999f;
+		foreach (AController candidate in allControllers)
 		{
-			if (!this.isValidTarget(current))
+			if (!this.isValidTarget(candidate))
 			{
 				continue;
 			}
-			if (!this.doCheckLOSAimTarget(currWeapon, location, current, true))
+			if (!this.doCheckLOSAimTarget(currWeapon, location, candidate, true))
 			{
 				continue;
 			}
-			if (!MathUtility.IsSecondInFOVOfFirst(this.Location, vector, current.Location, fOV))
+			if (!MathUtility.IsSecondInFOVOfFirst(this.Location, facing, candidate.Location, fOV))
 			{
 				continue;
 			}
-			float num2 = Vector3.Distance(current.Location, location);
-			if (num2 < num)
+			float dist = Vector3.Distance(candidate.Location, location);
+			if (dist < nearestDist)
 			{
-				result = current.ControllTarget;
-				num = num2;
+				result = candidate.ControllTarget;
+				nearestDist = dist;
 			}
 		}
 		return result;
@@ -309,20 +309,20 @@ public class AIController : PawnController
 		{
 			return false;
 		}
-		float num = 0f;
-		float num2 = 0f;
-		this.ControllPawn.GetCollisionCylinder(out num, out num2);
+		float radius = 0f;
+		float halfHeight = 0f;
+		this.ControllPawn.GetCollisionCylinder(out radius, out halfHeight);
 		// Passes the pawn's collision radius, so "line of sight" here means a walkable path wide
 		// enough for this pawn.
-		return this.CanWalkBetween(this.Location, Other.Location, num, false);
+		return this.CanWalkBetween(this.Location, Other.Location, radius, false);
 	}
 
 	protected bool doCheckLOSAimTarget(Weapon currWeapon, Vector3 AimStartTrace, AController Other, bool isTestCollider)
 	{
-		Vector3 vector = Other.Location - AimStartTrace;
+		Vector3 toTarget = Other.Location - AimStartTrace;
 		bool result = false;
 		// Range uses 2D size; targets at or beyond FireRange are rejected before the other checks.
-		if (Vector3Extensions.Size2D(vector) >= currWeapon.FireRange)
+		if (Vector3Extensions.Size2D(toTarget) >= currWeapon.FireRange)
 		{
 			result = false;
 		}
@@ -335,10 +335,10 @@ public class AIController : PawnController
 			result = true;
 			if (isTestCollider)
 			{
-				float num = 0f;
-				float num2 = 0f;
-				this.ControllPawn.GetCollisionCylinder(out num, out num2);
-				result = this.CanWalkBetween(AimStartTrace, Other.Location, num, false);
+				float radius = 0f;
+				float halfHeight = 0f;
+				this.ControllPawn.GetCollisionCylinder(out radius, out halfHeight);
+				result = this.CanWalkBetween(AimStartTrace, Other.Location, radius, false);
 			}
 		}
 		return result;
