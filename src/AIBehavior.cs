@@ -84,20 +84,20 @@ public class AIBehavior
 	public bool AccumulateForce(ref Vector3 RunningTot, Vector3 ForceToAdd)
 	{
 		float magnitude = RunningTot.magnitude;
-		float num = 1f - magnitude;
-		if (num <= 0f)
+		float remaining = 1f - magnitude;
+		if (remaining <= 0f)
 		{
 			return false;
 		}
-		float magnitude2 = ForceToAdd.magnitude;
-		if (magnitude2 < num)
+		float addMagnitude = ForceToAdd.magnitude;
+		if (addMagnitude < remaining)
 		{
 			RunningTot += ForceToAdd;
 		}
 		else
 		{
-			magnitude2 = num;
-			RunningTot += ForceToAdd.normalized * magnitude2;
+			addMagnitude = remaining;
+			RunningTot += ForceToAdd.normalized * addMagnitude;
 		}
 		return true;
 	}
@@ -122,35 +122,35 @@ public class AIBehavior
 
 	public Vector3 CalculateWeightedSum()
 	{
-		Vector3 vector = Vector3.zero;
+		Vector3 sum = Vector3.zero;
 		if (this.ObstacleAvoidanceOn)
 		{
-			vector += Vector3.zero;
+			sum += Vector3.zero;
 		}
 		if (this.EvadeOn)
 		{
 			if (null != this.TargetAgent)
 			{
-				vector += this.doEvade(this.TargetAgent) * 0.01f;
+				sum += this.doEvade(this.TargetAgent) * 0.01f;
 			}
 			else
 			{
-				vector += this.doFlee(this.TargetPos) * 1f;
+				sum += this.doFlee(this.TargetPos) * 1f;
 			}
 		}
 		if (this.SeparationOn)
 		{
-			vector += this.doSeparation(this.TargetAgent) * 10f;
+			sum += this.doSeparation(this.TargetAgent) * 10f;
 		}
 		if (this.SeekOn)
 		{
-			vector += this.doSeek(this.TargetPos) * 0.5f;
+			sum += this.doSeek(this.TargetPos) * 0.5f;
 		}
 		if (this.ArriveOn)
 		{
-			vector += this.doArrive(this.TargetPos) * 1f;
+			sum += this.doArrive(this.TargetPos) * 1f;
 		}
-		return vector;
+		return sum;
 	}
 
 	/// <summary>
@@ -159,11 +159,11 @@ public class AIBehavior
 	/// </summary>
 	public Vector3 CalculatePrioritized()
 	{
-		Vector3 vector = Vector3.zero;
+		Vector3 force = Vector3.zero;
 		if (this.ObstacleAvoidanceOn)
 		{
-			vector = Vector3.zero;
-			if (!this.AccumulateForce(ref this.SteeringForce, vector))
+			force = Vector3.zero;
+			if (!this.AccumulateForce(ref this.SteeringForce, force))
 			{
 				return this.SteeringForce;
 			}
@@ -172,37 +172,37 @@ public class AIBehavior
 		{
 			if (null != this.TargetAgent)
 			{
-				vector = this.doEvade(this.TargetAgent) * 0.01f;
+				force = this.doEvade(this.TargetAgent) * 0.01f;
 			}
 			else
 			{
-				vector = this.doFlee(this.TargetPos) * 1f;
+				force = this.doFlee(this.TargetPos) * 1f;
 			}
-			if (!this.AccumulateForce(ref this.SteeringForce, vector))
+			if (!this.AccumulateForce(ref this.SteeringForce, force))
 			{
 				return this.SteeringForce;
 			}
 		}
 		if (this.SeparationOn)
 		{
-			vector = this.doSeparation(this.TargetAgent) * 10f;
-			if (!this.AccumulateForce(ref this.SteeringForce, vector))
+			force = this.doSeparation(this.TargetAgent) * 10f;
+			if (!this.AccumulateForce(ref this.SteeringForce, force))
 			{
 				return this.SteeringForce;
 			}
 		}
 		if (this.SeekOn)
 		{
-			vector = this.doSeek(this.TargetPos) * 0.5f;
-			if (!this.AccumulateForce(ref this.SteeringForce, vector))
+			force = this.doSeek(this.TargetPos) * 0.5f;
+			if (!this.AccumulateForce(ref this.SteeringForce, force))
 			{
 				return this.SteeringForce;
 			}
 		}
 		if (this.ArriveOn)
 		{
-			vector = this.doArrive(this.TargetPos) * 1f;
-			if (!this.AccumulateForce(ref this.SteeringForce, vector))
+			force = this.doArrive(this.TargetPos) * 1f;
+			if (!this.AccumulateForce(ref this.SteeringForce, force))
 			{
 				return this.SteeringForce;
 			}
@@ -212,67 +212,67 @@ public class AIBehavior
 
 	protected Vector3 doSeek(Vector3 target)
 	{
-		float num = this.Instigator.MovementComponent.ModifiedMaxSpeed;
-		Vector3 b = (target - this.Instigator.Location).normalized * num;
-		return b - this.Instigator.MovementComponent.Velocity;
+		float maxSpeed = this.Instigator.MovementComponent.ModifiedMaxSpeed;
+		Vector3 desiredVelocity = (target - this.Instigator.Location).normalized * maxSpeed;
+		return desiredVelocity - this.Instigator.MovementComponent.Velocity;
 	}
 
 	protected Vector3 doArrive(Vector3 target)
 	{
-		float num = this.Instigator.MovementComponent.ModifiedMaxSpeed;
-		Vector3 a = target - this.Instigator.Location;
-		float num2 = Vector3Extensions.Size2D(a);
-		if (num2 > 0f)
+		float maxSpeed = this.Instigator.MovementComponent.ModifiedMaxSpeed;
+		Vector3 toTarget = target - this.Instigator.Location;
+		float dist = Vector3Extensions.Size2D(toTarget);
+		if (dist > 0f)
 		{
-			float num3 = 1f;
+			float deceleration = 1f;
 			// Desired speed is distance divided by 0.3, capped at max speed, so the bot slows
 			// within 0.3 * max speed of the target.
-			float num4 = num2 / (num3 * 0.3f);
-			num4 = Mathf.Min(num4, num);
-			Vector3 b = a * num4 / num2;
-			return b - this.Instigator.MovementComponent.Velocity;
+			float speed = dist / (deceleration * 0.3f);
+			speed = Mathf.Min(speed, maxSpeed);
+			Vector3 desiredVelocity = toTarget * speed / dist;
+			return desiredVelocity - this.Instigator.MovementComponent.Velocity;
 		}
 		return Vector3.zero;
 	}
 
 	protected Vector3 doFlee(Vector3 target)
 	{
-		float num = this.Instigator.MovementComponent.ModifiedMaxSpeed;
+		float maxSpeed = this.Instigator.MovementComponent.ModifiedMaxSpeed;
 		// The flee direction is normalized, so the desired velocity is max speed away from the point.
-		Vector3 b = (this.Instigator.Location - target).normalized * num;
-		return b - this.Instigator.MovementComponent.Velocity;
+		Vector3 desiredVelocity = (this.Instigator.Location - target).normalized * maxSpeed;
+		return desiredVelocity - this.Instigator.MovementComponent.Velocity;
 	}
 
 	protected Vector3 doEvade(AIController target)
 	{
-		float num = this.Instigator.MovementComponent.ModifiedMaxSpeed;
-		float num2 = target.MovementComponent.ModifiedMaxSpeed;
-		Vector3 vector = target.Location - this.Instigator.Location;
+		float maxSpeed = this.Instigator.MovementComponent.ModifiedMaxSpeed;
+		float targetMaxSpeed = target.MovementComponent.ModifiedMaxSpeed;
+		Vector3 toTarget = target.Location - this.Instigator.Location;
 		// Ignores pursuers more than 100 units away (100 squared is 10000).
-		if (vector.sqrMagnitude > 10000f)
+		if (toTarget.sqrMagnitude > 10000f)
 		{
 			return Vector3.zero;
 		}
-		float num3 = vector.magnitude / (num + num2);
-		return this.doFlee(target.Location + target.MovementComponent.Velocity * num3);
+		float lookAheadTime = toTarget.magnitude / (maxSpeed + targetMaxSpeed);
+		return this.doFlee(target.Location + target.MovementComponent.Velocity * lookAheadTime);
 	}
 
 	protected Vector3 doSeparation(AIController target)
 	{
-		Vector3 a = Vector3.zero;
+		Vector3 force = Vector3.zero;
 		if (null != target && target != this.Instigator)
 		{
-			AIAgent aIAgent = this.Instigator as AIAgent;
-			float num = (!(null != aIAgent)) ? 1f : aIAgent.GParamPtr.Separation_MaxRange;
-			Vector3 a2 = this.Instigator.Location - target.Location;
-			float num2 = 1f * num;
-			if (Vector3Extensions.SizeSquared2D(a2) < num2 * num2)
+			AIAgent agent = this.Instigator as AIAgent;
+			float maxRange = (!(null != agent)) ? 1f : agent.GParamPtr.Separation_MaxRange;
+			Vector3 away = this.Instigator.Location - target.Location;
+			float range = 1f * maxRange;
+			if (Vector3Extensions.SizeSquared2D(away) < range * range)
 			{
 				// Normalized vector divided by distance gives a push of 1/distance; e.g. 0.5 units
 				// away gives a push of 2.
-				a += a2.normalized / a2.magnitude;
+				force += away.normalized / away.magnitude;
 			}
 		}
-		return a;
+		return force;
 	}
 }
