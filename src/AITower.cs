@@ -126,8 +126,8 @@ public class AITower : AController {
         }
 
         if( PrevTowers.Count > 0 ) {
-            foreach(var iter in PrevTowers) {
-                if( !iter.IsAlive ) {
+            foreach(var prevTower in PrevTowers) {
+                if( !prevTower.IsAlive ) {
                     ControllTarget.IsInvincible = false;
                     break;
                 }
@@ -199,35 +199,35 @@ public class AITower : AController {
         // distance, so the loop ends on the nearest attackable enemy.
         float fireRange = Mathf.Min(CurrWeapon.FireRange, 10f);
 
-        AIController costTarget = null;
-        var tPos = Location;
+        AIController nearestEnemy = null;
+        var towerPos = Location;
 
-        foreach(var iter in AllNoticeds) {
-            var tIter = iter;
-            if( tIter == null || !tIter.IsAlive ) {
+        foreach(var noticed in AllNoticeds) {
+            var enemy = noticed;
+            if( enemy == null || !enemy.IsAlive ) {
                 continue;
             }
 
-            var tPawn = tIter;
-            var enemyPos = tPawn.Location;
+            var enemyCtl = enemy;
+            var enemyPos = enemyCtl.Location;
             // Enemy height is flattened to the tower's so the attack direction and distance are
             // horizontal.
-            enemyPos.y = tPos.y;
+            enemyPos.y = towerPos.y;
 
-            if( !CurrWeapon.CanAttack(tPawn.ControllTarget, Location, (enemyPos - tPos).normalized) ) {
+            if( !CurrWeapon.CanAttack(enemyCtl.ControllTarget, Location, (enemyPos - towerPos).normalized) ) {
                 continue;
             }
 
-            var Distance = (enemyPos - tPos).Size2D();
+            var Distance = (enemyPos - towerPos).Size2D();
             // Strict less-than: an enemy at exactly the cap, or tied with a closer one, is not
             // chosen.
             if( Distance < fireRange ) {
                 fireRange = Distance;
-                costTarget = tIter;
+                nearestEnemy = enemy;
             }
         }
 
-        currEnemy = costTarget;
+        currEnemy = nearestEnemy;
         // With nobody in range the weapon stops and the turret is sent back to rest.
         if( currEnemy == null ) {
             CurrWeapon.StopFire();
@@ -255,9 +255,9 @@ public class AITower : AController {
 
     protected void doSpawnImpactExplode(Vector3 HitLocation) {
         if( ImpactExplosive != null ) {
-            var newBlood = Instantiate(ImpactExplosive, HitLocation, Quaternion.identity) as GameObject;
-            if( newBlood != null ) {
-                newBlood.SetActive(true);
+            var explosion = Instantiate(ImpactExplosive, HitLocation, Quaternion.identity) as GameObject;
+            if( explosion != null ) {
+                explosion.SetActive(true);
             }
         }
     }
