@@ -83,20 +83,20 @@ public class AIMonster_Dog : AIMonster {
 
 		// Only targets closer than 10 units in 2D are chosen; otherwise the current enemy is
 		// cleared.
-		float closetDist = 10f;
+		float closestDist = 10f;
 		float currTime = Time.time;
 		AController foundEnemy = null;
 
-		foreach(KeyValuePair<AController, NoticedTarget> foundTarget in NoticedList) {
+		foreach(KeyValuePair<AController, NoticedTarget> entry in NoticedList) {
 			
-			AController enemyController = foundTarget.Key;
+			AController enemyController = entry.Key;
 			if( !isValidTarget( enemyController ) ) {
 				continue;
 			}
 
 			float dist = (enemyController.Location - Location).Size2D();
-			if( dist < closetDist ) {
-				closetDist = dist;
+			if( dist < closestDist ) {
+				closestDist = dist;
 				foundEnemy = enemyController;
 			}
 		}

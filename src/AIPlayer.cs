@@ -146,10 +146,10 @@ public class AIPlayer : AIController {
 	}
 
 	protected void OnNotifyHealthChange( int oldValue, int newValue ) {
-		float LowHealth = ControllPawn.MaxHealth * GlobalConst.HEALTH_LOW_RATE;
+		float lowHealth = ControllPawn.MaxHealth * GlobalConst.HEALTH_LOW_RATE;
 		// Low-health state is broadcast on every health change, true at or below the low-health
 		// share of max health and false above it.
-		if (ControllPawn.Health <= LowHealth) {
+		if (ControllPawn.Health <= lowHealth) {
 			Messenger<bool>.Broadcast(MessageTypes.PlayerLowBlood,true);
 		}
 		else {

@@ -60,8 +60,8 @@ public class AISoldier : AIAgent {
 
 		// Range(0,100) yields 0..99, so the skill is used with Ratio_UseSkill percent chance per
 		// ready tick.
-		int dir = UnityEngine.Random.Range(0,100);
-		if (dir >= Singleton<GlobalDifficulty>.Instance.Ratio_UseSkill) {
+		int roll = UnityEngine.Random.Range(0,100);
+		if (roll >= Singleton<GlobalDifficulty>.Instance.Ratio_UseSkill) {
 			return;
 		}
 
@@ -109,8 +109,8 @@ public class AISoldier : AIAgent {
 			Weapon thisWeapon = ControllPawn.CurrWeapon;
 			// Range(1,100) yields 1..99, so the upgrade chance is (Ratio_ModifierWeapon - 1)
 			// percent.
-			int dir = UnityEngine.Random.Range(1,100);
-			if( !thisWeapon.HasInfiniteSpareAmmo() && dir < Singleton<GlobalDifficulty>.Instance.Ratio_ModifierWeapon ) {
+			int roll = UnityEngine.Random.Range(1,100);
+			if( !thisWeapon.HasInfiniteSpareAmmo() && roll < Singleton<GlobalDifficulty>.Instance.Ratio_ModifierWeapon ) {
 				this.doModifyBestWeapon();
 			}
 		}		

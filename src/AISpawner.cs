@@ -59,28 +59,28 @@ public class AISpawner : MonoBehaviour {
 		for(int i = 0; i < spawnList.Length; i++) {
 			AIMonster thisInstan = spawnList[i];
 			if(null == thisInstan) {
-				int specialDir;
+				int typeIndex;
 				// Index 0 of monsterList is normal, 1 is used every spawnRD1-th spawn and 2 every
 				// spawnRD2-th, which wins when both match; spawn 0 is always type 2.
 				if(countTotalSpawn % spawnRD1 == 0) {
-					specialDir = 1;
+					typeIndex = 1;
 				}
 				else {
-					specialDir = 0;
+					typeIndex = 0;
 				}
 				
 				if(countTotalSpawn % spawnRD2 == 0) {
-					specialDir = 2;
+					typeIndex = 2;
 				}
 				
 				RandomPostion();
-				ACharacter thisSpawn = MonoSingleton<FactoryPawns>.Instance.CreateMonsterByID( monsterList[specialDir], randomSpawnVector, Quaternion.identity );
+				ACharacter thisSpawn = MonoSingleton<FactoryPawns>.Instance.CreateMonsterByID( monsterList[typeIndex], randomSpawnVector, Quaternion.identity );
 				thisInstan = thisSpawn.GetComponent<AIMonster>();
 				spawnList[i] = thisInstan;
 				thisInstan.Possess( thisSpawn );
 				// Type 2 monsters get a random weapon as default; this must be set before Respawn,
 				// which spawns the default weapon.
-				if(specialDir == 2) {
+				if(typeIndex == 2) {
 					int wid = MonoSingleton<FactoryWeapons>.Instance.RandomWeaponID( true, true, true );
 					Weapon weapon = MonoSingleton<FactoryWeapons>.Instance.GetWeaponClass(wid);
 					thisInstan.GParamPtr.WeaponDefault = weapon.gameObject;

@@ -43,12 +43,12 @@ public class AISpawner_Boss : MonoBehaviour {
 		for(int i = 0; i < spawnList.Length; i++) {
 			AIMonster thisInstan = spawnList[i];
 			if(null == thisInstan) {
-				int specialDir ;
+				int typeIndex ;
 				// Int Range excludes the top value, so any index of monsterList can be picked.
-				specialDir = UnityEngine.Random.Range(0,monsterList.Length);
+				typeIndex = UnityEngine.Random.Range(0,monsterList.Length);
 				
 				RandomPostion();
-				ACharacter thisSpawn = MonoSingleton<FactoryPawns>.Instance.CreateMonsterByID( monsterList[specialDir], randomSpawnVector, Quaternion.identity );
+				ACharacter thisSpawn = MonoSingleton<FactoryPawns>.Instance.CreateMonsterByID( monsterList[typeIndex], randomSpawnVector, Quaternion.identity );
 				thisInstan = thisSpawn.GetComponent<AIMonster>();
 				spawnList[i] = thisInstan;
 				thisInstan.Possess( thisSpawn );
