@@ -201,7 +201,7 @@ public class AIAgent : AIController
 	{
 		Weapon currWeapon = this.ControllPawn.CurrWeapon;
 		// Degrees to radians after difficulty scaling, e.g. 90 * 1.0 gives about 1.571 rad.
-		float playerFov = 0.0174532924f * (Singleton<GlobalDifficulty>.Instance.Ratio_FieldOfView * this.goalParams.FieldOfView);
+		float playerFov = Mathf.Deg2Rad * (Singleton<GlobalDifficulty>.Instance.Ratio_FieldOfView * this.goalParams.FieldOfView);
 		// The transform's right axis points forward only when facing right, so it is flipped
 		// otherwise (as in FindLOSAimTarget).
 		Vector3 facing = this.cachedTransform.right;
@@ -226,7 +226,7 @@ public class AIAgent : AIController
 				noticedTarget.WithinShootable = true;
 				// The difficulty-scaled radian FOV applies only to AIPlayer targets; others get
 				// goalParams.FieldOfView in radians, unscaled.
-				float fov = (!(null != opponent as AIPlayer)) ? 0.0174532924f * this.goalParams.FieldOfView : playerFov;
+				float fov = (!(null != opponent as AIPlayer)) ? Mathf.Deg2Rad * this.goalParams.FieldOfView : playerFov;
 				if (MathUtility.IsSecondInFOVOfFirst(this.Location, facing, opponent.Location, fov))
 				{
 					noticedTarget.TimeLastSensed = Time.time;
@@ -519,7 +519,7 @@ public class AIAgent : AIController
 	{
 		base.NotifyPawnDied(dmgKiller);
 		// Team -1 means free-for-all, which uses a separate drop table.
-		if (this.AiTeam == -1)
+		if (this.AiTeam == GlobalConst.TEAM_FREE2ALL)
 		{
 			this.NotifyDropped_FreeAll();
 		}

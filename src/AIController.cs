@@ -277,7 +277,7 @@ public class AIController : PawnController
 			facing *= -1f;
 		}
 		// Half-width of pi means the whole half-plane in front of the facing direction.
-		float fOV = 3.14159274f;
+		float fOV = Mathf.PI;
 		float nearestDist = 9999999f;
 		foreach (AController candidate in allControllers)
 		{

@@ -55,7 +55,7 @@ public class AIPlayer : AIController {
 			// resets the turn timer so the new target is aimed at at once.
 			if( IsAutoAiming && autoAimingUpdate < Time.time ) {
 				this.autoAimingTarget = FindLOSAimTarget(true);
-				this.autoAimingUpdate = Time.time + 0.2f;
+				this.autoAimingUpdate = Time.time + GlobalConst.TIME_AUTO_AIMING;
 				this.autoAimingTime = 0f;
 			}
 			

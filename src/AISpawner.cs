@@ -17,7 +17,7 @@ public class AISpawner : MonoBehaviour {
 	public int		spawnRD1 = 10;		
 	public int		spawnRD2 = 20;
 	public int		IDBattleFront = -1;
-	public int		IDTeam = 2;
+	public int		IDTeam = GlobalConst.TEAM_NEUTRAL;
 
 	/// <summary>
 	/// A BattleFront ID of -1 marks field monsters; others are set up as foot soldiers on that

@@ -12,7 +12,7 @@ public class AISpawner_Boss : MonoBehaviour {
 	public bool		ShowArea;
 	public Color    areaColor;
 	
-	public int		IDTeam = 2;
+	public int		IDTeam = GlobalConst.TEAM_NEUTRAL;
 	
 	//------------------------------------------------
 	private Vector3 randomSpawnVector;

@@ -34,7 +34,7 @@ public class AITower : AController {
     protected float CurrAngle;// the current angle of cannon
     protected float WantedAngle;// the wanted angle of cannon
 
-    public int TeamIndex = -1;
+    public int TeamIndex = GlobalConst.TEAM_FREE2ALL;
 
     public AITower()
         : base() {
