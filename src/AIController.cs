@@ -176,7 +176,7 @@ public class AIController : PawnController
 			this.CurrentMoneys += dmgKilled.DropMoneys * moneyFactor;
 			// Skill gain is truncated to a whole number before adding, e.g. 15 money * 0.5 gives 7
 			// points.
-			this.CurrentSkillPoint += (float)((int)((float)dmgKilled.DropMoneys * this.goalParameter.SkillPoint_KillFactor));
+			this.CurrentSkillPoint += (int)(dmgKilled.DropMoneys * this.goalParameter.SkillPoint_KillFactor);
 		}
 	}
 
@@ -186,7 +186,7 @@ public class AIController : PawnController
 		if (null != this.LastDamager)
 		{
 			// Points for taking damage are granted only when a damager is recorded.
-			this.CurrentSkillPoint += (float)((int)((float)dmgAmount * this.goalParameter.SkillPoint_DamageFactor));
+			this.CurrentSkillPoint += (int)(dmgAmount * this.goalParameter.SkillPoint_DamageFactor);
 		}
 	}
 
@@ -195,7 +195,7 @@ public class AIController : PawnController
 		base.NotifyHitTarget(dmgAmount, dmgTarget);
 		if (null != dmgTarget)
 		{
-			this.CurrentSkillPoint += (float)((int)((float)dmgAmount * this.goalParameter.SkillPoint_HitFactor));
+			this.CurrentSkillPoint += (int)(dmgAmount * this.goalParameter.SkillPoint_HitFactor);
 		}
 	}
 

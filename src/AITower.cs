@@ -255,7 +255,7 @@ public class AITower : AController {
 
     protected void doSpawnImpactExplode(Vector3 HitLocation) {
         if( ImpactExplosive != null ) {
-            var explosion = Instantiate(ImpactExplosive, HitLocation, Quaternion.identity) as GameObject;
+            var explosion = Instantiate(ImpactExplosive, HitLocation, Quaternion.identity);
             if( explosion != null ) {
                 explosion.SetActive(true);
             }
