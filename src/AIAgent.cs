@@ -296,8 +296,7 @@ public class AIAgent : AIController
 		// gives 0.5, capped at 1.
 		int initialAmmo = ammunitionComponent.MaxMagSize * ammunitionComponent.InitialMagazines;
 		int totalRemainingAmmoForHUD = ammoWeapon.AmmunitionComponent.TotalRemainingAmmoForHUD;
-		float result = (float)totalRemainingAmmoForHUD / (float)initialAmmo;
-		return Mathf.Min(1f, result);
+		return Mathf.Min(1f, (float)totalRemainingAmmoForHUD / (float)initialAmmo);
 	}
 
 	public float BotRatingWeapon(string WeaponType)
@@ -464,8 +463,7 @@ public class AIAgent : AIController
 			float leadTime = toTarget.magnitude;
 			// The added 1 keeps the divisor positive when the target's max speed is zero.
 			leadTime /= baseSpeed + enemyController.MovementComponent.ModifiedMaxSpeed;
-			Vector3 lead = enemyController.MovementComponent.Velocity * leadTime;
-			return aimingPos + lead;
+			return aimingPos + enemyController.MovementComponent.Velocity * leadTime;
 		}
 		return aimingPos;
 	}
