@@ -42,8 +42,8 @@ public class AIAgent : AIController
 	}
 
 	/// <summary>
-	/// Entries are added but only removed through RemoveOpponent, so stale opponents stay here
-	/// until something calls it.
+	/// Entries are added but only removed through RemoveOpponent (or cleared by AIMonster_Dog's
+	/// SetFroceTarget), so stale opponents stay here until something calls it.
 	/// </summary>
 	protected Dictionary<AController, NoticedTarget> NoticedList;
 

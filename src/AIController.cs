@@ -276,7 +276,7 @@ public class AIController : PawnController
 		{
 			facing *= -1f;
 		}
-		// Half-width of pi means the whole half-plane in front of the facing direction.
+		// A full width of pi (pi/2 each side) means the whole half-plane in front of the facing.
 		float fOV = Mathf.PI;
 		float nearestDist = 9999999f;
 		foreach (AController candidate in allControllers)

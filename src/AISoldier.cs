@@ -141,7 +141,8 @@ public class AISoldier : AIAgent {
 			}
 		}
 		
-		// Writes the field back through the property so any money change handling runs.
+		// Writes the field back through the property, which only clamps it at 0: the field already
+		// holds the new value, so no money-changed event fires.
 		this.CurrentMoneys = this.currentMoneys;
 	}
 }
