@@ -10,9 +10,9 @@ public class AIEval_BattleFront : AIEvaluator
 
 	protected bool hasReversed;
 
-	public AIEval_BattleFront(float aBias, int bf, bool isReversed) : base(aBias)
+	public AIEval_BattleFront(float aBias, int routeId, bool isReversed) : base(aBias)
 	{
-		this.IDBF = bf;
+		this.IDBF = routeId;
 		this.hasReversed = isReversed;
 	}
 
@@ -23,10 +23,10 @@ public class AIEval_BattleFront : AIEvaluator
 
 	public override void GiveGoal(AController aCtl)
 	{
-		AIAgent aIAgent = aCtl as AIAgent;
-		if (null != aIAgent)
+		AIAgent agent = aCtl as AIAgent;
+		if (null != agent)
 		{
-			aIAgent.ThinkerPtr.AddGoal_BattleFront(this.IDBF, this.hasReversed);
+			agent.ThinkerPtr.AddGoal_BattleFront(this.IDBF, this.hasReversed);
 		}
 	}
 }

@@ -15,21 +15,21 @@ public class AIEval_Combat : AIEvaluator
 	public override float CalculateRating(AController aCtl)
 	{
 		// Assumes aCtl is an AIAgent; any other controller would cause a null dereference here.
-		AIAgent aIAgent = aCtl as AIAgent;
-		float num = 0f;
-		if (aIAgent.IsTargetPresent)
+		AIAgent agent = aCtl as AIAgent;
+		float rating = 0f;
+		if (agent.IsTargetPresent)
 		{
-			float num2 = aIAgent.BotRatingHealth();
-			float num3 = aIAgent.BotRatingFire();
-			num = 1f * num2 * num3;
-			num *= this.desiredBias;
+			float healthRating = agent.BotRatingHealth();
+			float fireRating = agent.BotRatingFire();
+			rating = 1f * healthRating * fireRating;
+			rating *= this.desiredBias;
 		}
-		return num;
+		return rating;
 	}
 
 	public override void GiveGoal(AController aCtl)
 	{
-		AIAgent aIAgent = aCtl as AIAgent;
-		aIAgent.ThinkerPtr.AddGoal_AttackTarget();
+		AIAgent agent = aCtl as AIAgent;
+		agent.ThinkerPtr.AddGoal_AttackTarget();
 	}
 }

@@ -15,7 +15,7 @@ public class AIEval_Explore : AIEvaluator {
 	}
 
 	public override void GiveGoal(AController aCtl) {
-		AIAgent ag = aCtl as AIAgent;
+		AIAgent agent = aCtl as AIAgent;
 		AISoldier soldier = aCtl as AISoldier;
 		if(null != soldier) {
 			// Soldiers explore only when the difficulty setting allows it. All other agents always
@@ -26,7 +26,7 @@ public class AIEval_Explore : AIEvaluator {
 				(soldier.ThinkerPtr as AIGoal_Thinker).AddGoal_Wander();
 			}
 		} else {
-			(ag.ThinkerPtr as AIGoal_Thinker).AddGoal_Wander();
+			(agent.ThinkerPtr as AIGoal_Thinker).AddGoal_Wander();
 		}
 	}
 }

@@ -9,8 +9,8 @@ public abstract class AIEval_Pickup : AIEvaluator {
 		needPickup = null;
 	}
 
-	protected virtual bool checkDroppedType(AIAgent aCtl, DroppedPickup dp) {
-		return (0 == string.Compare(needPickupType, dp.DPClass, true));
+	protected virtual bool checkDroppedType(AIAgent aCtl, DroppedPickup pickup) {
+		return (0 == string.Compare(needPickupType, pickup.DPClass, true));
 	}
 
 	/// <summary>
@@ -28,13 +28,13 @@ public abstract class AIEval_Pickup : AIEvaluator {
 		needPickup = null;
 
 		GameManager ginst = GameManager.Instance;
-		foreach(DroppedPickup dp in ginst.thisGMode.AllDroppedPickups) {
+		foreach(DroppedPickup pickup in ginst.thisGMode.AllDroppedPickups) {
 			// Hidden pickups are skipped. Distance is measured in 2D, ignoring height.
-			if(dp.HasHidden) continue;
-			float curDist = (at - dp.transform.position).Size2D();
-			if(checkDroppedType(aCtl, dp) && (curDist < closestDist)) {
+			if(pickup.HasHidden) continue;
+			float curDist = (at - pickup.transform.position).Size2D();
+			if(checkDroppedType(aCtl, pickup) && (curDist < closestDist)) {
 				closestDist = curDist;
-				closest = dp;
+				closest = pickup;
 			}
 		}
 
@@ -59,11 +59,11 @@ public class AIEval_PickupAmmo : AIEval_Pickup {
 	/// Matches only ammo whose class fits the current weapon. A bot with no weapon, or with
 	/// infinite spare ammo, never wants ammo.
 	/// </summary>
-	protected override bool checkDroppedType(AIAgent aCtl, DroppedPickup dp) {
-		DroppedPickup_Ammo dpa = dp.GetComponent<DroppedPickup_Ammo>();
-		if(base.checkDroppedType(aCtl, dp) && (null != dpa)) {
-			Weapon aw = aCtl.ControllPawn.CurrWeapon;
-			if((null != aw) && !aw.HasInfiniteSpareAmmo() && dpa.IsAmmoClass(aw.WeaponAmmoClass)) {
+	protected override bool checkDroppedType(AIAgent aCtl, DroppedPickup pickup) {
+		DroppedPickup_Ammo ammoPickup = pickup.GetComponent<DroppedPickup_Ammo>();
+		if(base.checkDroppedType(aCtl, pickup) && (null != ammoPickup)) {
+			Weapon weapon = aCtl.ControllPawn.CurrWeapon;
+			if((null != weapon) && !weapon.HasInfiniteSpareAmmo() && ammoPickup.IsAmmoClass(weapon.WeaponAmmoClass)) {
 				return true;
 			}
 		}
@@ -89,11 +89,11 @@ public class AIEval_PickupAmmo : AIEval_Pickup {
 	}
 
 	public override void GiveGoal(AController aCtl) {
-		AIAgent AI = aCtl as AIAgent;
+		AIAgent agent = aCtl as AIAgent;
 		// Does not stack a second move while one is already queued. needPickup is always cleared,
 		// so the next rating pass must choose again.
-		if(AI.ThinkerPtr.IsNotPresent(AI_GOAL.MOVE_TO_POSITION) && (null != needPickup)) {
-			AI.ThinkerPtr.AddGoal_MoveToPosition(needPickup.position);
+		if(agent.ThinkerPtr.IsNotPresent(AI_GOAL.MOVE_TO_POSITION) && (null != needPickup)) {
+			agent.ThinkerPtr.AddGoal_MoveToPosition(needPickup.position);
 		}
 		needPickup = null;
 	}
@@ -125,9 +125,9 @@ public class AIEval_PickupHealth : AIEval_Pickup {
 	}
 
 	public override void GiveGoal(AController aCtl) {
-		AIAgent AI = aCtl as AIAgent;
-		if(AI.ThinkerPtr.IsNotPresent(AI_GOAL.MOVE_TO_POSITION)) {
-			AI.ThinkerPtr.AddGoal_MoveToPosition(needPickup.position);
+		AIAgent agent = aCtl as AIAgent;
+		if(agent.ThinkerPtr.IsNotPresent(AI_GOAL.MOVE_TO_POSITION)) {
+			agent.ThinkerPtr.AddGoal_MoveToPosition(needPickup.position);
 		}
 		needPickup = null;
 	}
@@ -153,9 +153,9 @@ public class AIEval_PickupMoney : AIEval_Pickup {
 	}
 
 	public override void GiveGoal(AController aCtl) {
-		AIAgent AI = aCtl as AIAgent;
-		if(AI.ThinkerPtr.IsNotPresent(AI_GOAL.MOVE_TO_POSITION)) {
-			AI.ThinkerPtr.AddGoal_MoveToPosition(needPickup.position);
+		AIAgent agent = aCtl as AIAgent;
+		if(agent.ThinkerPtr.IsNotPresent(AI_GOAL.MOVE_TO_POSITION)) {
+			agent.ThinkerPtr.AddGoal_MoveToPosition(needPickup.position);
 		}
 		needPickup = null;
 	}
@@ -163,7 +163,7 @@ public class AIEval_PickupMoney : AIEval_Pickup {
 
 /*AIEVAL_PICKUP_WEAPON***************************************************************/
 public class AIEval_PickupWeapon : AIEval_Pickup {
-	public AIEval_PickupWeapon(float aBias, string WeaponType) : base(aBias, WeaponType) {
+	public AIEval_PickupWeapon(float aBias, string weaponType) : base(aBias, weaponType) {
 	}
 
 	public override float CalculateRating(AController aCtl) {
@@ -184,9 +184,9 @@ public class AIEval_PickupWeapon : AIEval_Pickup {
 	}
 
 	public override void GiveGoal(AController aCtl) {
-		AIAgent AI = aCtl as AIAgent;
-		if(AI.ThinkerPtr.IsNotPresent(AI_GOAL.MOVE_TO_POSITION)) {
-			AI.ThinkerPtr.AddGoal_MoveToPosition(needPickup.position);
+		AIAgent agent = aCtl as AIAgent;
+		if(agent.ThinkerPtr.IsNotPresent(AI_GOAL.MOVE_TO_POSITION)) {
+			agent.ThinkerPtr.AddGoal_MoveToPosition(needPickup.position);
 		}
 		needPickup = null;
 	}
