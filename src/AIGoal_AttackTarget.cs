@@ -19,7 +19,7 @@ public class AIGoal_AttackTarget : AIGoalComposite {
 			int randThink = Random.Range(0, 100);
 			if(aSelf.IsTargetShootable && (randThink < Singleton<GlobalDifficulty>.Instance.Ratio_AIStrafe)) {
 				Vector3 vLocDiff = (aSelf.TargetPosition - aSelf.Location);
-				bool bLeftRightStrafe = false;
+				bool bStrafing = false;
 				Vector3 dummyVec = Vector3.zero;
 				vLocDiff.y = 0.0f;
 				// The axis with the larger offset picks the dodge direction. The last argument is
@@ -28,16 +28,16 @@ public class AIGoal_AttackTarget : AIGoalComposite {
 					bool stepLeft = aSelf.CanStepLeft(ref dummyVec, aSelf.GParamPtr.OneStep_LeftRight);
 					if(stepLeft || aSelf.CanStepRight(ref dummyVec, aSelf.GParamPtr.OneStep_LeftRight)) {
 						PushSubgoal(new AIGoal_DodgeSideToSide(Instigator, false, stepLeft ? false : true));
-						bLeftRightStrafe = true;
+						bStrafing = true;
 					}
 				} else {
 					bool stepForward = aSelf.CanStepForward(ref dummyVec, aSelf.GParamPtr.OneStep_ForwardBack);
 					if(stepForward || aSelf.CanStepBack(ref dummyVec, aSelf.GParamPtr.OneStep_ForwardBack)) {
 						PushSubgoal(new AIGoal_DodgeSideToSide(Instigator, true, stepForward ? false : true));
-						bLeftRightStrafe = true;
+						bStrafing = true;
 					}
 				}
-				if(false == bLeftRightStrafe) {
+				if(false == bStrafing) {
 					PushSubgoal(new AIGoal_SeekToPos(Instigator, aSelf.TargetPosition));
 				}
 			} else {

@@ -11,14 +11,14 @@ public class AIGoal_BattleFrontMoved : AIGoalComposite {
 	/// Walks the chosen route's waypoints in order, or in reverse order if isReversed is set.
 	/// followIndex points at the next waypoint to path to.
 	/// </summary>
-	public AIGoal_BattleFrontMoved(AController aCtl, int idx, bool isReversed) : base(aCtl, (int)AI_GOAL.BATTLE_FRONT) {
+	public AIGoal_BattleFrontMoved(AController aCtl, int routeId, bool isReversed) : base(aCtl, (int)AI_GOAL.BATTLE_FRONT) {
 		aSelf = aCtl as AIAgent;
 		followIndex = 0;
-		NavigationRoute nr = NavigationManager.Instance.Routes(idx);
+		NavigationRoute route = NavigationManager.Instance.Routes(routeId);
 		if(isReversed) {
-			followWaypos = nr.AllReversed;
+			followWaypos = route.AllReversed;
 		} else {
-			followWaypos = nr.AllWaypos;
+			followWaypos = route.AllWaypos;
 		}
 	}
 
@@ -27,10 +27,10 @@ public class AIGoal_BattleFrontMoved : AIGoalComposite {
 		RemoveAllSubgoals();
 
 		//get next waypos
-		NavigationNode wp = followWaypos[followIndex];
+		NavigationNode nextNode = followWaypos[followIndex];
 
 		//find best path from here to there
-		List<Vector3> navPath = NavigationManager.Instance.FindBestPath(Instigator.Location, wp.transform.position);
+		List<Vector3> navPath = NavigationManager.Instance.FindBestPath(Instigator.Location, nextNode.transform.position);
 		// A path needs at least two points. A single point means the bot is already there, so it
 		// counts as a failure.
 		if((null != navPath) && (navPath.Count > 1)) {

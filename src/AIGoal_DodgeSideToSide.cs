@@ -9,10 +9,10 @@ public class AIGoal_DodgeSideToSide : AIGoalBase {
 	/// <summary>
 	/// Uses the ATTACK_TARGET type, so IsNotPresent checks count it as an attack.
 	/// </summary>
-	public AIGoal_DodgeSideToSide(AController aCtl, bool bZA, bool bClkwise) : base(aCtl, (int)AI_GOAL.ATTACK_TARGET) {
+	public AIGoal_DodgeSideToSide(AController aCtl, bool isZAxis, bool isClockwise) : base(aCtl, (int)AI_GOAL.ATTACK_TARGET) {
 		aSelf = aCtl as AIAgent;
-		bZAxis = bZA;
-		bClockwise = bClkwise;
+		bZAxis = isZAxis;
+		bClockwise = isClockwise;
 	}
 
 	public override void Activate() {

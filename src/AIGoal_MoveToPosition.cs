@@ -4,8 +4,8 @@ using System.Collections.Generic;
 public class AIGoal_MoveToPosition : AIGoalComposite {
 	protected Vector3 destPos;
 	
-	public AIGoal_MoveToPosition(AController aCtl, Vector3 dp) : base(aCtl, (int)AI_GOAL.MOVE_TO_POSITION) {
-		destPos = dp;
+	public AIGoal_MoveToPosition(AController aCtl, Vector3 destination) : base(aCtl, (int)AI_GOAL.MOVE_TO_POSITION) {
+		destPos = destination;
 	}
 
 	public override void Activate() {

@@ -30,13 +30,13 @@ public abstract class AIGoal_Think : AIGoalComposite
         AIEvaluator bestEval = null;
         double bestScore = 0;
 
-        foreach (var evalor in EvalList)
+        foreach (var evaluator in EvalList)
         {
-            double score = evalor.CalculateRating(Instigator);
+            double score = evaluator.CalculateRating(Instigator);
             if (score >= bestScore)
             {
                 bestScore = score;
-                bestEval = evalor;
+                bestEval = evaluator;
             }
         }
 

@@ -37,18 +37,18 @@ public class AIGoal_Thinker : AIGoal_Think {
 		}
 	}
 
-	public void PushEval_BattleFront(int i, bool isReversed) {
+	public void PushEval_BattleFront(int routeId, bool isReversed) {
 		const float minWobble = 0.5f;
 		const float maxWobble = 1.5f;
 		float randWobble = UnityEngine.Random.Range(minWobble, maxWobble);
 		// Inserted at the front of the list, with a random bias from 0.5 to 1.5.
-		EvalList.Insert(0, new AIEval_BattleFront(randWobble, i, isReversed));
+		EvalList.Insert(0, new AIEval_BattleFront(randWobble, routeId, isReversed));
 	}
 
-	public void AddGoal_BattleFront(int i, bool isReversed) {
+	public void AddGoal_BattleFront(int routeId, bool isReversed) {
 		if(IsNotPresent(AI_GOAL.BATTLE_FRONT)) {
 			RemoveAllSubgoals();
-			PushSubgoal(new AIGoal_BattleFrontMoved(Instigator, i, isReversed));
+			PushSubgoal(new AIGoal_BattleFrontMoved(Instigator, routeId, isReversed));
 		}
 	}
 

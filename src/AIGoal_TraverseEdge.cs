@@ -7,10 +7,10 @@ public class AIGoal_TraverseEdge : AIGoalBase {
 	protected AIAgent aSelf = null;
 	protected bool bLastEdgeInPath;
 	
-	public AIGoal_TraverseEdge(AController aCtl, Vector3 tarPos, bool LastEdge) : base(aCtl, (int)AI_GOAL.TRAVERSE_EDGE) {
+	public AIGoal_TraverseEdge(AController aCtl, Vector3 tarPos, bool lastEdge) : base(aCtl, (int)AI_GOAL.TRAVERSE_EDGE) {
 		destPos = tarPos;
 		aSelf = (aCtl as AIAgent);
-		bLastEdgeInPath = LastEdge;
+		bLastEdgeInPath = lastEdge;
 	}
 
 	public override void Activate() {
