@@ -131,36 +131,36 @@ public class PathFinder
         return 0;
     }
 
-    bool _astarSearch(int InStep)
+    bool _astarSearch(int limitStep)
     {
-        int ret = 0;
-        for (int i = 0; i < InStep; i++) {
-            ret = _astarStep();
-            if (ret != 0) {
+        int stepResult = 0;
+        for (int i = 0; i < limitStep; i++) {
+            stepResult = _astarStep();
+            if (stepResult != 0) {
                 break;
             }
         }
         // With -1 there is no path. When steps run out without reaching the goal, the node with
         // the lowest heuristic from both lists is used instead, giving a partial path toward pe.
-        if (ret == -1 || _bestNode == null) {
+        if (stepResult == -1 || _bestNode == null) {
             _bestNode = null;
             _hasRightPath = false;
             return false;
         }
         if (!_bestNode.pos.IsEquals(_posEnd)) {
             // The trailing null stops the while loop after the two lists.
-            PathNode[] tmp = new PathNode[] { _openNodeList, _closeNodeList, null };
+            PathNode[] nodeLists = new PathNode[] { _openNodeList, _closeNodeList, null };
             _hasRightPath = false;
             _bestNode = null;
 
-            int idx = 0;
-            while (tmp[idx] != null) {
-                for (PathNode o = tmp[idx]; o != null; o = o.next) {
-                    if (_bestNode == null || _bestNode.heuristicCost > o.heuristicCost) {
-                        _bestNode = o;
+            int listIndex = 0;
+            while (nodeLists[listIndex] != null) {
+                for (PathNode node = nodeLists[listIndex]; node != null; node = node.next) {
+                    if (_bestNode == null || _bestNode.heuristicCost > node.heuristicCost) {
+                        _bestNode = node;
                     }
                 }
-                ++idx;
+                ++listIndex;
             }
         }
         return true;
@@ -169,14 +169,14 @@ public class PathFinder
     void _astarClear()
     {
         while (_openNodeList != null) {
-            PathNode del = _openNodeList.next;
+            PathNode nextNode = _openNodeList.next;
             PathNode.release(_openNodeList); _openNodeList = null;
-            _openNodeList = del;
+            _openNodeList = nextNode;
         }
         while (_closeNodeList != null) {
-            PathNode del = _closeNodeList.next;
+            PathNode nextNode = _closeNodeList.next;
             PathNode.release(_closeNodeList); _closeNodeList = null;
-            _closeNodeList = del;
+            _closeNodeList = nextNode;
         }
     }
 
@@ -186,15 +186,15 @@ public class PathFinder
     /// </summary>
     List<Vector3> _astarFinished()
     {
-        PathNode tmpNode = _bestNode;
+        PathNode node = _bestNode;
         List<Vector3> posList = new List<Vector3>();
 
         int index = 0;
         Vector3 oldPos = Vector3.one;
         Vector3 currPos = Vector3.one;
         bool bFirst = false;
-        while (tmpNode != null) {
-            Vector3 pos = tmpNode.pos.Clone();
+        while (node != null) {
+            Vector3 pos = node.pos.Clone();
             if (!bFirst) {
                 bFirst = true;
                 oldPos = pos.Clone();
@@ -218,7 +218,7 @@ public class PathFinder
                 }
             }
 
-            tmpNode = tmpNode.parent;
+            node = node.parent;
             ++index;
         }
         _astarClear();
@@ -326,16 +326,16 @@ public class PathFinder
             return;
         }
 
-        PathNode o1 = null, o2 = _openNodeList;
-        while (o2 != null) {
-            if (InNode.estimateCost > o2.estimateCost) {
-                o1 = o2;
-                o2 = o2.next;
+        PathNode prevNode = null, currNode = _openNodeList;
+        while (currNode != null) {
+            if (InNode.estimateCost > currNode.estimateCost) {
+                prevNode = currNode;
+                currNode = currNode.next;
             }
             else {
-                if (o1 != null) {
-                    o1.next = InNode;
-                    InNode.next = o2;
+                if (prevNode != null) {
+                    prevNode.next = InNode;
+                    InNode.next = currNode;
                 }
                 else {
                     InNode.next = _openNodeList;
@@ -344,7 +344,7 @@ public class PathFinder
                 return;
             }
         }
-        o1.next = InNode;
+        prevNode.next = InNode;
     }
 
     PathNode _allocNode(Vector3 pos, int dir, PathNode parent)
