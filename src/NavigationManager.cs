@@ -22,17 +22,17 @@ public class NavigationManager : MonoSingleton<NavigationManager>
         AllRoutes = new List<NavigationRoute>();
         // Only routes present when this Awake runs are collected; later ones are not added.
         var allArr = NavigationRoute.FindObjectsOfType<NavigationRoute>();
-        foreach (var x in allArr) {
-            AllRoutes.Add(x);
+        foreach (var route in allArr) {
+            AllRoutes.Add(route);
         }
     }
 
     /// <summary>
     /// Linear search by EdgeID; the first match wins and null means none.
     /// </summary>
-    public NavigationRoute Routes(int idx) {
+    public NavigationRoute Routes(int edgeId) {
         for (int i = 0; i < AllRoutes.Count; i++) {
-            if (AllRoutes[i].EdgeID == idx) {
+            if (AllRoutes[i].EdgeID == edgeId) {
                 return AllRoutes[i];
             }
         }
@@ -59,9 +59,9 @@ public class NavigationManager : MonoSingleton<NavigationManager>
         PathFinder2D.Core.Domain.Finder.PathResult result = PathService.FindPath(FloorObject.Floor.Id(), start_pos, dest_pos, PathFinder2D.Core.Finder.SearchOptions.Minimum);
 
         List<Vector3> pathPoints = new List<Vector3>();
-        float Y = ps.y;
+        float height = ps.y;
         foreach (var v in result.Path) {
-            Vector3 newPos = new Vector3(v.X, Y, v.Y);
+            Vector3 newPos = new Vector3(v.X, height, v.Y);
             pathPoints.Add(newPos);
         }
         return pathPoints;
@@ -70,13 +70,13 @@ public class NavigationManager : MonoSingleton<NavigationManager>
     public List<Vector3> FindBestPath(Vector3 ps, Vector3 pe) {
         var pathPoints = (List<Vector3>)null;
         UnityEngine.NavMeshPath  navPath = new UnityEngine.NavMeshPath();
-        float Y = ps.y;
+        float height = ps.y;
         // Returns null, not an empty list, when no navmesh path is found.
         if (UnityEngine.NavMesh.CalculatePath(ps, pe, UnityEngine.NavMesh.AllAreas, navPath))
         {
             pathPoints = new List<Vector3>();
             foreach (var v in navPath.corners) {
-                Vector3 newPos = new Vector3(v.x, Y, v.z);
+                Vector3 newPos = new Vector3(v.x, height, v.z);
                 pathPoints.Add(newPos);
             }
             // Kept only for drawing the path in the editor.

@@ -18,18 +18,18 @@ public class NavigationRoute : MonoBehaviour
     public void RebuildNodeList()
     {
         this.AllWaypos = new List<NavigationNode>();
-        var allNode = GetComponentsInChildren<NavigationNode>();
+        var childNodes = GetComponentsInChildren<NavigationNode>();
         
         var lastLoc = transform;
-        NavigationNode sib = null;
-        for (int i = 0; i < allNode.Length; i++) {
-            var newNode = findClosestNode(lastLoc, allNode);
+        NavigationNode prevNode = null;
+        for (int i = 0; i < childNodes.Length; i++) {
+            var newNode = findClosestNode(lastLoc, childNodes);
             if (null != newNode) {
                 AllWaypos.Add(newNode);
-                if (null != sib) {
-                    sib.Next = newNode;
+                if (null != prevNode) {
+                    prevNode.Next = newNode;
                 }
-                sib = newNode;
+                prevNode = newNode;
                 // Cleared so no old link stays on the current tail.
                 newNode.Next = null;
                 newNode.Parent = this;
@@ -40,8 +40,8 @@ public class NavigationRoute : MonoBehaviour
         if (null != LastNode) {
             // Throws when LastNode is set but the route has no child nodes.
             var lastIdx = AllWaypos.Count;
-            sib = AllWaypos[lastIdx - 1];
-            sib.Next = LastNode;
+            prevNode = AllWaypos[lastIdx - 1];
+            prevNode.Next = LastNode;
             AllWaypos.Add(LastNode);
         }
 
@@ -52,18 +52,18 @@ public class NavigationRoute : MonoBehaviour
         }
     }
 
-    protected NavigationNode findClosestNode(Transform currTran, NavigationNode[] allTrans) {
+    protected NavigationNode findClosestNode(Transform currTran, NavigationNode[] allNodes) {
         NavigationNode newNode = null;
         float dist = 100000f;
-        foreach (var x in allTrans) {
+        foreach (var node in allNodes) {
             // Skips nodes already placed so each node appears once.
-            if (AllWaypos.Contains(x))
+            if (AllWaypos.Contains(node))
                 continue;
 
-            var tmpDist = Vector3.Distance(x.transform.position, currTran.position);
+            var tmpDist = Vector3.Distance(node.transform.position, currTran.position);
             if (tmpDist < dist) {
                 dist = tmpDist;
-                newNode = x;
+                newNode = node;
             }
         }
         return newNode;
@@ -72,11 +72,11 @@ public class NavigationRoute : MonoBehaviour
     public NavigationNode FindClosestNode(Vector3 pos) {
         NavigationNode newNode = null;
         float dist = 100000f;
-        foreach (var x in AllWaypos) {
-            var tmpDist = Vector3.Distance(x.transform.position, pos);
+        foreach (var node in AllWaypos) {
+            var tmpDist = Vector3.Distance(node.transform.position, pos);
             if (tmpDist < dist) {
                 dist = tmpDist;
-                newNode = x;
+                newNode = node;
             }
         }
         return newNode;

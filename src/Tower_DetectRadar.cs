@@ -11,16 +11,16 @@ public class Tower_DetectRadar:MonoBehaviour {
     void OnDrawGizmos() {
         if( !drawGizmos ) return;
 
-        Collider cltor = GetComponent<Collider>();
-        if( cltor != null ) {
-            if( cltor is SphereCollider ) {
-                var sphere = cltor as SphereCollider;
+        Collider radarCollider = GetComponent<Collider>();
+        if( radarCollider != null ) {
+            if( radarCollider is SphereCollider ) {
+                var sphere = radarCollider as SphereCollider;
                 var radius = sphere.radius;
                 var pos = transform.localToWorldMatrix.MultiplyPoint3x4(sphere.center);
 
                 Gizmos.DrawWireSphere(pos, radius);
-            }else if( cltor is BoxCollider ) {
-                var box = cltor as BoxCollider;
+            }else if( radarCollider is BoxCollider ) {
+                var box = radarCollider as BoxCollider;
                 var matrix = transform.localToWorldMatrix * Matrix4x4.TRS(box.center - Vector3.up * 0.5f * box.size.y, Quaternion.identity, Vector3.one);
 
                 Gizmos.matrix = matrix;

@@ -20,9 +20,9 @@ public class Waypos : MonoBehaviour
     {
         AllWaypos = new List<Waypos>();
         Waypos[] allPos = FindObjectsOfType<Waypos>();
-        foreach (Waypos o in allPos)
+        foreach (Waypos waypos in allPos)
         {
-            AllWaypos.Add(o);
+            AllWaypos.Add(waypos);
         }
     }
 
