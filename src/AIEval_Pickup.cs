@@ -27,8 +27,7 @@ public abstract class AIEval_Pickup : AIEvaluator {
 		// Cleared first so that a scan with no match leaves no stale target for GiveGoal.
 		needPickup = null;
 
-		GameManager ginst = GameManager.Instance;
-		foreach(DroppedPickup pickup in ginst.thisGMode.AllDroppedPickups) {
+		foreach(DroppedPickup pickup in GameManager.Instance.thisGMode.AllDroppedPickups) {
 			// Hidden pickups are skipped. Distance is measured in 2D, ignoring height.
 			if(pickup.HasHidden) continue;
 			float curDist = (at - pickup.transform.position).Size2D();

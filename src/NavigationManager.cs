@@ -21,8 +21,7 @@ public class NavigationManager : MonoSingleton<NavigationManager>
 
         AllRoutes = new List<NavigationRoute>();
         // Only routes present when this Awake runs are collected; later ones are not added.
-        var allArr = NavigationRoute.FindObjectsOfType<NavigationRoute>();
-        foreach (var route in allArr) {
+        foreach (var route in NavigationRoute.FindObjectsOfType<NavigationRoute>()) {
             AllRoutes.Add(route);
         }
     }
@@ -61,8 +60,7 @@ public class NavigationManager : MonoSingleton<NavigationManager>
         List<Vector3> pathPoints = new List<Vector3>();
         float height = ps.y;
         foreach (var v in result.Path) {
-            Vector3 newPos = new Vector3(v.X, height, v.Y);
-            pathPoints.Add(newPos);
+            pathPoints.Add(new Vector3(v.X, height, v.Y));
         }
         return pathPoints;
     }
@@ -76,8 +74,7 @@ public class NavigationManager : MonoSingleton<NavigationManager>
         {
             pathPoints = new List<Vector3>();
             foreach (var v in navPath.corners) {
-                Vector3 newPos = new Vector3(v.x, height, v.z);
-                pathPoints.Add(newPos);
+                pathPoints.Add(new Vector3(v.x, height, v.z));
             }
             // Kept only for drawing the path in the editor.
             lastPath = pathPoints;

@@ -39,8 +39,7 @@ public class NavigationRoute : MonoBehaviour
         
         if (null != LastNode) {
             // Throws when LastNode is set but the route has no child nodes.
-            var lastIdx = AllWaypos.Count;
-            prevNode = AllWaypos[lastIdx - 1];
+            prevNode = AllWaypos[AllWaypos.Count - 1];
             prevNode.Next = LastNode;
             AllWaypos.Add(LastNode);
         }

@@ -19,8 +19,7 @@ public class Waypos : MonoBehaviour
     public void RebuildWaypointList()
     {
         AllWaypos = new List<Waypos>();
-        Waypos[] allPos = FindObjectsOfType<Waypos>();
-        foreach (Waypos waypos in allPos)
+        foreach (Waypos waypos in FindObjectsOfType<Waypos>())
         {
             AllWaypos.Add(waypos);
         }
