@@ -21,12 +21,12 @@ public class AIEval_Explore : AIEvaluator {
 			// Soldiers explore only when the difficulty setting allows it. All other agents always
 			// wander.
 			if(Singleton<GlobalDifficulty>.Instance.Enable_AIExplore) {
-				(soldier.ThinkerPtr as AIGoal_Thinker).AddGoal_Explore();
+				soldier.ThinkerPtr.AddGoal_Explore();
 			} else {
-				(soldier.ThinkerPtr as AIGoal_Thinker).AddGoal_Wander();
+				soldier.ThinkerPtr.AddGoal_Wander();
 			}
 		} else {
-			(agent.ThinkerPtr as AIGoal_Thinker).AddGoal_Wander();
+			agent.ThinkerPtr.AddGoal_Wander();
 		}
 	}
 }

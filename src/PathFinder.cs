@@ -277,7 +277,7 @@ public class PathFinder
 
     void _allocChild(PathNode InNode, int newX, int newY, int newDir)
     {
-        Vector3 nodePos = new Vector3((float)newX, 0.0f, (float)newY);
+        Vector3 nodePos = new Vector3(newX, 0.0f, newY);
         int childCost = InNode.actualCost + _calcEstimate(InNode.pos, nodePos);
 
         PathNode existNode;
