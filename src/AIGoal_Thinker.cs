@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 public class AIGoal_Thinker : AIGoal_Think {
-	public AIGoal_Thinker(AController aCtl) : base(aCtl, 0) {
+	public AIGoal_Thinker(AController aCtl) : base(aCtl, (int)E_GOALTYPE.THINK) {
 	}
 		
 	/// <summary>
