@@ -269,8 +269,6 @@ public class PathFinder
                 _allocChild(InNode, px, py, newDir);
             }
 
-            // When a node is already on a list and the new cost is lower, only its parent and
-            // costs are updated. A node on the open list is not re-sorted.
             newDir = (1 + newDir) % (int)PathNode.PATH_DIR.DIR_MAX;
         }
     }
@@ -280,6 +278,8 @@ public class PathFinder
         Vector3 nodePos = new Vector3(newX, 0.0f, newY);
         int childCost = InNode.actualCost + _calcEstimate(InNode.pos, nodePos);
 
+        // When a node is already on a list and the new cost is lower, only its parent and
+        // costs are updated. A node on the open list is not re-sorted.
         PathNode existNode;
         if ((existNode = _checkList(_openNodeList, nodePos)) != null) {
             InNode.childList.Add(existNode);

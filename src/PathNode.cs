@@ -3,18 +3,18 @@ using System.Collections.Generic;
 
 public class PathNode
 {
+    /// <summary>
+    /// Values run counter-clockwise from south, so opposite directions differ by 4.
+    /// </summary>
     public enum PATH_DIR { 
-        /// <summary>
-        /// Values run counter-clockwise from south, so opposite directions differ by 4.
-        /// </summary>
         SOUTH = 0,  // ↓
         WEST  = 2,  // ←
         NORTH = 4,  // ↑
         EAST  = 6,  // →
-        ES    = 7,  // ↙
-        EN    = 5,  // ↖
-        WS    = 1,  // ↘
-        WN    = 3,  // ↗
+        ES    = 7,  // ↘
+        EN    = 5,  // ↗
+        WS    = 1,  // ↙
+        WN    = 3,  // ↖
         DIR_MAX = 8,
     }
 
