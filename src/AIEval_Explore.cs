@@ -15,18 +15,18 @@ public class AIEval_Explore : AIEvaluator {
 	}
 
 	public override void GiveGoal(AController aCtl) {
-		AIAgent ag = aCtl as AIAgent;
+		AIAgent agent = aCtl as AIAgent;
 		AISoldier soldier = aCtl as AISoldier;
 		if(null != soldier) {
 			// Soldiers explore only when the difficulty setting allows it. All other agents always
 			// wander.
 			if(Singleton<GlobalDifficulty>.Instance.Enable_AIExplore) {
-				(soldier.ThinkerPtr as AIGoal_Thinker).AddGoal_Explore();
+				soldier.ThinkerPtr.AddGoal_Explore();
 			} else {
-				(soldier.ThinkerPtr as AIGoal_Thinker).AddGoal_Wander();
+				soldier.ThinkerPtr.AddGoal_Wander();
 			}
 		} else {
-			(ag.ThinkerPtr as AIGoal_Thinker).AddGoal_Wander();
+			agent.ThinkerPtr.AddGoal_Wander();
 		}
 	}
 }

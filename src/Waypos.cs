@@ -19,10 +19,9 @@ public class Waypos : MonoBehaviour
     public void RebuildWaypointList()
     {
         AllWaypos = new List<Waypos>();
-        Waypos[] allPos = FindObjectsOfType<Waypos>();
-        foreach (Waypos o in allPos)
+        foreach (Waypos waypos in FindObjectsOfType<Waypos>())
         {
-            AllWaypos.Add(o);
+            AllWaypos.Add(waypos);
         }
     }
 
