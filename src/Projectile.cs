@@ -69,36 +69,36 @@ public class Projectile : MonoBehaviour
 	{
 		// FissionNums/2 pairs are spawned, so an odd count loses one. For example, 6 gives 3
 		// pairs.
-		int SideFirSprite2DWayShot = FissionNums / 2;
+		int pairCount = FissionNums / 2;
 		// A normal near the x axis spreads its children along z; any other normal spreads them
 		// along x.
 		if (FissionAngle > Vector3.Angle (HitNormal, Vector3.right) || FissionAngle > Vector3.Angle(HitNormal, Vector3.left)) {
-			for (int i = 1; i <= SideFirSprite2DWayShot; i++) {
+			for (int i = 1; i <= pairCount; i++) {
 				Vector3 CalcDir = HitNormal;
-				float calc = FissionAngle * i;
-				float calc1 = calc;
+				float offset = FissionAngle * i;
+				float sideOffset = offset;
 				// Once the offset reaches 1, the base flips to the reversed normal and the offset
-				// restarts from calc-1.
-				if (calc >= 1f) {
-					calc1 = calc - 1f;
+				// restarts from offset-1.
+				if (offset >= 1f) {
+					sideOffset = offset - 1f;
 					CalcDir = HitNormal * (-1f);
 				}
-				Vector3 dirR = CalcDir + new Vector3 (0, 0, calc1);
-				Vector3 dirL = CalcDir + new Vector3 (0, 0, -calc1);
+				Vector3 dirR = CalcDir + new Vector3 (0, 0, sideOffset);
+				Vector3 dirL = CalcDir + new Vector3 (0, 0, -sideOffset);
 				doSpawnFission (dirR, HitLocation, HitDir);
 				doSpawnFission (dirL, HitLocation, HitDir);
 			}
 		} else {
-			for (int i = 1; i <= SideFirSprite2DWayShot; i++) {
+			for (int i = 1; i <= pairCount; i++) {
 				Vector3 CalcDir = HitNormal;
-				float calc = FissionAngle * i;
-				float calc1 = calc;
-				if (calc >= 1f) {
-					calc1 = calc - 1f;
+				float offset = FissionAngle * i;
+				float sideOffset = offset;
+				if (offset >= 1f) {
+					sideOffset = offset - 1f;
 					CalcDir = HitNormal * (-1f);
 				}
-				Vector3 dirR = CalcDir + new Vector3 (calc1, 0, 0);				
-				Vector3 dirL = CalcDir + new Vector3 (-calc1, 0, 0);
+				Vector3 dirR = CalcDir + new Vector3 (sideOffset, 0, 0);				
+				Vector3 dirL = CalcDir + new Vector3 (-sideOffset, 0, 0);
 				doSpawnFission (dirR, HitLocation, HitDir);
 				doSpawnFission (dirL, HitLocation, HitDir);
 			}
@@ -160,10 +160,10 @@ public class Projectile : MonoBehaviour
 		}
 	}
 
-	protected void doSpawnFission(Vector3 InDir, Vector3 HitLocation, Vector3 HitNormal)
+	protected void doSpawnFission(Vector3 InDir, Vector3 HitLocation, Vector3 HitDir)
 	{
 		Vector3 ImpactJitter = HitLocation + InDir;
-		Quaternion SpawnRotation = Quaternion.FromToRotation(HitNormal, InDir.normalized);
+		Quaternion SpawnRotation = Quaternion.FromToRotation(HitDir, InDir.normalized);
 		
 		GameObject spawnedProjectile = MonoSingleton<FactoryProjectiles>.Instance.CreateProjectile (this.gameObject, ImpactJitter, SpawnRotation);
 		if (null != spawnedProjectile && null != spawnedProjectile.GetComponent<Projectile>())
@@ -276,12 +276,12 @@ public class Projectile : MonoBehaviour
 					}
 				}
 				
-				var MeshComp = InTarget.GetComponent<Rigidbody>();
-				if(null != MeshComp) {
+				var targetBody = InTarget.GetComponent<Rigidbody>();
+				if(null != targetBody) {
 					// The force varies randomly between 0.5 and 1.5 times ExplosiveMomentum. It is
 					// applied even to the instigator excluded by NotSelf.
 					float calcMomentum = ExplosiveMomentum + (Random.Range(0f, 1f)-0.5f)*ExplosiveMomentum;
-					MeshComp.AddExplosionForce(calcMomentum, transform.position, DamageRadius, 0.5f);
+					targetBody.AddExplosionForce(calcMomentum, transform.position, DamageRadius, 0.5f);
 				}
 			}
 		}

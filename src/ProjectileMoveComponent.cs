@@ -132,10 +132,10 @@ public class ProjectileMoveComponent : MonoBehaviour {
         }
 
         if (null != TracerTarget) {
-            var AImDir = (TracerTarget.Location - transform.position).normalized;
+            var aimDir = (TracerTarget.Location - transform.position).normalized;
             // Turns the heading toward the target by a frame-rate based factor; at 0.02s it moves
             // 20% of the way each step.
-            currAccel = Vector3.Lerp(currAccel, AImDir, Time.deltaTime * 10);
+            currAccel = Vector3.Lerp(currAccel, aimDir, Time.deltaTime * 10);
         }
     }
 
@@ -176,36 +176,36 @@ public class ProjectileMoveComponent : MonoBehaviour {
     protected void checkNewValidTarget()
     {
         var CurrLoc = transform.position;
-        Targetable validT = null;
+        Targetable nearestTarget = null;
         // Start value above any real distance, so the first valid candidate always wins.
         var MinDist = 100000.0f;
         // is hitting any targets
-        var cds = Physics.OverlapSphere(CurrLoc, ownerProjectile.HitRadius, ownerProjectile.TRACE_BULLET);
-        foreach (var cd in cds) {
-            var T = cd.gameObject.GetComponent<Targetable>();
-            if (null == T || T == ownerProjectile.Instigator 
-                || !T.IsAlive || !T.IsProjectileTarget || T.IsWorldGeometry) 
+        var hits = Physics.OverlapSphere(CurrLoc, ownerProjectile.HitRadius, ownerProjectile.TRACE_BULLET);
+        foreach (var hit in hits) {
+            var target = hit.gameObject.GetComponent<Targetable>();
+            if (null == target || target == ownerProjectile.Instigator 
+                || !target.IsAlive || !target.IsProjectileTarget || target.IsWorldGeometry) 
             {
                 continue;
             }
-            var Teammate = cd.gameObject.GetComponent<AController>();
+            var Teammate = hit.gameObject.GetComponent<AController>();
             if (null != Teammate && Teammate.IsSameTeam(ownerProjectile.AiTeam))
                 continue;
 
             // Skips the target just bounced off so homing does not steer straight back into it.
-            if (null == ImpactTarget || T != ImpactTarget)
+            if (null == ImpactTarget || target != ImpactTarget)
             {
             // check progress target's distance
-            var dist = (CurrLoc - T.Location).Size2D();
+            var dist = (CurrLoc - target.Location).Size2D();
             if (dist < MinDist)
             {
                 MinDist = dist;
-                validT = T;
+                nearestTarget = target;
             }}
         }
 
-        if (null != validT) {
-            TracerTarget = validT;
+        if (null != nearestTarget) {
+            TracerTarget = nearestTarget;
         }
     }
 
