@@ -25,7 +25,7 @@ public abstract class Weapon : MonoEnhance
 	/// Ammo events pass the ammunition component, not the weapon, plus an amount whose meaning
 	/// depends on the event: reload time, ammo added or removed, or rounds left.
 	/// </summary>
-	public delegate void ENotify_Ammo (WeaponAmmunitionComponent thisWeapon,float amount);
+	public delegate void ENotify_Ammo (WeaponAmmunitionComponent ammoComponent,float amount);
     public ENotify_Ammo OnNotify_AmmoReload;
     public ENotify_Ammo OnNotify_AmmoUpdated;
     public ENotify_Ammo OnNotify_AmmoCritical;

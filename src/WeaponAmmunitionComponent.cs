@@ -98,11 +98,11 @@ public class WeaponAmmunitionComponent : WeaponComponent
         //
         // notify statics
         //
-        int currMagRemaing = (MaxMagSize - AmmoUsedCount);
-        if (NeedReloadNotifyThreshold >= currMagRemaing
+        int currMagRemaining = (MaxMagSize - AmmoUsedCount);
+        if (NeedReloadNotifyThreshold >= currMagRemaining
             && false == HasInfiniteSpareAmmo)
         {
-            doAmmoThreshold(currMagRemaing);
+            doAmmoThreshold(currMagRemaining);
         }
         int currRemaining = AmmoSpareCount + (MaxMagSize - AmmoUsedCount);
         if (NeedCriticalAmmoCount >= currRemaining)
@@ -136,14 +136,14 @@ public class WeaponAmmunitionComponent : WeaponComponent
     {
         int MagAdd = MaxMagSize - AmmoUsedCount;
         //Add from SpareAmmo
-        int SpareAdd = Mathf.Min(AmmoSpareCount, Amount);
+        int SpareTaken = Mathf.Min(AmmoSpareCount, Amount);
         //Add from Magazine
-        int XMag = Mathf.Min(MagAdd, Amount - SpareAdd);
+        int MagTaken = Mathf.Min(MagAdd, Amount - SpareTaken);
         //Adjust Magazine and SpareAmmo
-        AmmoUsedCount += XMag;
-        AmmoSpareCount -= SpareAdd;
+        AmmoUsedCount += MagTaken;
+        AmmoSpareCount -= SpareTaken;
 
-        int AmountRemoved = SpareAdd + XMag;
+        int AmountRemoved = SpareTaken + MagTaken;
         doAmmoUpdated(-AmountRemoved);
 
         return (AmountRemoved);

@@ -144,8 +144,8 @@ public abstract class WeaponFireComponent : WeaponComponent
                 Vector3 randDir = thisTrans.TransformDirection(Vector3.right);
                 // Uniform in [-0.5, 0.5), so FireSpreed 0.2 shifts the aim by at most 0.1
                 // sideways.
-                float randRad = UnityEngine.Random.Range(0.0f, 1.0f) - 0.5f;
-                return BaseAim + randDir * randRad * FireSpreed;
+                float randOffset = UnityEngine.Random.Range(0.0f, 1.0f) - 0.5f;
+                return BaseAim + randDir * randOffset * FireSpreed;
             }
         }
         return BaseAim;
@@ -232,7 +232,7 @@ public class WeaponFire_Firearms : WeaponFireComponent
             {
                 if (null != currImpact.HitComponent)
                 {
-                    bool isConbine = false;
+                    bool isCombined = false;
                     for (int i = 0; i < ImpactList.Count; ++i )
                     {
                         var currPelletImpact = ImpactList[i];
@@ -240,12 +240,12 @@ public class WeaponFire_Firearms : WeaponFireComponent
                         // higher HitCount, so damage is applied once, scaled by the hit count.
                         if (currImpact.HitComponent == currPelletImpact.HitComponent)
                         {
-                            isConbine = true;
+                            isCombined = true;
                             ++currPelletImpact.HitCount;
                             break;
                         }
                     }
-                    if (false == isConbine)
+                    if (false == isCombined)
                     {
                         ImpactList.Add(currImpact);
                     }
@@ -348,36 +348,36 @@ public class WeaponFire_Firearms : WeaponFireComponent
         {
             // Clamped to at least 1 so a single hit is never scaled by zero.
             NumHits = Mathf.Max(NumHits, 1);
-            float fireDamge = ProjectileComponent.CalcHitDamage(NumHits);
-            float fireMoment = ProjectileComponent.CalcHitMomentum(NumHits);
+            float fireDamage = ProjectileComponent.CalcHitDamage(NumHits);
+            float fireMomentum = ProjectileComponent.CalcHitMomentum(NumHits);
             // Damage is rounded up to a whole number; momentum is along the trace direction.
-            currImpact.HitTarget.TakeDamage(Mathf.CeilToInt(fireDamge), OwnerWeapon.Instigator.gameObject, currImpact.HitLocation, currImpact.HitRayDir * fireMoment);
+            currImpact.HitTarget.TakeDamage(Mathf.CeilToInt(fireDamage), OwnerWeapon.Instigator.gameObject, currImpact.HitLocation, currImpact.HitRayDir * fireMomentum);
         }
     }
 
     public TImpactInfo CalcWeaponFire(Vector3 StartTrace, Vector3 EndTrace, out List<TImpactInfo> ImpactList, Vector2 Extent)
     {
         TImpactInfo resultInfo = new TImpactInfo();
-        Vector3 vec = EndTrace - StartTrace;
+        Vector3 traceDelta = EndTrace - StartTrace;
 
-        RaycastHit HitResults;
+        RaycastHit hitInfo;
         Vector3 ImpactLoc = Vector3.zero;
         Collider HitComponent = null;
         Targetable thisHitTarget = null;
         // The sphere radius is the length of the Extent vector, for example Vector2.one * 0.05
         // gives about 0.0707.
-        if (Physics.SphereCast(StartTrace, Extent.magnitude, vec.normalized, out HitResults, vec.magnitude, OwnerWeapon.TRACE_BULLET))
+        if (Physics.SphereCast(StartTrace, Extent.magnitude, traceDelta.normalized, out hitInfo, traceDelta.magnitude, OwnerWeapon.TRACE_BULLET))
         {
-            HitComponent = HitResults.collider;
-            if (null == HitResults.collider)
+            HitComponent = hitInfo.collider;
+            if (null == hitInfo.collider)
             {
                 ImpactLoc = EndTrace;
             }
             else
             {
-                ImpactLoc = HitResults.point;
-                HitComponent = HitResults.collider;
-                thisHitTarget = HitResults.collider.GetComponent<Targetable>();
+                ImpactLoc = hitInfo.point;
+                HitComponent = hitInfo.collider;
+                thisHitTarget = hitInfo.collider.GetComponent<Targetable>();
                 // Hits on the instigator are turned into a miss at the trace end.
                 if (thisHitTarget == OwnerWeapon.Instigator)
                 {
@@ -390,7 +390,7 @@ public class WeaponFire_Firearms : WeaponFireComponent
         ImpactList = new List<TImpactInfo>();
         resultInfo.HitComponent = HitComponent;
         resultInfo.HitLocation = ImpactLoc;
-        resultInfo.HitRayDir = vec.normalized;
+        resultInfo.HitRayDir = traceDelta.normalized;
         resultInfo.HitTarget = thisHitTarget;
         // The list always holds exactly one entry, a miss included, whose HitComponent is null.
         resultInfo.HitCount = 1;

@@ -28,21 +28,21 @@ public class WeaponFire_Tower : WeaponFireComponent
 
 	protected void projectileFireShotgun()
 	{
-		float num = 1f;
+		float maxDegree = 1f;
 		// The spread is 1 times PelletSpreadMultiplier. A multiplier of 2 turns a pellet offset of
 		// 0.1 into 0.2.
-		float num2 = num * this.PelletSpreadMultiplier;
+		float spreadMultiplier = maxDegree * this.PelletSpreadMultiplier;
 		for (int i = 0; i < this.MuzzleTrans.Length; i++)
 		{
 			Vector3 aimStartTrace = this.GetAimStartTrace(i);
-			foreach (Vector3 current in this.PelletOffset)
+			foreach (Vector3 pelletOffset in this.PelletOffset)
 			{
-				Vector3 adjustedAim = this.GetAdjustedAim(i, current * num2);
+				Vector3 adjustedAim = this.GetAdjustedAim(i, pelletOffset * spreadMultiplier);
 				// This turns the prefab's local +X onto the aim, so projectile prefabs must face
 				// right.
 				Quaternion aimRot = Quaternion.FromToRotation(Vector3.right, adjustedAim);
-				GameObject gameObject = this.ProjectileComponent.SpawnProjectile(aimStartTrace, adjustedAim, aimRot);
-				if (null != gameObject)
+				GameObject spawnedProjectile = this.ProjectileComponent.SpawnProjectile(aimStartTrace, adjustedAim, aimRot);
+				if (null != spawnedProjectile)
 				{
 				}
 			}
@@ -56,8 +56,8 @@ public class WeaponFire_Tower : WeaponFireComponent
 			Vector3 aimStartTrace = this.GetAimStartTrace(i);
 			Vector3 aimRotate = this.GetAimRotate(i, true);
 			Quaternion aimRot = Quaternion.FromToRotation(Vector3.right, aimRotate);
-			GameObject gameObject = this.ProjectileComponent.SpawnProjectile(aimStartTrace, aimRotate, aimRot);
-			if (null != gameObject)
+			GameObject spawnedProjectile = this.ProjectileComponent.SpawnProjectile(aimStartTrace, aimRotate, aimRot);
+			if (null != spawnedProjectile)
 			{
 			}
 		}
@@ -82,9 +82,9 @@ public class WeaponFire_Tower : WeaponFireComponent
 			for (int i = 0; i < this.MuzzleTrans.Length; i++)
 			{
 				Vector3 aimStartTrace = this.GetAimStartTrace(i);
-				foreach (Vector3 current in this.PelletOffset)
+				foreach (Vector3 pelletOffset in this.PelletOffset)
 				{
-					Vector3 adjustedAim = this.GetAdjustedAim(i, current);
+					Vector3 adjustedAim = this.GetAdjustedAim(i, pelletOffset);
 					// The gizmo uses the raw pellet offsets without the spread multiplier, so its
 					// lines match real shots only when the multiplier is 1.
 					Vector3 endTrace = aimStartTrace + adjustedAim.normalized * (float)this.MaxFireRange;

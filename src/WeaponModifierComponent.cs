@@ -70,20 +70,20 @@ public class WeaponModifierComponent : WeaponComponent
 
 	public float GetAdditionalDamage()
 	{
-		float num = 0f;
+		float bonus = 0f;
 		// If the ammo used equals one shot's consumption, index 30 applies. If the whole magazine
 		// is used, index 31 applies instead. The result is a fraction of HitDamage: 0.5 adds half
 		// the base damage.
 		if (this.OwnerWeapon.FireAmmoConsume == this.AmmoComponent.AmmoUsedCount)
 		{
-			num += this.allCachedValue[30];
+			bonus += this.allCachedValue[30];
 		}
 		else if (this.AmmoComponent.MaxMagSize == this.AmmoComponent.AmmoUsedCount)
 		{
-			num += this.allCachedValue[31];
+			bonus += this.allCachedValue[31];
 		}
-		num += this.metronomeValue;
-		return num;
+		bonus += this.metronomeValue;
+		return bonus;
 	}
 
 	public int GetAdditionalMultiTapCount()
@@ -101,9 +101,9 @@ public class WeaponModifierComponent : WeaponComponent
 		return 0;
 	}
 
-	public void ModifyBullet(EWEAPON_BULLETS eWB)
+	public void ModifyBullet(EWEAPON_BULLETS bulletType)
 	{
-		switch (eWB)
+		switch (bulletType)
 		{
 		case EWEAPON_BULLETS.INTERVAL:
 			this.FireComponent.MaxFireInterval -= 0.03f;
@@ -141,7 +141,7 @@ public class WeaponModifierComponent : WeaponComponent
 		case EWEAPON_BULLETS.TWOTAP:
 		case EWEAPON_BULLETS.TRIPLETAP:
 			// Adds 0.12 chance per stack, capped at 1.
-			this.allCachedValue[(int)eWB] = Mathf.Min(this.allCachedValue[(int)eWB] + 0.12f, 1f);
+			this.allCachedValue[(int)bulletType] = Mathf.Min(this.allCachedValue[(int)bulletType] + 0.12f, 1f);
 			break;
 		case EWEAPON_BULLETS.STRONGERS:
 			this.ProjectileComponent.HitDamage += this.allBackValue[1] * 0.3f;
@@ -201,10 +201,10 @@ public class WeaponModifierComponent : WeaponComponent
 			break;
 		case EWEAPON_BULLETS.ALPHA:
 		case EWEAPON_BULLETS.OMEGA:
-			this.allCachedValue[(int)eWB] += 1f;
+			this.allCachedValue[(int)bulletType] += 1f;
 			break;
 		case EWEAPON_BULLETS.METRONOME:
-			this.allCachedValue[(int)eWB] = Mathf.Min(this.allCachedValue[(int)eWB] + 0.05f, 1f);
+			this.allCachedValue[(int)bulletType] = Mathf.Min(this.allCachedValue[(int)bulletType] + 0.05f, 1f);
 			break;
 		case EWEAPON_BULLETS.ANGRY:
 			if (!this.ProjectileComponent.bShouldBounceFission)
@@ -255,15 +255,15 @@ public class WeaponModifierComponent : WeaponComponent
 		// The first pick builds a 3-pellet fan (0, ±0.1). Each later pick adds a wider pair: ±0.2,
 		// then ±0.3. If IsPelletFire was already set, no fan is built and pairs are appended to
 		// the existing list.
-		bool flag = false;
+		bool isNewFan = false;
 		if (!this.FireComponent.IsPelletFire)
 		{
 			this.FireComponent.IsPelletFire = true;
-			flag = true;
+			isNewFan = true;
 		}
 		if (this.FireComponent.IsPelletFire)
 		{
-			if (flag)
+			if (isNewFan)
 			{
 				this.FireComponent.PelletOffset = new List<Vector3>();
 				this.FireComponent.PelletOffset.Add(Vector3.zero);

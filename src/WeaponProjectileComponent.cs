@@ -91,12 +91,12 @@ public class WeaponProjectileComponent : WeaponComponent
 	/// </summary>
 	public float getAdditionalHitDamage(float baseDamage)
 	{
-		float num = baseDamage;
+		float damage = baseDamage;
 		if (null != this.ModifierComponent)
 		{
-			num += this.ModifierComponent.GetAdditionalDamage() * this.HitDamage;
+			damage += this.ModifierComponent.GetAdditionalDamage() * this.HitDamage;
 		}
-		return num * this.OwnerWeapon.Instigator.DamageMultiply;
+		return damage * this.OwnerWeapon.Instigator.DamageMultiply;
 	}
 
 	public float CalcHitDamage(int NumHits)
@@ -112,66 +112,66 @@ public class WeaponProjectileComponent : WeaponComponent
 	public GameObject SpawnProjectile(Vector3 StartTrace, Vector3 AimTrace, Quaternion AimRot)
 	{
 		// An object without a Projectile component is returned unconfigured.
-		GameObject gameObject = MonoSingleton<FactoryProjectiles>.Instance.CreateProjectile(this.ProjectileClass, StartTrace, AimRot);
-		if (null != gameObject && null != gameObject.GetComponent<Projectile>())
+		GameObject projectileObject = MonoSingleton<FactoryProjectiles>.Instance.CreateProjectile(this.ProjectileClass, StartTrace, AimRot);
+		if (null != projectileObject && null != projectileObject.GetComponent<Projectile>())
 		{
-			this.ProcessProjectileFire(gameObject, AimTrace);
+			this.ProcessProjectileFire(projectileObject, AimTrace);
 		}
-		return gameObject;
+		return projectileObject;
 	}
 
 	protected void ProcessProjectileFire(GameObject SpawnedProjectile, Vector3 SpawnedDir)
 	{
-		Projectile component = SpawnedProjectile.GetComponent<Projectile>();
-		ProjectileMoveComponent component2 = SpawnedProjectile.GetComponent<ProjectileMoveComponent>();
-		component.ProjectileClass = this.ProjectileClass;
-		component.TRACE_BULLET = this.OwnerWeapon.TRACE_BULLET;
-		component.Instigator = this.OwnerWeapon.Instigator;
+		Projectile projectile = SpawnedProjectile.GetComponent<Projectile>();
+		ProjectileMoveComponent moveComponent = SpawnedProjectile.GetComponent<ProjectileMoveComponent>();
+		projectile.ProjectileClass = this.ProjectileClass;
+		projectile.TRACE_BULLET = this.OwnerWeapon.TRACE_BULLET;
+		projectile.Instigator = this.OwnerWeapon.Instigator;
 		if (null != this.OwnerWeapon.Controller)
 		{
-			component.AiTeam = this.OwnerWeapon.Controller.AiTeam;
+			projectile.AiTeam = this.OwnerWeapon.Controller.AiTeam;
 		}
 		else
 		{
-			component.AiTeam = -1;
+			projectile.AiTeam = -1;
 		}
 		// Worked out at spawn time, so first-shot and last-shot bonuses follow AmmoUsedCount at
 		// that moment.
-		component.HitDamage = this.getAdditionalHitDamage(this.HitDamage);
-		component.HitRadius = this.HitRadius;
-		component.HitMomentum = this.HitMomentum;
-		component.ExplosiveFactor = this.ExplosiveFactor;
-		component.ExplosiveMomentum = this.ExplosiveMomentum;
-		component.bShouldExplode = this.bShouldExplode;
-		component.bShouldExplode_NotSelf = this.bShouldExplode_NotSelf;
-		component.bShouldExplode_NotTeamed = this.bShouldExplode_NotTeamed;
-		component.FissionNums = this.FissionNums;
-		component.FissionAngle = this.FissionAngle;
+		projectile.HitDamage = this.getAdditionalHitDamage(this.HitDamage);
+		projectile.HitRadius = this.HitRadius;
+		projectile.HitMomentum = this.HitMomentum;
+		projectile.ExplosiveFactor = this.ExplosiveFactor;
+		projectile.ExplosiveMomentum = this.ExplosiveMomentum;
+		projectile.bShouldExplode = this.bShouldExplode;
+		projectile.bShouldExplode_NotSelf = this.bShouldExplode_NotSelf;
+		projectile.bShouldExplode_NotTeamed = this.bShouldExplode_NotTeamed;
+		projectile.FissionNums = this.FissionNums;
+		projectile.FissionAngle = this.FissionAngle;
 		// This multiplies the prefab's own scale: ZoomScale 0.1 gives 1.1x. Any damage above the
 		// base HitDamage adds 0.3 per axis on top.
-		component.transform.localScale *= 1f + this.ZoomScale;
-		if (component.HitDamage > this.HitDamage)
+		projectile.transform.localScale *= 1f + this.ZoomScale;
+		if (projectile.HitDamage > this.HitDamage)
 		{
-			component.transform.localScale += Vector3.one * 0.3f;
+			projectile.transform.localScale += Vector3.one * 0.3f;
 		}
-		component2.IgnoreInstigatorCollisoin = this.OwnerWeapon.IgnoreInstigatorCollisoin;
-		component2.MaxBounceCount = this.MaxBounceCount;
-		component2.bShouldStick = this.bShouldStick;
-		component2.bShouldBounce = this.bShouldBounce;
-		component2.bShouldTracking = this.bShouldTracking;
-		component2.bShouldRubberized = this.bShouldRubberized;
-		component2.bOnlyBounceWorldGeometry = this.bOnlyBounceWorldGeometry;
-		component2.bShouldFission = this.bShouldFission;
-		component2.bShouldBounceFission = this.bShouldBounceFission;
-		component2.FissionDistance = this.FissionDistance;
-		component2.InitialMoveSpeed = this.InitialMoveSpeed;
-		component2.MaxMoveSpeed = this.MaxMoveSpeed;
+		moveComponent.IgnoreInstigatorCollisoin = this.OwnerWeapon.IgnoreInstigatorCollisoin;
+		moveComponent.MaxBounceCount = this.MaxBounceCount;
+		moveComponent.bShouldStick = this.bShouldStick;
+		moveComponent.bShouldBounce = this.bShouldBounce;
+		moveComponent.bShouldTracking = this.bShouldTracking;
+		moveComponent.bShouldRubberized = this.bShouldRubberized;
+		moveComponent.bOnlyBounceWorldGeometry = this.bOnlyBounceWorldGeometry;
+		moveComponent.bShouldFission = this.bShouldFission;
+		moveComponent.bShouldBounceFission = this.bShouldBounceFission;
+		moveComponent.FissionDistance = this.FissionDistance;
+		moveComponent.InitialMoveSpeed = this.InitialMoveSpeed;
+		moveComponent.MaxMoveSpeed = this.MaxMoveSpeed;
 		// Runs after every move setting is assigned, so all settings are in place when it is
 		// called.
-		component2.InitializeComponent(SpawnedDir.normalized, this.MaxBoundDistance);
+		moveComponent.InitializeComponent(SpawnedDir.normalized, this.MaxBoundDistance);
 		if (this.OwnerWeapon.IgnoreInstigatorCollisoin)
 		{
-			component.ProcessIgnoreCollisions(this.OwnerWeapon.Instigator.GetComponent<Collider>());
+			projectile.ProcessIgnoreCollisions(this.OwnerWeapon.Instigator.GetComponent<Collider>());
 		}
 	}
 }

@@ -129,16 +129,16 @@ public class WeaponRecoilAndEffectComponent : WeaponComponent
 	{
 		if (null != this.OwnerWeapon.Instigator)
 		{
-			ACharacter aCharacter = this.OwnerWeapon.Instigator as ACharacter;
-			if (null != aCharacter)
+			ACharacter ownerCharacter = this.OwnerWeapon.Instigator as ACharacter;
+			if (null != ownerCharacter)
 			{
 				// Pushes the owner opposite the weapon's +X, at a speed equal to the magnitude of
 				// Instigator_RecoilOffset.
 				Vector3 a = base.transform.right * -1f;
-				aCharacter.MovementComponent.ApplyVelocity(a * this.Instigator_RecoilOffset.magnitude);
-				aCharacter.StartCoroutine(this.doDelayAction(this.Instigator_RecoilDuration, delegate
+				ownerCharacter.MovementComponent.ApplyVelocity(a * this.Instigator_RecoilOffset.magnitude);
+				ownerCharacter.StartCoroutine(this.doDelayAction(this.Instigator_RecoilDuration, delegate
 				{
-					aCharacter.MovementComponent.StopMovement();
+					ownerCharacter.MovementComponent.StopMovement();
 				}));
 			}
 		}
@@ -153,13 +153,13 @@ public class WeaponRecoilAndEffectComponent : WeaponComponent
 	{
 		for (int i = 0; i < this.MuzzleFlash.Length; i++)
 		{
-			SpriteRenderer sr = this.MuzzleFlash[i];
+			SpriteRenderer flash = this.MuzzleFlash[i];
 			base.StartCoroutine(this.doDelayAction(MuzzleLightDuration, delegate
 			{
-				sr.gameObject.SetActive(true);
+				flash.gameObject.SetActive(true);
 			}, delegate
 			{
-				sr.gameObject.SetActive(false);
+				flash.gameObject.SetActive(false);
 			}));
 		}
 	}
