@@ -74,11 +74,11 @@ public class FactoryWeapons : MonoSingleton<FactoryWeapons>
         }
         return null;
     }
-    public Weapon CreateWeaponByName(string WeapID)
+    public Weapon CreateWeaponByName(string weaponName)
     {
         int WeapIndex = 0;
         // An empty name picks a random weapon through the -1 rule.
-        if(0 >= WeapID.Length)
+        if(0 >= weaponName.Length)
         {
             WeapIndex = -1;
         }
@@ -88,7 +88,7 @@ public class FactoryWeapons : MonoSingleton<FactoryWeapons>
             {
                 // If no name matches, the index runs past the end and CreateWeaponByID clamps it
                 // to the last weapon.
-                if (0 != string.Compare(elem.name, WeapID, true))
+                if (0 != string.Compare(elem.name, weaponName, true))
                     ++WeapIndex;
                 else
                     break;
@@ -96,9 +96,9 @@ public class FactoryWeapons : MonoSingleton<FactoryWeapons>
         }
         return CreateWeaponByID(WeapIndex);
     }
-    public Weapon GiveOrSpawnWeapon(ACharacter thisPawn, int Value)
+    public Weapon GiveOrSpawnWeapon(ACharacter thisPawn, int weaponID)
     {
-        Weapon thisWeap = MonoSingleton<FactoryWeapons>.Instance.CreateWeaponByID(Value);
+        Weapon thisWeap = MonoSingleton<FactoryWeapons>.Instance.CreateWeaponByID(weaponID);
         Weapon findWeap = thisPawn.FindWeaponType(thisWeap.WeaponClass);
         if (null != findWeap)
         {
@@ -130,12 +130,12 @@ public class FactoryWeapons : MonoSingleton<FactoryWeapons>
         return thisWeap;
     }
 
-    public void DestroyWeapon(Weapon thisProj)
+    public void DestroyWeapon(Weapon weapon)
     {
-        if(null != thisProj)
+        if(null != weapon)
         {
-            thisProj.ResetComponent();
-            Destroy(thisProj.gameObject);
+            weapon.ResetComponent();
+            Destroy(weapon.gameObject);
         }
     }
     #endregion // MEMBER METHODS DECLARED

@@ -36,18 +36,18 @@ public class ParabolaObject : MonoBehaviour
 		this.distanceToTarget = Vector3.Distance(this.target.position, base.transform.position);
 		while (this.isMove)
 		{
-			Vector3 position = this.target.transform.position;
-			base.transform.LookAt(position);
+			Vector3 targetPos = this.target.transform.position;
+			base.transform.LookAt(targetPos);
 			// Pitches up to 45 degrees in proportion to the distance left, then clamps to 42.
-			float num = Mathf.Min(1f, Vector3.Distance(base.transform.position, position) / this.distanceToTarget) * 45f;
-			base.transform.rotation = base.transform.rotation * Quaternion.Euler(Mathf.Clamp(-num, -42f, 42f), 0f, 0f);
-			float num2 = Vector3.Distance(base.transform.position, this.target.transform.position);
-			print("currentDist" + num2);
-			if (num2 < 0.5f)
+			float pitch = Mathf.Min(1f, Vector3.Distance(base.transform.position, targetPos) / this.distanceToTarget) * 45f;
+			base.transform.rotation = base.transform.rotation * Quaternion.Euler(Mathf.Clamp(-pitch, -42f, 42f), 0f, 0f);
+			float currentDist = Vector3.Distance(base.transform.position, this.target.transform.position);
+			print("currentDist" + currentDist);
+			if (currentDist < 0.5f)
 			{
 				this.isMove = false;
 			}
-			base.transform.Translate(Vector3.forward * Mathf.Min(this.speed * Time.deltaTime, num2));
+			base.transform.Translate(Vector3.forward * Mathf.Min(this.speed * Time.deltaTime, currentDist));
 			yield return null;
 		}
 		yield break;
@@ -59,8 +59,8 @@ public class ParabolaObject : MonoBehaviour
 	/// </summary>
 	private Vector3 caclFormulaPos(Vector3 P0, Vector3 P1, Vector3 P2, float T)
 	{
-		float num = 1f - T;
-		return P0 * (num * num) + P1 * 2f * T * num + P2 * (T * T);
+		float oneMinusT = 1f - T;
+		return P0 * (oneMinusT * oneMinusT) + P1 * 2f * T * oneMinusT + P2 * (T * T);
 	}
 
 	/// <summary>
@@ -72,30 +72,30 @@ public class ParabolaObject : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 position = base.transform.position;
-		Vector3 position2 = this.target.transform.position;
-		Vector3 vector = position2 - position;
-		Vector3 a = position + vector * 0.5f;
-		a.y += this.MaxH;
+		Vector3 startPos = base.transform.position;
+		Vector3 endPos = this.target.transform.position;
+		Vector3 chord = endPos - startPos;
+		Vector3 controlPos = startPos + chord * 0.5f;
+		controlPos.y += this.MaxH;
 		Gizmos.color = Color.green;
-		Gizmos.DrawLine(position, position2);
+		Gizmos.DrawLine(startPos, endPos);
 		Gizmos.color = Color.red;
-		Gizmos.DrawLine(position, a);
+		Gizmos.DrawLine(startPos, controlPos);
 		Gizmos.color = Color.blue;
-		Gizmos.DrawLine(a, position2);
+		Gizmos.DrawLine(controlPos, endPos);
 	}
 
 	private IEnumerator doProjectileMove2(float MaxH)
 	{
-		Vector3 P = base.transform.position;
-		Vector3 target = this.target.transform.position;
-		Vector3 Direction = target - P;
-		Vector3 P2 = P + Direction * 0.5f;
-		P2.y += MaxH;
+		Vector3 startPos = base.transform.position;
+		Vector3 endPos = this.target.transform.position;
+		Vector3 Direction = endPos - startPos;
+		Vector3 controlPos = startPos + Direction * 0.5f;
+		controlPos.y += MaxH;
 		float T = 0f;
 		while (this.isMove)
 		{
-			Vector3 vector = this.caclFormulaPos(P, P2, target, T);
+			Vector3 vector = this.caclFormulaPos(startPos, controlPos, endPos, T);
 			base.transform.position = vector;
 			// The target is fixed at start. T steps 0.02 every 0.05 s, about 2.5 s whatever the
 			// distance.

@@ -22,9 +22,9 @@ public class TManufacturerManager
     {
         if (false == AllModifiers.ContainsKey(currWeapon.WeaponID))
         {
-            TManufacturer_WeaponModifier tempBuilder = new TManufacturer_WeaponModifier();
-            tempBuilder.BuildAllPropertys(currWeapon.WeaponAmmoClass, currWeapon.HasInfiniteSpareAmmo());
-            AllModifiers.Add(currWeapon.WeaponID, tempBuilder);
+            TManufacturer_WeaponModifier modifier = new TManufacturer_WeaponModifier();
+            modifier.BuildAllPropertys(currWeapon.WeaponAmmoClass, currWeapon.HasInfiniteSpareAmmo());
+            AllModifiers.Add(currWeapon.WeaponID, modifier);
         }
     }
 

@@ -62,8 +62,8 @@ public class TManufacturer_DataTable : Singleton<TManufacturer_DataTable>
         }
 
         string[] rowInfo;
-        MemoryStream m = new MemoryStream(thisTextAsset.bytes);
-        using (StreamReader sr = new StreamReader(m))
+        MemoryStream stream = new MemoryStream(thisTextAsset.bytes);
+        using (StreamReader sr = new StreamReader(stream))
         {
             // The header row is read only to skip it; columns are taken by position, so the CSV
             // column order must not change.
@@ -110,8 +110,8 @@ public class TManufacturer_DataTable : Singleton<TManufacturer_DataTable>
         }
 
         string[] rowInfo;
-        MemoryStream m = new MemoryStream(thisTextAsset.bytes);
-        using (StreamReader sr = new StreamReader(m))
+        MemoryStream stream = new MemoryStream(thisTextAsset.bytes);
+        using (StreamReader sr = new StreamReader(stream))
         {
             string[] header = sr.ReadLine().Split(new char[] { _separator });
             string all = sr.ReadToEnd();
