@@ -87,7 +87,7 @@ public class WeaponFire_Tower : WeaponFireComponent
 					Vector3 adjustedAim = this.GetAdjustedAim(i, pelletOffset);
 					// The gizmo uses the raw pellet offsets without the spread multiplier, so its
 					// lines match real shots only when the multiplier is 1.
-					Vector3 endTrace = aimStartTrace + adjustedAim.normalized * (float)this.MaxFireRange;
+					Vector3 endTrace = aimStartTrace + adjustedAim.normalized * this.MaxFireRange;
 					Gizmos.DrawLine(aimStartTrace, endTrace);
 				}
 			}

@@ -237,7 +237,7 @@ public class WeaponModifierComponent : WeaponComponent
 				this.ProjectileComponent.FissionNums += 2;
 			}
 			this.ProjectileComponent.FissionNums = Mathf.Min(this.ProjectileComponent.FissionNums, 8);
-			this.ProjectileComponent.FissionDistance = Mathf.Min(this.ProjectileComponent.FissionDistance, (float)this.FireComponent.MaxFireRange);
+			this.ProjectileComponent.FissionDistance = Mathf.Min(this.ProjectileComponent.FissionDistance, this.FireComponent.MaxFireRange);
 			break;
 		}
 	}
@@ -308,14 +308,14 @@ public class WeaponModifierComponent : WeaponComponent
 		this.allBackValue = new float[100];
 		this.allBackValue[1] = this.ProjectileComponent.HitDamage;
 		this.allBackValue[2] = this.ProjectileComponent.ZoomScale;
-		this.allBackValue[10] = (float)this.FireComponent.MaxFireRange;
+		this.allBackValue[10] = this.FireComponent.MaxFireRange;
 		this.allBackValue[11] = this.FireComponent.MaxFireInterval;
 		this.allBackValue[12] = this.FireComponent.FireSpreed;
-		this.allBackValue[13] = (float)this.FireComponent.FireAmmoConsume;
-		this.allBackValue[14] = (float)this.FireComponent.FireMultipleCount;
+		this.allBackValue[13] = this.FireComponent.FireAmmoConsume;
+		this.allBackValue[14] = this.FireComponent.FireMultipleCount;
 		this.allBackValue[22] = this.AmmoComponent.ReloadTime;
-		this.allBackValue[20] = (float)this.AmmoComponent.MaxMagSize;
-		this.allBackValue[21] = (float)this.AmmoComponent.MaxSpareAmmo;
+		this.allBackValue[20] = this.AmmoComponent.MaxMagSize;
+		this.allBackValue[21] = this.AmmoComponent.MaxSpareAmmo;
 		this.allBackValue[30] = this.ProjectileComponent.InitialMoveSpeed;
 		this.allBackValue[31] = this.ProjectileComponent.MaxMoveSpeed;
 	}

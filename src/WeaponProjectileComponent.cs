@@ -101,12 +101,12 @@ public class WeaponProjectileComponent : WeaponComponent
 
 	public float CalcHitDamage(int NumHits)
 	{
-		return this.getAdditionalHitDamage(this.HitDamage * (float)NumHits);
+		return this.getAdditionalHitDamage(this.HitDamage * NumHits);
 	}
 
 	public float CalcHitMomentum(int NumHits)
 	{
-		return this.HitMomentum * (float)NumHits;
+		return this.HitMomentum * NumHits;
 	}
 
 	public GameObject SpawnProjectile(Vector3 StartTrace, Vector3 AimTrace, Quaternion AimRot)
