@@ -54,7 +54,7 @@ public class FactoryWeapons : MonoSingleton<FactoryWeapons>
 
     public Weapon CreateWeaponByID(int WeapID)
     {
-        if (WeapID == -1)
+        if (WeapID == GlobalConst.WEAPON_RANDOM)
         {
             WeapID = UnityEngine.Random.Range(0, AllWeaponClass.Length);
         }
@@ -80,7 +80,7 @@ public class FactoryWeapons : MonoSingleton<FactoryWeapons>
         // An empty name picks a random weapon through the -1 rule.
         if(0 >= weaponName.Length)
         {
-            WeapIndex = -1;
+            WeapIndex = GlobalConst.WEAPON_RANDOM;
         }
         else
         {

@@ -14,7 +14,7 @@ public class Projectile : MonoBehaviour
 	[HideInInspector]public bool bShouldExplode_NotTeamed = false;
 
 	[HideInInspector]public  bool isFissionProt = false;
-	[HideInInspector]public  int AiTeam = -1;
+	[HideInInspector]public  int AiTeam = GlobalConst.TEAM_FREE2ALL;
 	protected bool bCausedDamage = false;
 	[HideInInspector]public float FissionAngle = 0.15f;
 	[HideInInspector]public int FissionNums = 6;

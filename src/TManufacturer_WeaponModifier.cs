@@ -104,7 +104,7 @@ public class TManufacturer_WeaponModifier
 			for (int n = 0; n < AllUpProps.Count; ++n) {
 				int HeaderPropID = AllUpProps [0];
 				TManufacturer_TPropertys HeaderProps = Singleton<TManufacturer_DataTable>.Instance.PropsTable [HeaderPropID];
-				if (300 >= HeaderProps.Price) {
+				if (GlobalConst.MONEY_CONSTRAINT >= HeaderProps.Price) {
 					break;
 				} else {
 					AllUpProps.RemoveAt (0);

@@ -62,9 +62,9 @@ public class WeaponModifierComponent : WeaponComponent
 	{
 		// Only a positive value at index 32 counts. metronomeValue grows with every kill until
 		// allValueCache sets it back to zero.
-		if (0f < this.allCachedValue[32])
+		if (0f < this.allCachedValue[(int)EWEAPON_BULLETS.METRONOME])
 		{
-			this.metronomeValue += this.allCachedValue[32];
+			this.metronomeValue += this.allCachedValue[(int)EWEAPON_BULLETS.METRONOME];
 		}
 	}
 
@@ -76,11 +76,11 @@ public class WeaponModifierComponent : WeaponComponent
 		// the base damage.
 		if (this.OwnerWeapon.FireAmmoConsume == this.AmmoComponent.AmmoUsedCount)
 		{
-			bonus += this.allCachedValue[30];
+			bonus += this.allCachedValue[(int)EWEAPON_BULLETS.ALPHA];
 		}
 		else if (this.AmmoComponent.MaxMagSize == this.AmmoComponent.AmmoUsedCount)
 		{
-			bonus += this.allCachedValue[31];
+			bonus += this.allCachedValue[(int)EWEAPON_BULLETS.OMEGA];
 		}
 		bonus += this.metronomeValue;
 		return bonus;
@@ -90,11 +90,11 @@ public class WeaponModifierComponent : WeaponComponent
 	{
 		// Each roll is 0 to 1, so a 0.12 stack triggers about 12% of the time. The triple tap is
 		// tested first and wins.
-		if (Random.Range(0f, 1f) < this.allCachedValue[13])
+		if (Random.Range(0f, 1f) < this.allCachedValue[(int)EWEAPON_BULLETS.TRIPLETAP])
 		{
 			return 3;
 		}
-		if (Random.Range(0f, 1f) < this.allCachedValue[12])
+		if (Random.Range(0f, 1f) < this.allCachedValue[(int)EWEAPON_BULLETS.TWOTAP])
 		{
 			return 2;
 		}
@@ -111,7 +111,7 @@ public class WeaponModifierComponent : WeaponComponent
 		case EWEAPON_BULLETS.ACCURACYS:
 			// Each stack takes 15% of the base spread, not of the current one. A base of 10 goes
 			// 10, 8.5, 7.
-			this.FireComponent.FireSpreed -= this.allBackValue[12] * 0.15f;
+			this.FireComponent.FireSpreed -= this.allBackValue[(int)EWEAPON_ATTRIB.FIRE_ACCURACYS] * 0.15f;
 			break;
 		case EWEAPON_BULLETS.RANGE:
 			this.FireComponent.MaxFireRange++;
@@ -119,9 +119,9 @@ public class WeaponModifierComponent : WeaponComponent
 		case EWEAPON_BULLETS.HEAVY:
 			// Each stack slows the projectile by 20% of its base speed and adds the full base
 			// damage.
-			this.ProjectileComponent.InitialMoveSpeed -= this.allBackValue[30] * 0.2f;
-			this.ProjectileComponent.MaxMoveSpeed -= this.allBackValue[31] * 0.2f;
-			this.ProjectileComponent.HitDamage += this.allBackValue[1];
+			this.ProjectileComponent.InitialMoveSpeed -= this.allBackValue[(int)EWEAPON_ATTRIB.PROJECTILE_SPEED] * 0.2f;
+			this.ProjectileComponent.MaxMoveSpeed -= this.allBackValue[(int)EWEAPON_ATTRIB.PROJECTILE_MAXSPEED] * 0.2f;
+			this.ProjectileComponent.HitDamage += this.allBackValue[(int)EWEAPON_ATTRIB.HIT_DAMAGE];
 			this.ProjectileComponent.ZoomScale += 0.1f;
 			break;
 		case EWEAPON_BULLETS.MULTIPLIER:
@@ -144,12 +144,12 @@ public class WeaponModifierComponent : WeaponComponent
 			this.allCachedValue[(int)bulletType] = Mathf.Min(this.allCachedValue[(int)bulletType] + 0.12f, 1f);
 			break;
 		case EWEAPON_BULLETS.STRONGERS:
-			this.ProjectileComponent.HitDamage += this.allBackValue[1] * 0.3f;
+			this.ProjectileComponent.HitDamage += this.allBackValue[(int)EWEAPON_ATTRIB.HIT_DAMAGE] * 0.3f;
 			this.ProjectileComponent.ZoomScale += 0.03f;
 			break;
 		case EWEAPON_BULLETS.ROCKET_POWERED:
-			this.ProjectileComponent.InitialMoveSpeed += this.allBackValue[30] * 0.15f;
-			this.ProjectileComponent.MaxMoveSpeed += this.allBackValue[31] * 0.15f;
+			this.ProjectileComponent.InitialMoveSpeed += this.allBackValue[(int)EWEAPON_ATTRIB.PROJECTILE_SPEED] * 0.15f;
+			this.ProjectileComponent.MaxMoveSpeed += this.allBackValue[(int)EWEAPON_ATTRIB.PROJECTILE_MAXSPEED] * 0.15f;
 			break;
 		case EWEAPON_BULLETS.HOMING:
 			if (!this.ProjectileComponent.bShouldTracking)
@@ -306,17 +306,17 @@ public class WeaponModifierComponent : WeaponComponent
 	protected void allValueBackups()
 	{
 		this.allBackValue = new float[100];
-		this.allBackValue[1] = this.ProjectileComponent.HitDamage;
-		this.allBackValue[2] = this.ProjectileComponent.ZoomScale;
-		this.allBackValue[10] = this.FireComponent.MaxFireRange;
-		this.allBackValue[11] = this.FireComponent.MaxFireInterval;
-		this.allBackValue[12] = this.FireComponent.FireSpreed;
-		this.allBackValue[13] = this.FireComponent.FireAmmoConsume;
-		this.allBackValue[14] = this.FireComponent.FireMultipleCount;
-		this.allBackValue[22] = this.AmmoComponent.ReloadTime;
-		this.allBackValue[20] = this.AmmoComponent.MaxMagSize;
-		this.allBackValue[21] = this.AmmoComponent.MaxSpareAmmo;
-		this.allBackValue[30] = this.ProjectileComponent.InitialMoveSpeed;
-		this.allBackValue[31] = this.ProjectileComponent.MaxMoveSpeed;
+		this.allBackValue[(int)EWEAPON_ATTRIB.HIT_DAMAGE] = this.ProjectileComponent.HitDamage;
+		this.allBackValue[(int)EWEAPON_ATTRIB.ZOOM_SCALE] = this.ProjectileComponent.ZoomScale;
+		this.allBackValue[(int)EWEAPON_ATTRIB.FIRE_RANGE] = this.FireComponent.MaxFireRange;
+		this.allBackValue[(int)EWEAPON_ATTRIB.FIRE_INTERVAL] = this.FireComponent.MaxFireInterval;
+		this.allBackValue[(int)EWEAPON_ATTRIB.FIRE_ACCURACYS] = this.FireComponent.FireSpreed;
+		this.allBackValue[(int)EWEAPON_ATTRIB.FIRE_AMMO_CONSUME] = this.FireComponent.FireAmmoConsume;
+		this.allBackValue[(int)EWEAPON_ATTRIB.FIRE_MULTIPLE_COUNT] = this.FireComponent.FireMultipleCount;
+		this.allBackValue[(int)EWEAPON_ATTRIB.MAGAZINE_RELOAD_SPEED] = this.AmmoComponent.ReloadTime;
+		this.allBackValue[(int)EWEAPON_ATTRIB.MAGAZINE_SIZE] = this.AmmoComponent.MaxMagSize;
+		this.allBackValue[(int)EWEAPON_ATTRIB.MAGAZINE_SPARE_SIZE] = this.AmmoComponent.MaxSpareAmmo;
+		this.allBackValue[(int)EWEAPON_ATTRIB.PROJECTILE_SPEED] = this.ProjectileComponent.InitialMoveSpeed;
+		this.allBackValue[(int)EWEAPON_ATTRIB.PROJECTILE_MAXSPEED] = this.ProjectileComponent.MaxMoveSpeed;
 	}
 }

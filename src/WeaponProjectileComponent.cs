@@ -54,7 +54,7 @@ public class WeaponProjectileComponent : WeaponComponent
 
 	public float ExplosiveFactor = 3f;
 
-	public float ExplosiveMomentum = 2000f;
+	public float ExplosiveMomentum = GlobalConst.BASE_EXPLOSIVE_MOMENTUM;
 
 	[Range(1f, 10f)]
 	public int MaxThroughCount = 1;
@@ -133,7 +133,7 @@ public class WeaponProjectileComponent : WeaponComponent
 		}
 		else
 		{
-			projectile.AiTeam = -1;
+			projectile.AiTeam = GlobalConst.TEAM_FREE2ALL;
 		}
 		// Worked out at spawn time, so first-shot and last-shot bonuses follow AmmoUsedCount at
 		// that moment.
