@@ -95,8 +95,7 @@ public class ParabolaObject : MonoBehaviour
 		float T = 0f;
 		while (this.isMove)
 		{
-			Vector3 vector = this.caclFormulaPos(startPos, controlPos, endPos, T);
-			base.transform.position = vector;
+			base.transform.position = this.caclFormulaPos(startPos, controlPos, endPos, T);
 			// The target is fixed at start. T steps 0.02 every 0.05 s, about 2.5 s whatever the
 			// distance.
 			if (T >= 1f)

@@ -117,8 +117,7 @@ public class WeaponAmmunitionComponent : WeaponComponent
         {
             return 0;
         }
-        int RemainingXMag = MaxMagSize;
-        int MagAdd = RemainingXMag - AmmoUsedCount;
+        int MagAdd = MaxMagSize - AmmoUsedCount;
         int BeforeUsedAmmo = AmmoUsedCount;
         int BeforeAmount = MagAdd + AmmoSpareCount;
         AmmoSpareCount = AmmoSpareCount + Amount;

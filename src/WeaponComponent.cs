@@ -169,14 +169,12 @@ public abstract class WeaponFireComponent : WeaponComponent
 
     public Vector3 GetAimEndTrace(int idx, Vector3 StartFireLoc, float FireRange)
     {
-        Vector3 EndTrace = StartFireLoc + (GetAimRotate(idx, true)) * FireRange;
-        return EndTrace;
+        return StartFireLoc + (GetAimRotate(idx, true)) * FireRange;
     }
 
     public Vector3 GetAimStartTrace(int idx)
     {
-        Vector3 startTrace = GetMuzzleLoc(idx);
-        return startTrace;
+        return GetMuzzleLoc(idx);
     }
 
     //

@@ -61,8 +61,7 @@ public class WeaponRecoilAndEffectComponent : WeaponComponent
 		SpriteRenderer[] muzzleFlash = this.MuzzleFlash;
 		for (int i = 0; i < muzzleFlash.Length; i++)
 		{
-			SpriteRenderer spriteRenderer = muzzleFlash[i];
-			spriteRenderer.gameObject.SetActive(false);
+			muzzleFlash[i].gameObject.SetActive(false);
 		}
 		// The flashes are hidden and the weapon is set back to rest (origin, level) because stopping
 		// coroutines skips their end actions; the owner's recoil stop runs on the owner.
@@ -134,8 +133,7 @@ public class WeaponRecoilAndEffectComponent : WeaponComponent
 			{
 				// Pushes the owner opposite the weapon's +X, at a speed equal to the magnitude of
 				// Instigator_RecoilOffset.
-				Vector3 a = base.transform.right * -1f;
-				ownerCharacter.MovementComponent.ApplyVelocity(a * this.Instigator_RecoilOffset.magnitude);
+				ownerCharacter.MovementComponent.ApplyVelocity(base.transform.right * -1f * this.Instigator_RecoilOffset.magnitude);
 				ownerCharacter.StartCoroutine(this.doDelayAction(this.Instigator_RecoilDuration, delegate
 				{
 					ownerCharacter.MovementComponent.StopMovement();
