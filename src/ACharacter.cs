@@ -123,12 +123,12 @@ public class ACharacter : ATargetable
             // Get the Angle of [0, 360)
             float DeltaAngle = MathUtility.ClampAngle(MathUtility.GetAngle(inDir));
             // Need FlipX?
-            bool needFilp = DeltaAngle > 0.0f && DeltaAngle <= 180.0f;
+            bool needFlip = DeltaAngle > 0.0f && DeltaAngle <= 180.0f;
             // The socket is mirrored only when the flip state changes, so repeated calls with the
             // same side don't mirror it back.
-            if (needFilp != BodyComponent.flipX)
+            if (needFlip != BodyComponent.flipX)
             {
-                BodyComponent.flipX = needFilp;
+                BodyComponent.flipX = needFlip;
                 {
                     Vector3 Pos = Socket_Weapon.localPosition;
                     Vector3 Rot = Socket_Weapon.localRotation.eulerAngles;
@@ -184,8 +184,8 @@ public class ACharacter : ATargetable
             {
                 // The damage causer needs an AController component, or the killer reported to
                 // GameManager is null.
-                AController evt = dmgCauser.GetComponent<AController>();
-                MonoSingleton<GameManager>.Instance.NotifyKilled(evt, Controller, this);
+                AController killerController = dmgCauser.GetComponent<AController>();
+                MonoSingleton<GameManager>.Instance.NotifyKilled(killerController, Controller, this);
             }
 
             // Physics keeps running for 0.2 seconds so the corpse can settle before it is frozen.
@@ -338,11 +338,11 @@ public class ACharacter : ATargetable
     /// <summary>
     /// Sets the pending weapon; unless told to wait for FixedUpdate, it is activated at once.
     /// </summary>
-    public void SwitchWeapon(Weapon bestWeapon, bool isImmediately = true)
+    public void SwitchWeapon(Weapon newWeapon, bool isImmediately = true)
     {
-        if (CurrWeapon != bestWeapon)
+        if (CurrWeapon != newWeapon)
         {
-            this.SetCurrentWeapon(bestWeapon);
+            this.SetCurrentWeapon(newWeapon);
             if (isImmediately)  changeWeapon();
         }
     }
@@ -351,11 +351,11 @@ public class ACharacter : ATargetable
     {
         if (0 < AllEquipWeapon.Count)
         {
-            // if has pending weapon, mark CurWpn as that
-            Weapon CurWeapon = CurrWeapon;
+            // if has pending weapon, start from that
+            Weapon startWeapon = CurrWeapon;
             if (null != PendingWeapon)
             {
-                CurWeapon = PendingWeapon;
+                startWeapon = PendingWeapon;
             }
             Weapon foundWeapon = null;
 
@@ -363,12 +363,12 @@ public class ACharacter : ATargetable
             foreach (var weap in AllEquipWeapon)
             {
                 // With no current weapon, the first weapon in the list is chosen.
-                if (isCurrentWeapon || null == CurWeapon)
+                if (isCurrentWeapon || null == startWeapon)
                 {
                     foundWeapon = weap;
                     break;
                 }
-                else if (weap == CurWeapon)
+                else if (weap == startWeapon)
                 {
                     isCurrentWeapon = true;
                 }
@@ -390,7 +390,7 @@ public class ACharacter : ATargetable
     /// </summary>
     public Weapon GetBestWeapon(bool bForceADifferentWeapon = true)
     {
-        Weapon InBestWeapon = null;
+        Weapon bestWeapon = null;
         if (0 < AllEquipWeapon.Count)
         {
             float WeaponRating;
@@ -402,41 +402,41 @@ public class ACharacter : ATargetable
                 {
                     if (bForceADifferentWeapon && weap == CurrWeapon)   continue;
                     WeaponRating = weap.WeaponRating;
-                    if (InBestWeapon == null || WeaponRating > HighestRating)
+                    if (bestWeapon == null || WeaponRating > HighestRating)
                     {
-                        InBestWeapon = weap;
+                        bestWeapon = weap;
                         HighestRating = WeaponRating;
                     }
                 }
             }
         }
-        return InBestWeapon;
+        return bestWeapon;
     }
     public void SwitchToBestWeapon(bool bForceADifferentWeapon = true)
     {
         if (0 < AllEquipWeapon.Count)
         {
-            Weapon InBestWeapon = null;
+            Weapon bestWeapon = null;
             // When a different weapon isn't forced and a switch is already pending, nothing
             // changes.
             if (bForceADifferentWeapon || null == PendingWeapon)
             {
-                InBestWeapon = GetBestWeapon(bForceADifferentWeapon);
-                if (InBestWeapon == null)
+                bestWeapon = GetBestWeapon(bForceADifferentWeapon);
+                if (bestWeapon == null)
                 {
                     return;
                 }
-                if (InBestWeapon == CurrWeapon)
+                if (bestWeapon == CurrWeapon)
                 {
-                    InBestWeapon = null; // don't switch if we're already using this one!
+                    bestWeapon = null; // don't switch if we're already using this one!
                     PendingWeapon = null;
                 }
             }
 
             // change weapon
-            if (null != InBestWeapon)
+            if (null != bestWeapon)
             {
-                SwitchWeapon(InBestWeapon);
+                SwitchWeapon(bestWeapon);
             }
         }
     }

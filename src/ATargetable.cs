@@ -161,10 +161,10 @@ public class ATargetable : Targetable
             if (hitLoc == Vector3.zero)  hitLoc = Location;
 
             // Notify Controller to be last damaged
-            AController ctlr = dmgCauser.GetComponent<AController>();
+            AController causerController = dmgCauser.GetComponent<AController>();
             if (null != Controller)
             {
-                Controller.LastDamager = ctlr;
+                Controller.LastDamager = causerController;
             }
             // Lethal hits skip knockback and the flash and go straight to Died.
             if (Health <= 0)
@@ -192,10 +192,10 @@ public class ATargetable : Targetable
         BodyTweenColor.enabled = false;
 
         {
-            AController ctlr = dmgCauser.GetComponent<AController>();
+            AController causerController = dmgCauser.GetComponent<AController>();
             if (null != Controller)
             {
-                Controller.NotifyPawnDied(ctlr);
+                Controller.NotifyPawnDied(causerController);
             }
         }
     }
