@@ -125,18 +125,18 @@ public class AController : MonoEnhance
         return UnityEngine.Random.Range(goalParameter.DropMoney_Min, goalParameter.DropMoney_Max);
     }
     //////////////////////////////////////////////////////////////////////////
-    protected bool isValidTarget(AController aiCtl)
+    protected bool isValidTarget(AController otherCtl)
     {
         // A valid target is another live controller with a pawn that is not on the same team.
-        return (null != aiCtl
-                && this != aiCtl
-                && null != aiCtl.ControllTarget
-                && aiCtl.IsAlive
-                && !aiCtl.IsSameTeam(this));
+        return (null != otherCtl
+                && this != otherCtl
+                && null != otherCtl.ControllTarget
+                && otherCtl.IsAlive
+                && !otherCtl.IsSameTeam(this));
     }
-    public bool IsSameTeam(AController InCtl)
+    public bool IsSameTeam(AController otherCtl)
     {
-        return (InCtl.AiTeam != -1 && InCtl.AiTeam == this.AiTeam);
+        return (otherCtl.AiTeam != -1 && otherCtl.AiTeam == this.AiTeam);
     }
     public bool IsSameTeam(int TeamID)
     {

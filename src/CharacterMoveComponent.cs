@@ -106,9 +106,9 @@ public class CharacterMoveComponent : MonoBehaviour
     public bool IsPathObstructed(Vector3 DestPos, float BoundingRadius, bool isAllObs)
     {
         LayerMask currMask = (isAllObs) ? MASK_PATH_OBSTRUCTED : MASK_PATH_WALL;
-        Collider[] cds = Physics.OverlapSphere(DestPos, BoundingRadius, currMask);
+        Collider[] colliders = Physics.OverlapSphere(DestPos, BoundingRadius, currMask);
         // Any overlap at all counts as blocked; no collider is inspected.
-        if (cds != null && 0 < cds.Length) {
+        if (colliders != null && 0 < colliders.Length) {
             return true;
         }
         return false;
