@@ -38,14 +38,14 @@ public class BloomMoney : MonoBehaviour
 
 	public void doBloomMoney()
 	{
-		Vector3[] array = new Vector3[]
+		Vector3[] offsetDirs = new Vector3[]
 		{
 			Vector3.left,
 			Vector3.right,
 			Vector3.forward,
 			Vector3.back
 		};
-		Vector3[] array2 = new Vector3[]
+		Vector3[] sideDirs = new Vector3[]
 		{
 			Vector3.forward,
 			Vector3.back,
@@ -54,14 +54,14 @@ public class BloomMoney : MonoBehaviour
 		};
 		// Four coins, one per side, each nudged sideways by 0.1 to RandomMaxZ. The limit of 10
 		// never binds.
-		for (int i = 0; i < 10 && i < array.Length; i++)
+		for (int i = 0; i < 10 && i < offsetDirs.Length; i++)
 		{
-			GameObject gameObject = Object.Instantiate(this.goMoney, base.transform.position + array[i] * 0.5f + array2[i] * Random.Range(0.1f, this.RandomMaxZ), Quaternion.Euler(90f, 0f, 0f)) as GameObject;
-			Rigidbody component = gameObject.GetComponent<Rigidbody>();
+			GameObject coin = Object.Instantiate(this.goMoney, base.transform.position + offsetDirs[i] * 0.5f + sideDirs[i] * Random.Range(0.1f, this.RandomMaxZ), Quaternion.Euler(90f, 0f, 0f)) as GameObject;
+			Rigidbody coinBody = coin.GetComponent<Rigidbody>();
 			float force = this.BaseForce + (Random.Range(0f, 1f) - 0.5f) * this.RandomMaxForce;
 			// The centre sits one unit below, so coins fly up and out. Force varies by
 			// ±RandomMaxForce/2 around BaseForce.
-			component.AddExplosionForce(force, base.transform.position - Vector3.up, this.BaseRadius, this.BaseModifier);
+			coinBody.AddExplosionForce(force, base.transform.position - Vector3.up, this.BaseRadius, this.BaseModifier);
 		}
 	}
 }

@@ -40,18 +40,18 @@ public class DroppedPickup_Weapon : DroppedPickup
     /// <summary>
     /// Turns off the random roll so getValue gives back this weapon ID.
     /// </summary>
-    public void SetPickupValue(int Val)
+    public void SetPickupValue(int weaponID)
     {
         bShouldRand = false;
-        this.Value = Val;
+        this.Value = weaponID;
     }
 
     protected int getAllRate()
     {
-        int Val = 0;
+        int allRate = 0;
         foreach (var elem in AllRandList)
-            Val += elem.Rate;
-        return Mathf.CeilToInt(Val);
+            allRate += elem.Rate;
+        return Mathf.CeilToInt(allRate);
     }
 
     /// <summary>
@@ -60,9 +60,9 @@ public class DroppedPickup_Weapon : DroppedPickup
     /// </summary>
     protected void genAllRandID()
     {
-        var arate = getAllRate();
+        var allRate = getAllRate();
         int k = 0;
-        AllRandID = new int[arate];
+        AllRandID = new int[allRate];
         foreach (var elem in AllRandList)
         {
             for(int i=0; i < elem.Rate; ++i)
@@ -71,12 +71,12 @@ public class DroppedPickup_Weapon : DroppedPickup
             }
         }
         // Swaps slots in the first half with their mirror slots in the second half.
-        for(int i=0, len=arate/2; i < len; ++i)
+        for(int i=0, len=allRate/2; i < len; ++i)
         {
             var j = UnityEngine.Random.Range(i, len);
             int temp = AllRandID[j];
-            AllRandID[j] = AllRandID[arate - 1 - j];
-            AllRandID[arate - 1 - j] = temp;
+            AllRandID[j] = AllRandID[allRate - 1 - j];
+            AllRandID[allRate - 1 - j] = temp;
         }
     }
     protected override int getValue()

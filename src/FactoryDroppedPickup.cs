@@ -40,10 +40,10 @@ public class FactoryDroppedPickup : MonoSingleton<FactoryDroppedPickup>
     }
     public DroppedPickup DropAmmo(Vector3 vPos, string AmmoClass)
     {
-        var objProj = thisPool.Spawn(DroppedAmmo, vPos, Quaternion.identity);
-        if (null != objProj)
+        var objPickup = thisPool.Spawn(DroppedAmmo, vPos, Quaternion.identity);
+        if (null != objPickup)
         {
-            DroppedPickup_Ammo thisPickup = objProj.GetComponent<DroppedPickup_Ammo>();
+            DroppedPickup_Ammo thisPickup = objPickup.GetComponent<DroppedPickup_Ammo>();
             if (null != thisPickup)
             {
                 thisPickup.IsDropped = true;
@@ -74,9 +74,9 @@ public class FactoryDroppedPickup : MonoSingleton<FactoryDroppedPickup>
         return null;
     }
 
-    public void DropDestroy(GameObject thisProj)
+    public void DropDestroy(GameObject objPickup)
     {
-        thisPool.Despawn(thisProj.transform);
+        thisPool.Despawn(objPickup.transform);
     }
     #endregion
 }

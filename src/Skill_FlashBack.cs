@@ -62,16 +62,16 @@ public class Skill_FlashBack : SkillComponent
             testDir = prevVelocity.normalized;
         }
 
-        float starPoint = 7.0f;
-        for (float dist = starPoint; dist > 0.0f; dist -= 0.5f) {
-            Vector3 aHeadLoc = inPos + testDir * dist;
+        float startDist = 7.0f;
+        for (float dist = startDist; dist > 0.0f; dist -= 0.5f) {
+            Vector3 testLoc = inPos + testDir * dist;
 
-            if (thisCtl.MovementComponent.IsPathObstructed(aHeadLoc, 0.5f, true)) {
+            if (thisCtl.MovementComponent.IsPathObstructed(testLoc, 0.5f, true)) {
                 // 如果在这个位置有障碍物
                 continue;
             }
             else {
-                inPos = aHeadLoc;
+                inPos = testLoc;
                 break;
             }
         }

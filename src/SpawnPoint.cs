@@ -16,20 +16,20 @@ public class SpawnPoint : MonoBehaviour
     {
         AllWaypos = new List<SpawnPoint>();
         SpawnPoint[] allPos = FindObjectsOfType<SpawnPoint>();
-        foreach (SpawnPoint o in allPos)
+        foreach (SpawnPoint spawnPoint in allPos)
         {
-            AllWaypos.Add(o);
+            AllWaypos.Add(spawnPoint);
         }
     }
 
     public Vector3 GetSpawnPos()
     {
         // The offset lies on the XZ plane; the circle's y maps to z.
-        Vector2 rd = Random.insideUnitCircle * Radius;
-        Vector3 dirPos = transform.position;
-        dirPos.x += rd.x;
-        dirPos.z += rd.y;
-        return dirPos;
+        Vector2 offset = Random.insideUnitCircle * Radius;
+        Vector3 spawnPos = transform.position;
+        spawnPos.x += offset.x;
+        spawnPos.z += offset.y;
+        return spawnPos;
     }
 
     public static SpawnPoint FindClosestSpawnPoint(Vector3 pos)
