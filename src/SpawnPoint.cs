@@ -15,8 +15,7 @@ public class SpawnPoint : MonoBehaviour
     void Awake()
     {
         AllWaypos = new List<SpawnPoint>();
-        SpawnPoint[] allPos = FindObjectsOfType<SpawnPoint>();
-        foreach (SpawnPoint spawnPoint in allPos)
+        foreach (SpawnPoint spawnPoint in FindObjectsOfType<SpawnPoint>())
         {
             AllWaypos.Add(spawnPoint);
         }
