@@ -56,7 +56,7 @@ public class BloomMoney : MonoBehaviour
 		// never binds.
 		for (int i = 0; i < 10 && i < offsetDirs.Length; i++)
 		{
-			GameObject coin = Object.Instantiate(this.goMoney, base.transform.position + offsetDirs[i] * 0.5f + sideDirs[i] * Random.Range(0.1f, this.RandomMaxZ), Quaternion.Euler(90f, 0f, 0f)) as GameObject;
+			GameObject coin = Object.Instantiate(this.goMoney, base.transform.position + offsetDirs[i] * 0.5f + sideDirs[i] * Random.Range(0.1f, this.RandomMaxZ), Quaternion.Euler(90f, 0f, 0f));
 			Rigidbody coinBody = coin.GetComponent<Rigidbody>();
 			float force = this.BaseForce + (Random.Range(0f, 1f) - 0.5f) * this.RandomMaxForce;
 			// The centre sits one unit below, so coins fly up and out. Force varies by

@@ -37,7 +37,7 @@ public class Skill_LightOfMusic : SkillComponent
             if (null == lmGO) {
                 // The effect object is made once, kept under the controller and only toggled
                 // afterwards.
-                lmGO = Instantiate(PrefabLM, thisCtl.Location, Quaternion.identity) as GameObject;
+                lmGO = Instantiate(PrefabLM, thisCtl.Location, Quaternion.identity);
                 lmGO.transform.SetParent(thisCtl.transform);
             }
 

@@ -47,7 +47,7 @@ public class Skill_Sheild : SkillComponent
             // Example: PingPong over 4 sweeps the offset 0 to 4 and back every 8 seconds.
             fxShield._Offset = Mathf.PingPong(Time.time, 4.0f);
             // Shield alpha fades with the armour left, e.g. 50 of 200 gives 0.25.
-            fxShield._Alpha = (float)CurrArmour / (float)MaxArmour;
+            fxShield._Alpha = (float)CurrArmour / MaxArmour;
 
             if (Time.time >= timeElapsed)
             {
