@@ -75,7 +75,7 @@ public class AController : MonoEnhance
         cachedTransform = transform;
 
         // Team -1 means no team; it never counts as the same team as anyone, including itself.
-        AiTeam = -1;
+        AiTeam = GlobalConst.TEAM_FREE2ALL;
         IsLocalControll = false;
 
         LastKiller = null;
@@ -136,11 +136,11 @@ public class AController : MonoEnhance
     }
     public bool IsSameTeam(AController otherCtl)
     {
-        return (otherCtl.AiTeam != -1 && otherCtl.AiTeam == this.AiTeam);
+        return (otherCtl.AiTeam != GlobalConst.TEAM_FREE2ALL && otherCtl.AiTeam == this.AiTeam);
     }
     public bool IsSameTeam(int TeamID)
     {
-        return (TeamID != -1 && TeamID == this.AiTeam);
+        return (TeamID != GlobalConst.TEAM_FREE2ALL && TeamID == this.AiTeam);
     }
     //////////////////////////////////////////////////////////////////////////
     public virtual void NotifyPawnKilled(AController dmgKilled)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class SpawnPoint : MonoBehaviour
 {
     public float Radius = 3f;
-    public int TeamID = -1;
+    public int TeamID = GlobalConst.TEAM_FREE2ALL;
 
     /// <summary>
     /// Rebuilt on every Awake, so each SpawnPoint's Awake replaces the list with the same
