@@ -186,8 +186,8 @@ public class ATargetable : Targetable
             return;
         }
         IsAlive = false;
-        // Overkill can leave health below zero; positive health is capped to 0 when dying by other
-        // means.
+        // Health ends at 0: positive health is capped to 0 when dying by other means, and the
+        // setter clamps at 0, so overkill never leaves it below zero.
         Health = Mathf.Min(0, Health);
         BodyTweenColor.enabled = false;
 

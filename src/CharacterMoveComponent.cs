@@ -85,7 +85,7 @@ public class CharacterMoveComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// return true if raycast hit geometry layer 'Wall'
+    /// return true if the line from A to B hits MASK_PATH_WALL (MASK_PATH_OBSTRUCTED if isAllObs)
     /// </summary>
     public bool IsPathObstructed(Vector3 A, Vector3 B, float BoundingRadius, bool isAllObs)
     {
@@ -101,7 +101,7 @@ public class CharacterMoveComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// return true if sphere collide with geometry layer '??'
+    /// return true if a sphere at DestPos overlaps MASK_PATH_WALL (MASK_PATH_OBSTRUCTED if isAllObs)
     /// </summary>
     public bool IsPathObstructed(Vector3 DestPos, float BoundingRadius, bool isAllObs)
     {

@@ -17,7 +17,7 @@ public class FactoryPawns : MonoSingleton<FactoryPawns>
     }
     public ACharacter GetPawnClass(int PawnID)
     {
-        // IDs past the end are clamped to the last class; a negative ID other than -1 is not
+        // IDs past the end are clamped to the last class; a negative ID, -1 included, is not
         // handled.
         PawnID = Mathf.Min(PawnID, AllPawnClass.Length - 1);
         return AllPawnClass[PawnID].GetComponent<ACharacter>();
