@@ -75,7 +75,7 @@ public class AController : MonoEnhance
         cachedTransform = transform;
 
         // Team -1 means no team; it never counts as the same team as anyone, including itself.
-        AiTeam = -1;
+        AiTeam = GlobalConst.TEAM_FREE2ALL;
         IsLocalControll = false;
 
         LastKiller = null;
@@ -125,22 +125,22 @@ public class AController : MonoEnhance
         return UnityEngine.Random.Range(goalParameter.DropMoney_Min, goalParameter.DropMoney_Max);
     }
     //////////////////////////////////////////////////////////////////////////
-    protected bool isValidTarget(AController aiCtl)
+    protected bool isValidTarget(AController otherCtl)
     {
         // A valid target is another live controller with a pawn that is not on the same team.
-        return (null != aiCtl
-                && this != aiCtl
-                && null != aiCtl.ControllTarget
-                && aiCtl.IsAlive
-                && !aiCtl.IsSameTeam(this));
+        return (null != otherCtl
+                && this != otherCtl
+                && null != otherCtl.ControllTarget
+                && otherCtl.IsAlive
+                && !otherCtl.IsSameTeam(this));
     }
-    public bool IsSameTeam(AController InCtl)
+    public bool IsSameTeam(AController otherCtl)
     {
-        return (InCtl.AiTeam != -1 && InCtl.AiTeam == this.AiTeam);
+        return (otherCtl.AiTeam != GlobalConst.TEAM_FREE2ALL && otherCtl.AiTeam == this.AiTeam);
     }
     public bool IsSameTeam(int TeamID)
     {
-        return (TeamID != -1 && TeamID == this.AiTeam);
+        return (TeamID != GlobalConst.TEAM_FREE2ALL && TeamID == this.AiTeam);
     }
     //////////////////////////////////////////////////////////////////////////
     public virtual void NotifyPawnKilled(AController dmgKilled)

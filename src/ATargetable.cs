@@ -161,10 +161,10 @@ public class ATargetable : Targetable
             if (hitLoc == Vector3.zero)  hitLoc = Location;
 
             // Notify Controller to be last damaged
-            AController ctlr = dmgCauser.GetComponent<AController>();
+            AController causerController = dmgCauser.GetComponent<AController>();
             if (null != Controller)
             {
-                Controller.LastDamager = ctlr;
+                Controller.LastDamager = causerController;
             }
             // Lethal hits skip knockback and the flash and go straight to Died.
             if (Health <= 0)
@@ -186,16 +186,16 @@ public class ATargetable : Targetable
             return;
         }
         IsAlive = false;
-        // Overkill can leave health below zero; positive health is capped to 0 when dying by other
-        // means.
+        // Health ends at 0: positive health is capped to 0 when dying by other means, and the
+        // setter clamps at 0, so overkill never leaves it below zero.
         Health = Mathf.Min(0, Health);
         BodyTweenColor.enabled = false;
 
         {
-            AController ctlr = dmgCauser.GetComponent<AController>();
+            AController causerController = dmgCauser.GetComponent<AController>();
             if (null != Controller)
             {
-                Controller.NotifyPawnDied(ctlr);
+                Controller.NotifyPawnDied(causerController);
             }
         }
     }

@@ -85,7 +85,7 @@ public class CharacterMoveComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// return true if raycast hit geometry layer 'Wall'
+    /// return true if the line from A to B hits MASK_PATH_WALL (MASK_PATH_OBSTRUCTED if isAllObs)
     /// </summary>
     public bool IsPathObstructed(Vector3 A, Vector3 B, float BoundingRadius, bool isAllObs)
     {
@@ -101,14 +101,14 @@ public class CharacterMoveComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// return true if sphere collide with geometry layer '??'
+    /// return true if a sphere at DestPos overlaps MASK_PATH_WALL (MASK_PATH_OBSTRUCTED if isAllObs)
     /// </summary>
     public bool IsPathObstructed(Vector3 DestPos, float BoundingRadius, bool isAllObs)
     {
         LayerMask currMask = (isAllObs) ? MASK_PATH_OBSTRUCTED : MASK_PATH_WALL;
-        Collider[] cds = Physics.OverlapSphere(DestPos, BoundingRadius, currMask);
+        Collider[] colliders = Physics.OverlapSphere(DestPos, BoundingRadius, currMask);
         // Any overlap at all counts as blocked; no collider is inspected.
-        if (cds != null && 0 < cds.Length) {
+        if (colliders != null && 0 < colliders.Length) {
             return true;
         }
         return false;
