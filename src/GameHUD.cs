@@ -47,7 +47,7 @@ public class GameHUD : MonoSingleton<GameHUD>
         Messenger.AddListener(MessageTypes.PlayerDie, onPlayerDie);
         Messenger<bool>.AddListener(MessageTypes.PlayerLowBlood, onLowBloodWarning);
         // Two listeners on the same message; the warning panel follows the flag directly.
-        Messenger<bool>.AddListener(MessageTypes.PlayerLowBlood, (bool Value) => PanelWarning.SetActive(Value));
+        Messenger<bool>.AddListener(MessageTypes.PlayerLowBlood, (bool isLow) => PanelWarning.SetActive(isLow));
         Messenger.AddListener(MessageTypes.PlayerUpdateMoney, onPlayerUpdateMoney);
         Messenger.AddListener(MessageTypes.PlayerUpdateScore, onPlayerUpdateScore);
 
@@ -94,18 +94,18 @@ public class GameHUD : MonoSingleton<GameHUD>
             hudWeaponModifier.gameObject.SetActive(false);
         }
 
-        int PlyBegunTime = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
-        if (2 >= PlyBegunTime)
+        int PlyBegunCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
+        if (2 >= PlyBegunCount)
         {
             etcJoyAim.gameObject.SetActive(false);
         }
-        else if (3 == PlyBegunTime)
+        else if (3 == PlyBegunCount)
         {
-            TweenScale ts = TweenScale.Begin(etcJoyAim.gameObject, 0.3f, Vector3.one * 1.2f);
-            ts.style = UITweener.Style.PingPong;
+            TweenScale aimPulse = TweenScale.Begin(etcJoyAim.gameObject, 0.3f, Vector3.one * 1.2f);
+            aimPulse.style = UITweener.Style.PingPong;
             StartCoroutine(doDelayAction(1.5f,
                 () => { 
-                    ts.enabled = false;
+                    aimPulse.enabled = false;
                     etcJoyAim.transform.localScale = Vector3.one;
                 }
             ));
@@ -149,8 +149,8 @@ public class GameHUD : MonoSingleton<GameHUD>
             // Listeners are added on every call with a name of two or more characters, so repeated
             // starts stack duplicate handlers.
             etcJoyAim.onValueChanged.AddListener(
-                (bool call) => {
-                    MonoSingleton<GameManager>.Instance.ToggleAutoAiming(call);
+                (bool isOn) => {
+                    MonoSingleton<GameManager>.Instance.ToggleAutoAiming(isOn);
                 }
             );
             etcJoyMove.onMove.AddListener(
@@ -180,18 +180,18 @@ public class GameHUD : MonoSingleton<GameHUD>
             );
 
             lastInterval = DateTime.Now;
-            // This local shadows the bestScore field; the stored value only reaches the field
-            // through SetBestScore, which ignores it unless it beats the field.
-            int bestScore = 0;
+            // The stored value only reaches the bestScore field through SetBestScore, which ignores
+            // it unless it beats the field.
+            int savedBestScore = 0;
             if (null != PanelModeDota)
             {
-                bestScore = PlayerPrefs.HasKey("BestScore_Dota") ? PlayerPrefs.GetInt("BestScore_Dota") : 0;
+                savedBestScore = PlayerPrefs.HasKey("BestScore_Dota") ? PlayerPrefs.GetInt("BestScore_Dota") : 0;
             }
             else
             {
-                bestScore = PlayerPrefs.HasKey("BestScore_FreeAll") ? PlayerPrefs.GetInt("BestScore_FreeAll") : 0;
+                savedBestScore = PlayerPrefs.HasKey("BestScore_FreeAll") ? PlayerPrefs.GetInt("BestScore_FreeAll") : 0;
             }
-            SetBestScore(bestScore);
+            SetBestScore(savedBestScore);
         }
     }
 
@@ -220,10 +220,10 @@ public class GameHUD : MonoSingleton<GameHUD>
 
         // Auto aim defaults to on when no preference is saved; any positive stored value counts as
         // on.
-        int AutoAiming = PlayerPrefs.GetInt("UseAutoAiming", 1);
-        bool isMobileFirst = ((0 < AutoAiming)? true : false);
-        CtlPly.SetAutoAiming(isMobileFirst);
-        etcJoyAim.isOn = isMobileFirst;
+        int savedAutoAiming = PlayerPrefs.GetInt("UseAutoAiming", 1);
+        bool useAutoAiming = ((0 < savedAutoAiming)? true : false);
+        CtlPly.SetAutoAiming(useAutoAiming);
+        etcJoyAim.isOn = useAutoAiming;
 
         // The short delay lets the bound HUD regions settle before the upgrade panel is first
         // checked.
@@ -299,24 +299,24 @@ public class GameHUD : MonoSingleton<GameHUD>
                 barIndex = 5;
             }
         }
-        GameObject s = Instantiate(healthBarPrefab[barIndex], Vector3.zero, Quaternion.identity) as GameObject;
-        HUDHealthBar hbar = s.GetComponent<HUDHealthBar>();
-        hbar.transform.SetParent(UILayer.transform, false);
-        return hbar;
+        GameObject barObject = Instantiate(healthBarPrefab[barIndex], Vector3.zero, Quaternion.identity) as GameObject;
+        HUDHealthBar healthBar = barObject.GetComponent<HUDHealthBar>();
+        healthBar.transform.SetParent(UILayer.transform, false);
+        return healthBar;
     }
 
     public HUDReloadingBar CreateReloadingBar()
     {
-        GameObject r = Instantiate(reloadingBarPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-        HUDReloadingBar rbar = r.GetComponent<HUDReloadingBar>();
-        rbar.transform.SetParent(UILayer.transform, false);
-        return rbar;
+        GameObject barObject = Instantiate(reloadingBarPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        HUDReloadingBar reloadingBar = barObject.GetComponent<HUDReloadingBar>();
+        reloadingBar.transform.SetParent(UILayer.transform, false);
+        return reloadingBar;
     }
 
     public HUDBonusBar CreateBonusBar()
     {
-        GameObject r = Instantiate(bonusBarPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-        HUDBonusBar bonusBar = r.GetComponent<HUDBonusBar>();
+        GameObject barObject = Instantiate(bonusBarPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        HUDBonusBar bonusBar = barObject.GetComponent<HUDBonusBar>();
         bonusBar.transform.SetParent(UILayer.transform, false);
         return bonusBar;
     }
