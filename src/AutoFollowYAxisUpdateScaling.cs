@@ -25,13 +25,13 @@ public class AutoFollowYAxisUpdateScaling : MonoBehaviour
 	{
 		if (!this.bPauseAI)
 		{
-			float num = base.transform.position.y;
-			num = Mathf.Max(this.MinY, num);
-			num = Mathf.Min(this.MaxY, num);
+			float clampedY = base.transform.position.y;
+			clampedY = Mathf.Max(this.MinY, clampedY);
+			clampedY = Mathf.Min(this.MaxY, clampedY);
 			// The clamped height maps linearly to scale. With the defaults, y=3 gives t=0.5 and
 			// scale 1.5. MinY must differ from MaxY.
-			float num2 = (num - this.MinY) / (this.MaxY - this.MinY);
-			base.transform.localScale = Vector3.one * (this.MinScale + num2 * (this.MaxScale - this.MinScale));
+			float heightRatio = (clampedY - this.MinY) / (this.MaxY - this.MinY);
+			base.transform.localScale = Vector3.one * (this.MinScale + heightRatio * (this.MaxScale - this.MinScale));
 			// Once at or below MinY, updates stop for good, leaving the scale at MinScale.
 			this.bPauseAI = (base.transform.position.y <= this.MinY);
 		}

@@ -25,8 +25,8 @@ public class HUDBonusBar : MonoBehaviour
     // Use this for initialization
 	public void Start () 
     {
-        Vector3 wPos1 = this.transform.position + Vector3.up * 64.0f;
-        TweenPosition tween = TweenPosition.Begin(this.gameObject, 1.0F, wPos1, true);
+        Vector3 endPos = this.transform.position + Vector3.up * 64.0f;
+        TweenPosition tween = TweenPosition.Begin(this.gameObject, 1.0F, endPos, true);
         tween.from = this.transform.position;
 	}
 

@@ -47,20 +47,20 @@ public class HUDCharacterSelect : MonoBehaviour
     /// <summary>
     /// The shuffle decides which pawn each card shows, so the view must be refreshed after it.
     /// </summary>
-    public void StartSelect(bool isrs)
+    public void StartSelect(bool restart)
     {
         MathUtility.RandomShuffle(ref hudPawnIDS);
         refreshView();
-        isRestart = isrs;
+        isRestart = restart;
     }
 
     protected void refreshView()
     {
         for(int indx = 0; 3 > indx; indx++)
         {
-            foreach(GameObject searched in hudList[indx].GPawns)
+            foreach(GameObject pawn in hudList[indx].GPawns)
             {
-                searched.SetActive(false);
+                pawn.SetActive(false);
             }
             hudList[indx].GPawns[hudPawnIDS[indx]].SetActive(true);
         }
@@ -72,11 +72,11 @@ public class HUDCharacterSelect : MonoBehaviour
     public void OnClicked(GameObject sender)
     {
         int indx = -1;
-        for(int _ = 0; 3 > _; _++)
+        for(int i = 0; 3 > i; i++)
         {
-            if (sender == hudList[_].GO)
+            if (sender == hudList[i].GO)
             {
-                indx = _;
+                indx = i;
                 break;
             }
         }

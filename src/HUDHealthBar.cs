@@ -88,9 +88,9 @@ public class HUDHealthBar : MonoBehaviour
     /// </summary>
     public void BindTarget(ATargetable inTarget)
     {
-        Targetable t = bindTarget;
-        if (null != t)
-            t.OnNotify_HealthChanged -= UpdateHealth;
+        Targetable oldTarget = bindTarget;
+        if (null != oldTarget)
+            oldTarget.OnNotify_HealthChanged -= UpdateHealth;
         bindTarget = inTarget;
         bindTrans = (null != inTarget) ? inTarget.transform : null;
         if (null != bindTarget)

@@ -62,11 +62,11 @@ public class HUDSkillRegion : MonoBehaviour
 		
 		SkillExprFilled.Value = Percent;
 		
-		Color tartgetShallow = SkillIcon.color;
+		Color iconColor = SkillIcon.color;
 		// Percent runs 0 to 100, so the icon alpha goes from about a quarter at 0 to fully opaque
 		// at 100; at 50 it is about 0.63.
-		tartgetShallow.a = Mathf.Lerp(0.2509804f, 1.0f, Percent * 0.01f);
-		SkillIcon.color = tartgetShallow;
+		iconColor.a = Mathf.Lerp(0.2509804f, 1.0f, Percent * 0.01f);
+		SkillIcon.color = iconColor;
 
 		// At a full charge the ring turns blue and the pulse tween starts; below that it stays
 		// green and still.

@@ -153,14 +153,14 @@ public class HUDWeaponModifier : MonoBehaviour
 				hudList[ix].Symbol.gameObject.SetActive(true);
 				hudList[ix].PropInfo.gameObject.SetActive(true);
 				
-				TManufacturer_TPropertys Data = Singleton<TManufacturer_DataTable>.Instance.PropsTable[UP_Index];
+				TManufacturer_TPropertys TableData = Singleton<TManufacturer_DataTable>.Instance.PropsTable[UP_Index];
 				TManufacturer_TPropertys myData = currWeaponModifier.AllProps[UP_Index];
 				if (hudList[ix].GO.name != myData.ID.ToString())
 				{
 					// Shows how many are taken out of the table total; for example, a table count
 					// of 5 with 3 left gives "(2/5)".
-					int BaseCount = Data.Count - myData.Count;
-					hudList[ix].Count.text = string.Format("({0}/{1})", BaseCount, Data.Count);
+					int TakenCount = TableData.Count - myData.Count;
+					hudList[ix].Count.text = string.Format("({0}/{1})", TakenCount, TableData.Count);
 					hudList[ix].Money.text = myData.Price.ToString();
 					hudList[ix].PropInfo.text = getShowContent(myData);
 					if (0 < myData.ICON.Length)
@@ -209,7 +209,7 @@ public class HUDWeaponModifier : MonoBehaviour
 		if (null == currPlayer || currWeaponModifier == null) {return false;}
 		
 		int CurrMoneys = MonoSingleton<GameManager>.Instance.thisPlayer.CurrentMoneys;
-		bool isAblePur = false;
+		bool canAfford = false;
 		for (int ix = 0; ix < 3; ++ix)
 		{
 			int UP_Index = currWeaponModifier.AllUplvlMap[ix];
@@ -221,11 +221,11 @@ public class HUDWeaponModifier : MonoBehaviour
 			TManufacturer_TPropertys myData = currWeaponModifier.AllProps[UP_Index];
 			if (myData.Price <= CurrMoneys)
 			{
-				isAblePur = true;
+				canAfford = true;
 				break;
 			}
 		}
-		return isAblePur;
+		return canAfford;
 	}
 	
 	private string getShowContent(TManufacturer_TPropertys data)
@@ -246,19 +246,19 @@ public class HUDWeaponModifier : MonoBehaviour
 	{
 		if (currWeaponModifier == null) {return;}
 		
-		int OutPos = -1; int SingleId = -1;
+		int SlotIndex = -1; int SingleId = -1;
 		for (int ix = 0; ix < 3; ++ix )
 		{
 			if (sender == hudList[ix].GO)
 			{
-				OutPos = ix;
+				SlotIndex = ix;
 				SingleId = currWeaponModifier.AllUplvlMap[ix];
 				break;
 			}
 		}
 		
 		// 请求数据异常检查
-		if (0 > OutPos || 0 > SingleId) {return;}
+		if (0 > SlotIndex || 0 > SingleId) {return;}
 
 		TManufacturer_TPropertys myData = currWeaponModifier.AllProps[SingleId];
 		if (MonoSingleton<GameManager>.Instance.thisPlayer.CurrentMoneys >= myData.Price)
@@ -270,7 +270,7 @@ public class HUDWeaponModifier : MonoBehaviour
 			Singleton<GameAnalyticsReport>.Instance.doWeaponModifierReport(string.Empty + myData.Name);
 
 			// 下发升级请求
-			currWeaponModifier.TryRemove(OutPos, SingleId);
+			currWeaponModifier.TryRemove(SlotIndex, SingleId);
 			currWeaponModifier.ApplyShuffle();
 			currWeaponModifier.ApplyModify(MonoSingleton<GameManager>.Instance.thisPlayer, myData.ID);
 

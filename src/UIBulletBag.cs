@@ -92,36 +92,36 @@ public class UIBulletBag:MonoBehaviour{
 		}
   }
 
-  public void refeshBullets(int num) {
+  public void refeshBullets(int loadedCount) {
 		if (allNums > 0)
 		{
-			usedNums = allNums - num;
+			usedNums = allNums - loadedCount;
 			// Converts the reloaded round count to an icon count in the same 30-icon scale.
-			num = Mathf.CeilToInt((float)(30 * num) / (float)allNums);
+			loadedCount = Mathf.CeilToInt((float)(30 * loadedCount) / (float)allNums);
 		}
-    if(goList.Count<num) {
+    if(goList.Count<loadedCount) {
       return;
     }
 
-    for(int i=goList.Count-usedBullet; i<num; i++) {
+    for(int i=goList.Count-usedBullet; i<loadedCount; i++) {
       GameObject go=goList[i] as GameObject;
       go.GetComponent<Image>().color=Color.white;
 			go.GetComponent<Image>().alphaHitTestMinimumThreshold = 1f;
     }
-    usedBullet=goList.Count-num;
+    usedBullet=goList.Count-loadedCount;
   }
 
-  public int getConsumeByNum(int num) {
+  public int getConsumeByNum(int spentCount) {
 		if (allNums > 0)
 		{
-			usedNums += num;
+			usedNums += spentCount;
 			// Returns how many more icons to gray: the scaled total used minus the icons already
 			// gray. It can be 0 when the rounds used do not yet fill a whole icon.
 			return Mathf.CeilToInt((float)(30 * usedNums) / (float)allNums) - usedBullet;
 		}
 		else
 		{
-			return num;
+			return spentCount;
 		}
   }
 }

@@ -45,10 +45,10 @@ public class UIPanel_Start : MonoBehaviour
         inName.gameObject.SetActive(true);
         BtnStart.gameObject.SetActive(true);
 
-        var str = PlayerPrefs.GetString("PreviousName");
-        if (str.Length > 0)
+        var previousName = PlayerPrefs.GetString("PreviousName");
+        if (previousName.Length > 0)
         {
-            inName.text = str;
+            inName.text = previousName;
         }
     }
     
