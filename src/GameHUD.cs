@@ -299,7 +299,7 @@ public class GameHUD : MonoSingleton<GameHUD>
                 barIndex = 5;
             }
         }
-        GameObject barObject = Instantiate(healthBarPrefab[barIndex], Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject barObject = Instantiate(healthBarPrefab[barIndex], Vector3.zero, Quaternion.identity);
         HUDHealthBar healthBar = barObject.GetComponent<HUDHealthBar>();
         healthBar.transform.SetParent(UILayer.transform, false);
         return healthBar;
@@ -307,7 +307,7 @@ public class GameHUD : MonoSingleton<GameHUD>
 
     public HUDReloadingBar CreateReloadingBar()
     {
-        GameObject barObject = Instantiate(reloadingBarPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject barObject = Instantiate(reloadingBarPrefab, Vector3.zero, Quaternion.identity);
         HUDReloadingBar reloadingBar = barObject.GetComponent<HUDReloadingBar>();
         reloadingBar.transform.SetParent(UILayer.transform, false);
         return reloadingBar;
@@ -315,7 +315,7 @@ public class GameHUD : MonoSingleton<GameHUD>
 
     public HUDBonusBar CreateBonusBar()
     {
-        GameObject barObject = Instantiate(bonusBarPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject barObject = Instantiate(bonusBarPrefab, Vector3.zero, Quaternion.identity);
         HUDBonusBar bonusBar = barObject.GetComponent<HUDBonusBar>();
         bonusBar.transform.SetParent(UILayer.transform, false);
         return bonusBar;

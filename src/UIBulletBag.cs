@@ -31,7 +31,7 @@ public class UIBulletBag:MonoBehaviour{
 		{
 			allNums = allNum;
 			usedNums = usedNum;
-			usedNum = Mathf.CeilToInt((float)(30 * usedNums) / (float)allNums);
+			usedNum = Mathf.CeilToInt(30 * usedNums / allNums);
 			allNum = 30;
 		}
 		else
@@ -75,8 +75,7 @@ public class UIBulletBag:MonoBehaviour{
 			{
 				for (int ix = 0; ix < need; ++ix)
 				{
-					GameObject go = goList[goList.Count - usedBullet + ix] as 
-					                GameObject;
+					GameObject go = goList[goList.Count - usedBullet + ix];
 					go.GetComponent<Image>().color = Color.gray;
 					go.GetComponent<Image>().alphaHitTestMinimumThreshold = 0.3f;
 				}
@@ -97,14 +96,14 @@ public class UIBulletBag:MonoBehaviour{
 		{
 			usedNums = allNums - loadedCount;
 			// Converts the reloaded round count to an icon count in the same 30-icon scale.
-			loadedCount = Mathf.CeilToInt((float)(30 * loadedCount) / (float)allNums);
+			loadedCount = Mathf.CeilToInt(30 * loadedCount / allNums);
 		}
     if(goList.Count<loadedCount) {
       return;
     }
 
     for(int i=goList.Count-usedBullet; i<loadedCount; i++) {
-      GameObject go=goList[i] as GameObject;
+      GameObject go=goList[i];
       go.GetComponent<Image>().color=Color.white;
 			go.GetComponent<Image>().alphaHitTestMinimumThreshold = 1f;
     }
@@ -117,7 +116,7 @@ public class UIBulletBag:MonoBehaviour{
 			usedNums += spentCount;
 			// Returns how many more icons to gray: the scaled total used minus the icons already
 			// gray. It can be 0 when the rounds used do not yet fill a whole icon.
-			return Mathf.CeilToInt((float)(30 * usedNums) / (float)allNums) - usedBullet;
+			return Mathf.CeilToInt(30 * usedNums / allNums) - usedBullet;
 		}
 		else
 		{
