@@ -59,7 +59,7 @@ public class GameHUD : MonoSingleton<GameHUD>
         );
         btnModified.gameObject.SetActive(false);
 
-        btnPopupCount = 2;
+        btnPopupCount = GlobalConst.MODIFIER_POPUP_NUMS;
         
         if (null != PanelModeDota)
         {
@@ -136,7 +136,7 @@ public class GameHUD : MonoSingleton<GameHUD>
         if (PlyName.Length >= 2)
         {
             PanelWarning.gameObject.SetActive(false);
-            btnPopupCount = 2;
+            btnPopupCount = GlobalConst.MODIFIER_POPUP_NUMS;
             
             doShowHUD(true);
 
@@ -248,7 +248,7 @@ public class GameHUD : MonoSingleton<GameHUD>
         hudWeaponModifier.gameObject.SetActive(false);
         if (null != PanelModeFreeAll)
         {
-            btnPopupCount = 2;
+            btnPopupCount = GlobalConst.MODIFIER_POPUP_NUMS;
         }
 
         SetCurrentScore(0);
