@@ -389,8 +389,7 @@ public class GameHUD : MonoSingleton<GameHUD>
     /// </summary>
     private void onToggleWeaponModifier()
     {
-        bool isOpen = hudWeaponModifier.checkAndShow();
-        if (isOpen)
+        if (hudWeaponModifier.checkAndShow())
         {
             // While pops remain, show the button and open the panel, spending one pop; after that,
             // pulse the button if the panel is closed, or refresh it if open.
