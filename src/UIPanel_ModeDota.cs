@@ -25,7 +25,7 @@ public class UIPanel_ModeDota : MonoEnhance
 	/// <summary>
 	/// Each countdown image shows for one second, in order.
 	/// </summary>
-	public Image[]    imgTimeNums ;		// imgTimes.Length 3.
+	public Image[]    imgTimeNums ;		// imgTimeNums.Length 3.
 
 	public void StartMain()
 	{

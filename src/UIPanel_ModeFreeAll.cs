@@ -25,7 +25,7 @@ public class UIPanel_ModeFreeAll : MonoBehaviour
 
 	// Timed
 	public GameObject goUITimed;
-	public Image[]    imgTimeNums ;		// imgTimes.Length 3.
+	public Image[]    imgTimeNums ;		// imgTimeNums.Length 3.
 
 	public void Start()
 	{

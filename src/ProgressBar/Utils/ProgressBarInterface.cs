@@ -5,11 +5,11 @@ using UnityEngine.UI;
 // Progress bar increment/decrement interface.
 namespace ProgressBar.Utils
 {
-    /// <summary>
-    /// Takes the amount to add, as a float.
-    /// </summary>
     public interface IIncrementable
     {
+        /// <summary>
+        /// Takes the amount to add, as a float.
+        /// </summary>
         void IncrementValue(float inc);
     }
 
