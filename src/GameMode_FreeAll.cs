@@ -162,7 +162,7 @@ public class GameMode_FreeAll : GameMode
             GameObject.Destroy(bot_first.gameObject);
             this.CurrAgentNums--;
         }
-        // destroy other agent first.
+        // then destroy other agents.
         destroy_5 -= destroyNum;
         int cix = 0;
         for (int indx = 0; destroy_5 > indx; indx++)

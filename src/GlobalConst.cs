@@ -36,10 +36,10 @@ public static class GlobalConst
 	//
 	// Static Data Spec Definition
 	//
-	public const int WEAPON_RANDOM = -1;
 	/// <summary>
 	/// Weapon ID -1 means a random weapon.
 	/// </summary>
+	public const int WEAPON_RANDOM = -1;
 	public const int MAX_WEAPON_SCHOOLS = 3;
 	public const int MODIFIER_POPUP_NUMS = 2;
 	public const float TIME_AUTO_AIMING = 0.2f;

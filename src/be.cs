@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// + Callback API
 public delegate void Callback();
 public delegate void Callback<T>(T arg1);
 /// <summary>
@@ -10,7 +9,6 @@ public delegate void Callback<T>(T arg1);
 public delegate void Callback<T, U>(T arg1, U arg2);
 public delegate void Callback<T, U, V>(T arg1, U arg2, V arg3);
 
-// + MessengerMode API
 public enum MessengerMode 
 {
 	DONT_REQUIRE_LISTENER, 
