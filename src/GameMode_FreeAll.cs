@@ -33,7 +33,7 @@ public class GameMode_FreeAll : GameMode
     /// </summary>
     public override void InitBots() 
     {
-        int num_Spawn = Mathf.Min(InitialEnemiesNums, MaxEnemiesNums);
+        int spawnCount = Mathf.Min(InitialEnemiesNums, MaxEnemiesNums);
         spawnPosIdx = 0;
         playerSpawnIdx = -1;
         currTeamID = PlayerTeam + 1;
@@ -41,10 +41,10 @@ public class GameMode_FreeAll : GameMode
         KilledAgentCount = 0;
         TotalAgentDeathCount = 0;
 
-        int id_offset = CurrAgentNums;
-        for (int indx = 0; num_Spawn > indx; indx++)
+        int botID = CurrAgentNums;
+        for (int indx = 0; spawnCount > indx; indx++)
         {
-            doBotAdd(currTeamID++, id_offset++);
+            doBotAdd(currTeamID++, botID++);
         }
     }
 
@@ -151,33 +151,33 @@ public class GameMode_FreeAll : GameMode
     public override void doBotRemove (int nums)
     {
         // destroy enemies for fixed value in this level.
-        int destroy_5 = Mathf.Min(nums, this.CurrAgentNums - InitialEnemiesNums);
+        int removeCount = Mathf.Min(nums, this.CurrAgentNums - InitialEnemiesNums);
         // respawn agent first.
-        int destroyNum = Mathf.Min(AllRespawnAgents.Count, destroy_5);
-        for (int indx = destroyNum; indx > 0; indx--)
+        int queuedRemoveCount = Mathf.Min(AllRespawnAgents.Count, removeCount);
+        for (int indx = queuedRemoveCount; indx > 0; indx--)
         {
-            AIAgent bot_first = AllRespawnAgents[0];
+            AIAgent queuedBot = AllRespawnAgents[0];
             AllRespawnAgents.RemoveAt(0);
-            AllControllers.Remove(bot_first);
-            GameObject.Destroy(bot_first.gameObject);
+            AllControllers.Remove(queuedBot);
+            GameObject.Destroy(queuedBot.gameObject);
             this.CurrAgentNums--;
         }
         // then destroy other agents.
-        destroy_5 -= destroyNum;
-        int cix = 0;
-        for (int indx = 0; destroy_5 > indx; indx++)
+        removeCount -= queuedRemoveCount;
+        int listIdx = 0;
+        for (int indx = 0; removeCount > indx; indx++)
         {
-            // cix is stepped back after a RemoveAt so the same index is checked again, because the
+            // listIdx is stepped back after a RemoveAt so the same index is checked again, because the
             // list has shifted.
-            AIAgent agent = AllControllers[cix] as AIAgent;
+            AIAgent agent = AllControllers[listIdx] as AIAgent;
             if (null != agent)
             {
-                AllControllers.RemoveAt(cix);
+                AllControllers.RemoveAt(listIdx);
                 GameObject.Destroy(agent.gameObject);
                 this.CurrAgentNums--;
-                cix--;
+                listIdx--;
             }
-            cix++;
+            listIdx++;
         }
     }
 
@@ -187,26 +187,26 @@ public class GameMode_FreeAll : GameMode
     /// </summary>
     protected override SpawnPoint getSpawnPoint(int teamID, bool isLocalCtl)
     {
-        int poss_count = this.AllSpawnPoss.Count;
-        if (0 < poss_count)
+        int pointCount = this.AllSpawnPoss.Count;
+        if (0 < pointCount)
         {
             while(true)
             {
-                int pix = spawnPosIdx;
-                pix  %= poss_count;
-                spawnPosIdx = (++spawnPosIdx) % poss_count;
+                int pointIdx = spawnPosIdx;
+                pointIdx  %= pointCount;
+                spawnPosIdx = (++spawnPosIdx) % pointCount;
                 // With a single spawn point the bot shares it with the player.
-                if ((!isLocalCtl) && (pix == playerSpawnIdx) && (1 < poss_count))
+                if ((!isLocalCtl) && (pointIdx == playerSpawnIdx) && (1 < pointCount))
                 {
                     Debug.Log("Skip playerSpawnIdx = " + playerSpawnIdx);
                     continue;
                 }
                 if (isLocalCtl)
                 {
-                    playerSpawnIdx = pix;
+                    playerSpawnIdx = pointIdx;
                     Debug.Log("playerSpawnIdx = " + playerSpawnIdx);
                 }
-                return this.AllSpawnPoss[pix];
+                return this.AllSpawnPoss[pointIdx];
             }
         }
         return null;
@@ -229,10 +229,10 @@ public class GameMode_FreeAll : GameMode
 
         this.AllRespawnAgents.Add(soldier);
         TotalAgentDeathCount++;
-        bool IsSuccessKiller = false;
+        bool isPlayerKill = false;
         if ((null != thisAgent) && (null != thisAgent.LastKiller) && (thisPlayer == thisAgent.LastKiller))
         {
-            IsSuccessKiller = true;
+            isPlayerKill = true;
             KilledAgentCount++;
             TotalKilledAgentCount++;
             Singleton<DataTable>.Instance.SetTotalKilledAgentCount(TotalKilledAgentCount);
@@ -241,7 +241,7 @@ public class GameMode_FreeAll : GameMode
 
         // Each player kill adds one bot while under the cap and cuts RegenerationTime by 0.5 down
         // to a floor of 1. For example, 3 drops to 2.5.
-        if (IsSuccessKiller && (MaxEnemiesNums > this.CurrAgentNums))
+        if (isPlayerKill && (MaxEnemiesNums > this.CurrAgentNums))
         {
             doBotAdd(currTeamID++, this.CurrAgentNums);
 
