@@ -196,9 +196,9 @@ public class GameManager : MonoSingleton<GameManager>
         MonoSingleton<FactoryPawns>.Instance.Despawn(thisMonster.gameObject);
     }
 
-    protected void onTowerDie(AITower thisTower, bool isPrimar)
+    protected void onTowerDie(AITower thisTower, bool isPrimary)
     {
-        thisGMode.OnTowerDie(thisTower, isPrimar);
+        thisGMode.OnTowerDie(thisTower, isPrimary);
         thisGMode.AllControllers.Remove(thisTower);
         MonoSingleton<FactoryPawns>.Instance.Despawn(thisTower.gameObject);
     }

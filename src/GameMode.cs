@@ -47,7 +47,7 @@ public abstract class GameMode : MonoEnhance
     public abstract void OnPlayerDie();
     public abstract void OnSoldierDie(AIAgent thisAgent);
     public abstract void OnMonsterDie(AIMonster thisMonster);
-    public abstract void OnTowerDie(AITower thisTower, bool isPrimar);
+    public abstract void OnTowerDie(AITower thisTower, bool isPrimary);
 
     public abstract void onBotSpawn(AIAgent thisAgent);
 
@@ -59,16 +59,16 @@ public abstract class GameMode : MonoEnhance
     {
         AllSpawnPoss = new List<SpawnPoint>();
         SpawnPoint[] spawnPoints = FindObjectsOfType<SpawnPoint>();
-        foreach (SpawnPoint sp in spawnPoints)
+        foreach (SpawnPoint spawnPoint in spawnPoints)
         {
-            AllSpawnPoss.Add(sp);
+            AllSpawnPoss.Add(spawnPoint);
         }
 
         AllDroppedPickups = new List<DroppedPickup>();
         DroppedPickup[] allPickups = FindObjectsOfType<DroppedPickup>();
-        foreach (DroppedPickup pk in allPickups)
+        foreach (DroppedPickup pickup in allPickups)
         {
-            AllDroppedPickups.Add(pk);
+            AllDroppedPickups.Add(pickup);
         }
         //TManufacturer_DataTable
         Singleton<TManufacturer_DataTable>.Instance.LoadAllTable();
@@ -107,10 +107,10 @@ public abstract class GameMode : MonoEnhance
     public virtual void RestartPlayer(AIController aiCtl)
     {
         aiCtl.gameObject.SetActive(true);
-        SpawnPoint sp = getSpawnPoint(aiCtl.AiTeam, aiCtl.IsLocalControll);
-        if (null != sp)
+        SpawnPoint spawnPoint = getSpawnPoint(aiCtl.AiTeam, aiCtl.IsLocalControll);
+        if (null != spawnPoint)
         {
-            aiCtl.Location = sp.GetSpawnPos();
+            aiCtl.Location = spawnPoint.GetSpawnPos();
         }
         aiCtl.Respawn();
 

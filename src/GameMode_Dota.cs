@@ -110,15 +110,15 @@ public class GameMode_Dota : GameMode
     {
         // The front index mixes in the controller count at entry, so a second team call starts on
         // a different front. With 6 controllers, bots 0, 1, 2 get fronts 0, 1, 2.
-        int currTeamIDOffset = AllControllers.Count;
+        int frontOffset = AllControllers.Count;
         int currCtlIDOffset = CurrAgentNums;
         for (int indx = 0; TeamNums > indx; indx++)
         {
-            AISoldier newPlyTeam = doBotAdd(TeamID, currCtlIDOffset++) as AISoldier;
-            if (null != newPlyTeam)
+            AISoldier newMember = doBotAdd(TeamID, currCtlIDOffset++) as AISoldier;
+            if (null != newMember)
             {
-                int battleFrontID = (indx + currTeamIDOffset) % 3;
-                newPlyTeam.IDBattleFront = battleFrontID;
+                int battleFrontID = (indx + frontOffset) % 3;
+                newMember.IDBattleFront = battleFrontID;
             }
         }
     }
@@ -239,10 +239,10 @@ public class GameMode_Dota : GameMode
     /// <summary>
     /// Only the primary tower ends the match, and the GameOver broadcast is delayed by 1.5 seconds.
     /// </summary>
-    public override void OnTowerDie(AITower thisTower, bool isPrimar)
+    public override void OnTowerDie(AITower thisTower, bool isPrimary)
     {
         // Game over, You win.
-        if (isPrimar)
+        if (isPrimary)
             StartCoroutine(doDelayAction(1.5f, delegate(){
                 Messenger<int, int>.Broadcast(MessageTypes.GameOver, 1, KilledAgentCount);
             }));   

@@ -261,7 +261,7 @@ public class GameMode_FreeAll : GameMode
     {
     }
 
-    public override void OnTowerDie(AITower thisTower, bool isPrimar)
+    public override void OnTowerDie(AITower thisTower, bool isPrimary)
     {
     }
 
