@@ -49,28 +49,28 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport> {
     }
 
     #region	Base UM Report
-    protected void reportUMEvent(string eve) {
+    protected void reportUMEvent(string eventName) {
         if( !isInit ) return;
 
-        Umeng.Analytics.Event(eve);
-        TalkingDataGA.OnEvent(eve, null);
-        UnityEngine.Analytics.Analytics.CustomEvent(eve);
+        Umeng.Analytics.Event(eventName);
+        TalkingDataGA.OnEvent(eventName, null);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName);
     }
 
     /// <summary>
     /// The value is sent to Umeng as the event label. TalkingData and Unity get it as a parameter
     /// name with count 1.
     /// </summary>
-    protected void reportUMEvent(string key, string eve) {
+    protected void reportUMEvent(string key, string label) {
         if( !isInit ) return;
 
-        Umeng.Analytics.Event(key, eve);
+        Umeng.Analytics.Event(key, label);
 
-        Dictionary<string, object> par = new Dictionary<string, object>();
-        par.Add(eve, 1);
-        TalkingDataGA.OnEvent(key, par);
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
+        parameters.Add(label, 1);
+        TalkingDataGA.OnEvent(key, parameters);
 
-        UnityEngine.Analytics.Analytics.CustomEvent(key, par);
+        UnityEngine.Analytics.Analytics.CustomEvent(key, parameters);
     }
     #endregion
 
@@ -83,25 +83,25 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport> {
     public void doAdjustDifficultyReport(int Diff) {
         if( !isInit ) return;
 
-        int TimeCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
+        int playCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
 
         // Difficulty is reported only for the first ten begun plays.
-        if( TimeCount <= 10 ) {
+        if( playCount <= 10 ) {
             string eveKey = "PlayDifficulty";
-            Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add(string.Empty + TimeCount, string.Empty + Diff);
+            Dictionary<string, string> attributes = new Dictionary<string, string>();
+            attributes.Add(string.Empty + playCount, string.Empty + Diff);
 
-            Umeng.Analytics.Event(eveKey, dic);
+            Umeng.Analytics.Event(eveKey, attributes);
         }
     }
 
     public void doOpenURLReport() {
         if( !isInit ) return;
 
-        int TimeCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
+        int playCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
 
         // The event value is the number of plays begun so far.
-        reportUMEvent("UseOpenURL", string.Empty + TimeCount);
+        reportUMEvent("UseOpenURL", string.Empty + playCount);
     }
 
     public void doUseSkillReport(int pawnID) {
@@ -110,16 +110,16 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport> {
         // Two events under the same key: one labelled by pawn id, one by "LV_" and the play count.
         reportUMEvent("UseSkill", string.Empty + pawnID);
 
-        int TimeCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
-        reportUMEvent("UseSkill", "LV_" + TimeCount);
+        int playCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
+        reportUMEvent("UseSkill", "LV_" + playCount);
     }
 
     public void doWeaponSwitch() {
         if( !isInit ) return;
 
-        int TimeCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
+        int playCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
 
-        reportUMEvent("UseWeaponSwitch", string.Empty + TimeCount);
+        reportUMEvent("UseWeaponSwitch", string.Empty + playCount);
     }
 
     public void doAimingReport(string val) {
@@ -127,33 +127,33 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport> {
 
         reportUMEvent("UseAutoAiming", val);
 
-        int TimeCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
-        reportUMEvent("UseAutoAiming", "LV_" + TimeCount + "_" + val);
+        int playCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
+        reportUMEvent("UseAutoAiming", "LV_" + playCount + "_" + val);
     }
 
     public void doNewRecordReport() {
         if( !isInit ) return;
 
-        int TimeCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
+        int playCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
 
-        reportUMEvent("NewRecord", string.Empty + TimeCount);
+        reportUMEvent("NewRecord", string.Empty + playCount);
     }
 
-    public void doWeaponModifierReport(string eve) {
+    public void doWeaponModifierReport(string label) {
         if( !isInit ) return;
 
-        reportUMEvent("WeaponModifier", eve);
+        reportUMEvent("WeaponModifier", label);
 
-        int TimeCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
-        reportUMEvent("WeaponModifier", "LV_" + TimeCount);
+        int playCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
+        reportUMEvent("WeaponModifier", "LV_" + playCount);
     }
 
     public void doUseWeaponModifierReport() {
         if( !isInit ) return;
 
-        int TimeCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
+        int playCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
 
-        reportUMEvent("UseWeaponModifier", string.Empty + TimeCount);
+        reportUMEvent("UseWeaponModifier", string.Empty + playCount);
     }
 
     public void doStartReport() {
@@ -172,35 +172,35 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport> {
     public void doReport_HitAndKilled(int HitCount, int FireCount, int KilledCount) {
         // Runs without the isInit check. A FireCount of 0 reports 0; e.g. 3 hits of 4 shots gives
         // 75.
-        int TimeCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
-        if( TimeCount <= 10 ) {
+        int playCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
+        if( playCount <= 10 ) {
             string eveKey = "HitAndKilled";
             float hitPercent = Mathf.RoundToInt(((float)HitCount / (float)Mathf.Max(1, FireCount)) * 100f);
 
-            Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add("Killed", string.Empty + KilledCount);
-            dic.Add("Hited", string.Empty + hitPercent);
+            Dictionary<string, string> attributes = new Dictionary<string, string>();
+            attributes.Add("Killed", string.Empty + KilledCount);
+            attributes.Add("Hited", string.Empty + hitPercent);
 
-            Umeng.Analytics.Event(eveKey, dic);
+            Umeng.Analytics.Event(eveKey, attributes);
         }
     }
 
     public void doReport_FirearmHitAndFire(string fname, int HitCount, int FireCount, int KilledCount) {
-        int TimeCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
+        int playCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
         // "(Clone)" is removed so instantiated weapons report under their prefab name, e.g.
         // "Rifle(Clone)" becomes "Rifle".
         string acceptName = fname.Clone() as string;
         acceptName = acceptName.Replace("(Clone)", string.Empty);
-        if( TimeCount <= 10 ) {
+        if( playCount <= 10 ) {
             float hitPercent = Mathf.RoundToInt(((float)HitCount / (float)Mathf.Max(1, FireCount)) * 100f);
 
             Debug.Log(string.Format("{0} - {1} - {2}", acceptName, fname, hitPercent));
 
-            Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add("Killed", string.Empty + KilledCount);
-            dic.Add("Hited", string.Empty + hitPercent);
+            Dictionary<string, string> attributes = new Dictionary<string, string>();
+            attributes.Add("Killed", string.Empty + KilledCount);
+            attributes.Add("Hited", string.Empty + hitPercent);
 
-            Umeng.Analytics.Event(acceptName, dic);
+            Umeng.Analytics.Event(acceptName, attributes);
         }
 
         // The firearm use is counted on every call, while the per-weapon hit stats stop after ten
@@ -244,9 +244,9 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport> {
     /// compared with a UTC epoch.
     /// </summary>
     public static double ConvertDateTimeInt(System.DateTime time) {
-        double intResult = 0;
+        double seconds = 0;
         System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        intResult = (time - startTime).TotalSeconds;
-        return intResult;
+        seconds = (time - startTime).TotalSeconds;
+        return seconds;
     }
 }

@@ -32,20 +32,20 @@ public class UmengReport : MonoBehaviour {
 
 
     // 基本游戏事件
-    public static void reportUMEvent(string eve)
+    public static void reportUMEvent(string eventName)
     {
-        Umeng.Analytics.Event(eve);
-        TalkingDataGA.OnEvent(eve, null);
+        Umeng.Analytics.Event(eventName);
+        TalkingDataGA.OnEvent(eventName, null);
     }
 
     // 基本游戏事件统计
-    public static void reportUMEvent(string key, string eve)
+    public static void reportUMEvent(string key, string label)
     {
-        Umeng.Analytics.Event(key, eve);
+        Umeng.Analytics.Event(key, label);
 
         // TalkingData gets the value as a key with count 1, e.g. EnterLevel with {"3": 1}.
         var dict = new Dictionary<string, object>();
-        dict.Add(eve, 1);
+        dict.Add(label, 1);
 
         TalkingDataGA.OnEvent(key, dict);
     }
@@ -96,11 +96,11 @@ public class UmengReport : MonoBehaviour {
     // 时间轴
     public static double ConvertDateTimeInt(System.DateTime time)
     {
-        double intResult = 0;
+        double seconds = 0;
         // Seconds since the Unix epoch taken in local time, so the result moves with the device
         // time zone.
         System.DateTime startTime = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        intResult = (time - startTime).TotalSeconds;
-        return intResult;
+        seconds = (time - startTime).TotalSeconds;
+        return seconds;
     }
 }
