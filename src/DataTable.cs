@@ -15,16 +15,16 @@ public class DataTable : Singleton<DataTable> {
 		TextAsset textAsset = (TextAsset)Resources.Load( "TextAssets/Names_Tbl", typeof(TextAsset) ) as TextAsset;
 		if( null == textAsset ) { return; }
 
-		string[] split;
-		using(var ms = new MemoryStream(textAsset.bytes)) {
-			using(var reader = new StreamReader(ms)) {
+		string[] names;
+		using(var stream = new MemoryStream(textAsset.bytes)) {
+			using(var reader = new StreamReader(stream)) {
 				string content = reader.ReadToEnd();
 				// Splits on either line ending ("\r\n" or "\n"), whatever the platform newline.
-				split = content.Split( new string[]{ "\r\n", "\n" }, StringSplitOptions.None );
+				names = content.Split( new string[]{ "\r\n", "\n" }, StringSplitOptions.None );
 			}
 		}
 		
-		sAllName = split;
+		sAllName = names;
 	}
 	
 
@@ -55,15 +55,15 @@ public class DataTable : Singleton<DataTable> {
 		return PlayerPrefs.GetInt( "TotalKilledAgentCount", 0 );
 	}
 
-	public void SetTotalKilledAgentCount( int Val ) {
-		PlayerPrefs.SetInt( "TotalKilledAgentCount", Val );
+	public void SetTotalKilledAgentCount( int count ) {
+		PlayerPrefs.SetInt( "TotalKilledAgentCount", count );
 	}
 
 	public int GetTotalBegunPlayCount() {
 		return PlayerPrefs.GetInt( "TotalBegunPlayCount", 0 );
 	}
 
-	public void SetTotalBegunPlayCount( int Val ) {
-		PlayerPrefs.SetInt( "TotalBegunPlayCount", Val );
+	public void SetTotalBegunPlayCount( int count ) {
+		PlayerPrefs.SetInt( "TotalBegunPlayCount", count );
 	}
 }

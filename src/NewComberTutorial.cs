@@ -11,29 +11,29 @@ public class NewComberTutorial : Singleton<NewComberTutorial>
 	/// </summary>
 	public int Random_PlayerPawnID(int begunPlayCount)
 	{
-		int cID = -1;
+		int pawnID = -1;
 
-		int[] pawn = {1, 1, 3, 2, 3};
-		if (begunPlayCount < pawn.Length)
-			cID = pawn [begunPlayCount];
+		int[] pawnIDs = {1, 1, 3, 2, 3};
+		if (begunPlayCount < pawnIDs.Length)
+			pawnID = pawnIDs [begunPlayCount];
 
-		return cID;
+		return pawnID;
 	}
 
 	public int Random_PlayerWeaponID(int begunPlayCount)
 	{
-		int cID = -1;
+		int weaponID = -1;
 
 		// Example: games 0 to 2 use the table, game 3 is about an even chance of 13 or 14, game 4
 		// gives 12, later ones -1.
 		int[] weapons = {11, 12, 11};
 		if (begunPlayCount < weapons.Length)
-			cID = weapons [begunPlayCount];
+			weaponID = weapons [begunPlayCount];
 		else if (begunPlayCount < 4)
-			cID = (Random.Range(0, 100) > 50) ? 13 : 14;
+			weaponID = (Random.Range(0, 100) > 50) ? 13 : 14;
 		else if (begunPlayCount < 5)
-			cID = 12;
+			weaponID = 12;
 
-		return cID;
+		return weaponID;
 	}
 }

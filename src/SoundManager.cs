@@ -10,27 +10,27 @@ public class SoundManager : MonoSingleton<SoundManager> {
 	void Start () {
 	}
 	
-	public void playShootAudio(int i, Transform t) {
+	public void playShootAudio(int clipIndex, Transform parent) {
 		
-		// Index i must be within shootSound or this throws.
-		if (audioSource != null && shootSound[i] != null) {
-			GameObject go = Instantiate (audioSource.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
-            go.transform.parent = t;
-			go.GetComponent<AudioSource> ().clip = shootSound [i];
-			go.GetComponent<AudioSource> ().Play ();
+		// clipIndex must be within shootSound or this throws.
+		if (audioSource != null && shootSound[clipIndex] != null) {
+			GameObject soundObject = Instantiate (audioSource.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+            soundObject.transform.parent = parent;
+			soundObject.GetComponent<AudioSource> ().clip = shootSound [clipIndex];
+			soundObject.GetComponent<AudioSource> ().Play ();
 			// The copy is destroyed after the clip length, so each sound gets its own short-lived
 			// source.
-			Destroy (go.gameObject, shootSound [i].length);
+			Destroy (soundObject.gameObject, shootSound [clipIndex].length);
 		}
 	}
-	public void playHitSound(int i, Transform t) {
+	public void playHitSound(int clipIndex, Transform parent) {
 		
-		if (audioSource != null && hitSound[i] != null) {
-			GameObject go = Instantiate (audioSource.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
-            go.transform.parent = t;
-			go.GetComponent<AudioSource> ().clip = hitSound [i];
-			go.GetComponent<AudioSource> ().Play ();
-			Destroy (go.gameObject, hitSound[i].length);
+		if (audioSource != null && hitSound[clipIndex] != null) {
+			GameObject soundObject = Instantiate (audioSource.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+            soundObject.transform.parent = parent;
+			soundObject.GetComponent<AudioSource> ().clip = hitSound [clipIndex];
+			soundObject.GetComponent<AudioSource> ().Play ();
+			Destroy (soundObject.gameObject, hitSound[clipIndex].length);
 		}
 	}
 }
