@@ -12,7 +12,7 @@ public class DataTable : Singleton<DataTable> {
 	private static int sIndexName = -1;
 	
 	private void parseNameTable() {
-		TextAsset textAsset = (TextAsset)Resources.Load( "TextAssets/Names_Tbl", typeof(TextAsset) ) as TextAsset;
+		TextAsset textAsset = (TextAsset)Resources.Load( "TextAssets/Names_Tbl", typeof(TextAsset) );
 		if( null == textAsset ) { return; }
 
 		string[] names;

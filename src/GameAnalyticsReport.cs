@@ -175,7 +175,7 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport> {
         int playCount = MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount;
         if( playCount <= 10 ) {
             string eveKey = "HitAndKilled";
-            float hitPercent = Mathf.RoundToInt(((float)HitCount / (float)Mathf.Max(1, FireCount)) * 100f);
+            float hitPercent = Mathf.RoundToInt(((float)HitCount / Mathf.Max(1, FireCount)) * 100f);
 
             Dictionary<string, string> attributes = new Dictionary<string, string>();
             attributes.Add("Killed", string.Empty + KilledCount);
@@ -192,7 +192,7 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport> {
         string acceptName = fname.Clone() as string;
         acceptName = acceptName.Replace("(Clone)", string.Empty);
         if( playCount <= 10 ) {
-            float hitPercent = Mathf.RoundToInt(((float)HitCount / (float)Mathf.Max(1, FireCount)) * 100f);
+            float hitPercent = Mathf.RoundToInt(((float)HitCount / Mathf.Max(1, FireCount)) * 100f);
 
             Debug.Log(string.Format("{0} - {1} - {2}", acceptName, fname, hitPercent));
 

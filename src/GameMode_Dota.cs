@@ -46,7 +46,7 @@ public class GameMode_Dota : GameMode
         AllTowers = new List<AITower>();
         // Every tower in the scene is respawned and also joins AllControllers, so towers share the
         // controller list with pawns.
-        AITower[] searchedTowers = GameObject.FindObjectsOfType<AITower>() as AITower[];
+        AITower[] searchedTowers = GameObject.FindObjectsOfType<AITower>();
         foreach (AITower searched in searchedTowers)
         {
             searched.Respawn();
@@ -55,7 +55,7 @@ public class GameMode_Dota : GameMode
         }
 
         AllSpawners = new List<AISpawner>();
-        AISpawner[] searchedSpawners = GameObject.FindObjectsOfType<AISpawner>() as AISpawner[];
+        AISpawner[] searchedSpawners = GameObject.FindObjectsOfType<AISpawner>();
         foreach (AISpawner searched in searchedSpawners)
         {
             AllSpawners.Add(searched);

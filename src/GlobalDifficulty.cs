@@ -47,11 +47,11 @@ public class GlobalDifficulty : Singleton<GlobalDifficulty>
         {
             if (factor_diff_add <= TotalKilled)
             {
-                BaseDiff += ((int)(TotalKilled / factor_diff_add));
+                BaseDiff += TotalKilled / factor_diff_add;
             }
             else if (factor_diff_sub > TotalKilled)
             {
-                BaseDiff -= ((int)(factor_diff_sub/Mathf.Max(2, TotalKilled)));
+                BaseDiff -= factor_diff_sub/Mathf.Max(2, TotalKilled);
             }
             BaseDiff = constraintDifficulty(BaseDiff);
         }

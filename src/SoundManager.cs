@@ -14,7 +14,7 @@ public class SoundManager : MonoSingleton<SoundManager> {
 		
 		// clipIndex must be within shootSound or this throws.
 		if (audioSource != null && shootSound[clipIndex] != null) {
-			GameObject soundObject = Instantiate (audioSource.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject soundObject = Instantiate (audioSource.gameObject, Vector3.zero, Quaternion.identity);
             soundObject.transform.parent = parent;
 			soundObject.GetComponent<AudioSource> ().clip = shootSound [clipIndex];
 			soundObject.GetComponent<AudioSource> ().Play ();
@@ -26,7 +26,7 @@ public class SoundManager : MonoSingleton<SoundManager> {
 	public void playHitSound(int clipIndex, Transform parent) {
 		
 		if (audioSource != null && hitSound[clipIndex] != null) {
-			GameObject soundObject = Instantiate (audioSource.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject soundObject = Instantiate (audioSource.gameObject, Vector3.zero, Quaternion.identity);
             soundObject.transform.parent = parent;
 			soundObject.GetComponent<AudioSource> ().clip = hitSound [clipIndex];
 			soundObject.GetComponent<AudioSource> ().Play ();
