@@ -9,7 +9,7 @@ public class GameMode_Dota : GameMode
 {
     #region Fields
 
-    public int  RedTeam = 1;
+    public int  RedTeam = GlobalConst.TEAM_RED;
     public int  TeamInitNums = 5;
     public int  TeamMaxNums = 10;
 
