@@ -43,7 +43,7 @@ public class AIAgent : AIController
 
 	/// <summary>
 	/// Entries are added but only removed through RemoveOpponent (or cleared by AIMonster_Dog's
-	/// SetFroceTarget), so stale opponents stay here until something calls it.
+	/// SetForceTarget), so stale opponents stay here until something calls it.
 	/// </summary>
 	protected Dictionary<AController, NoticedTarget> NoticedList;
 

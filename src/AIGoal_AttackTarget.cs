@@ -27,13 +27,13 @@ public class AIGoal_AttackTarget : AIGoalComposite {
 				if(Mathf.Abs(vLocDiff.z) > Mathf.Abs(vLocDiff.x)) { //z is close to left-or-right
 					bool stepLeft = aSelf.CanStepLeft(ref dummyVec, aSelf.GParamPtr.OneStep_LeftRight);
 					if(stepLeft || aSelf.CanStepRight(ref dummyVec, aSelf.GParamPtr.OneStep_LeftRight)) {
-						PushSubgoal(new AIGoal_DodgeSideToSide(Instigator, false, stepLeft ? false : true));
+						PushSubgoal(new AIGoal_DodgeSideToSide(Instigator, false, !stepLeft));
 						bStrafing = true;
 					}
 				} else {
 					bool stepForward = aSelf.CanStepForward(ref dummyVec, aSelf.GParamPtr.OneStep_ForwardBack);
 					if(stepForward || aSelf.CanStepBack(ref dummyVec, aSelf.GParamPtr.OneStep_ForwardBack)) {
-						PushSubgoal(new AIGoal_DodgeSideToSide(Instigator, true, stepForward ? false : true));
+						PushSubgoal(new AIGoal_DodgeSideToSide(Instigator, true, !stepForward));
 						bStrafing = true;
 					}
 				}

@@ -13,7 +13,7 @@ public class AIMonster_Dog : AIMonster {
 
 		if( IsAlive && !IsPauseAI ) {
 			doDogAnalysis_UpdateTarget();
-			doDogAnglysis_CheckGoal();
+			doDogAnalysis_CheckGoal();
 			doDogAnalysis_CheckTarget();
 			doDogAnalysis_CheckExplosion();
 		}
@@ -23,7 +23,7 @@ public class AIMonster_Dog : AIMonster {
 	/// Replaces all noticed targets with this one, or leaves the list empty if it is not a valid
 	/// target.
 	/// </summary>
-	public void SetFroceTarget( AController Other ) {
+	public void SetForceTarget( AController Other ) {
 		NoticedList.Clear();
 		if( isValidTarget(Other) ) {
 			NoticedTarget foundTarget = new NoticedTarget();
@@ -43,7 +43,7 @@ public class AIMonster_Dog : AIMonster {
 		RotateTowards( moveDir ); 
 	}
 	
-	protected void doDogAnglysis_CheckGoal() {
+	protected void doDogAnalysis_CheckGoal() {
 		if( rtArbitration.IsReady() ) {
 			if( !IsTargetPresent ) {
 				ThinkerPtr.AddGoal_Wander();

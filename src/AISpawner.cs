@@ -73,7 +73,7 @@ public class AISpawner : MonoBehaviour {
 					typeIndex = 2;
 				}
 				
-				RandomPostion();
+				RandomPosition();
 				ACharacter thisSpawn = MonoSingleton<FactoryPawns>.Instance.CreateMonsterByID( monsterList[typeIndex], randomSpawnVector, Quaternion.identity );
 				thisInstan = thisSpawn.GetComponent<AIMonster>();
 				spawnList[i] = thisInstan;
@@ -117,7 +117,7 @@ public class AISpawner : MonoBehaviour {
 	}
 	
 	
-	private Vector3 RandomPostion() {
+	private Vector3 RandomPosition() {
 		// Mathf.Sin and Cos take radians, so 0..91 covers many turns; points lie on the circle
 		// edge at areaRadius.
 		randomAngle = UnityEngine.Random.Range(0f, 91f);

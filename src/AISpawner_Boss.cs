@@ -47,7 +47,7 @@ public class AISpawner_Boss : MonoBehaviour {
 				// Int Range excludes the top value, so any index of monsterList can be picked.
 				typeIndex = UnityEngine.Random.Range(0,monsterList.Length);
 				
-				RandomPostion();
+				RandomPosition();
 				ACharacter thisSpawn = MonoSingleton<FactoryPawns>.Instance.CreateMonsterByID( monsterList[typeIndex], randomSpawnVector, Quaternion.identity );
 				thisInstan = thisSpawn.GetComponent<AIMonster>();
 				spawnList[i] = thisInstan;
@@ -75,7 +75,7 @@ public class AISpawner_Boss : MonoBehaviour {
 		}
 	}
 	
-	private Vector3 RandomPostion() {
+	private Vector3 RandomPosition() {
 		randomAngle = UnityEngine.Random.Range(0f, 91f);
 		
 		randomSpawnVector.x = Mathf.Sin(randomAngle) * areaRadius + transform.position.x;

@@ -187,7 +187,7 @@ public class AITower : AController {
         Vector3 targetDir = transform.forward;
         Vector3 CurrUp = transform.up;
 
-        WantedAngle = MathUtility.GetAngleByFoward(worldAimPos, targetDir, CurrUp);
+        WantedAngle = MathUtility.GetAngleByForward(worldAimPos, targetDir, CurrUp);
     }
 
     protected void doCheckTarget() {

@@ -69,7 +69,7 @@ public class GameHUD : MonoSingleton<GameHUD>
         {
             PanelModeFreeAll.StartMain(MonoSingleton<GameManager>.Instance.thisGMode.TotalBegunPlayCount);
         }
-        PanelWarning.gameObject.SetActive(false);
+        PanelWarning.SetActive(false);
 
         etcJoyAim.gameObject.SetActive(false);
         etcJoyMove.gameObject.SetActive(false);
@@ -135,7 +135,7 @@ public class GameHUD : MonoSingleton<GameHUD>
         // GameManager.StartGame.
         if (PlyName.Length >= 2)
         {
-            PanelWarning.gameObject.SetActive(false);
+            PanelWarning.SetActive(false);
             btnPopupCount = GlobalConst.MODIFIER_POPUP_NUMS;
             
             doShowHUD(true);
@@ -221,7 +221,7 @@ public class GameHUD : MonoSingleton<GameHUD>
         // Auto aim defaults to on when no preference is saved; any positive stored value counts as
         // on.
         int savedAutoAiming = PlayerPrefs.GetInt("UseAutoAiming", 1);
-        bool useAutoAiming = ((0 < savedAutoAiming)? true : false);
+        bool useAutoAiming = 0 < savedAutoAiming;
         CtlPly.SetAutoAiming(useAutoAiming);
         etcJoyAim.isOn = useAutoAiming;
 
@@ -264,7 +264,7 @@ public class GameHUD : MonoSingleton<GameHUD>
         bool isRecord = (currScore > bestScore);
         SetBestScore(currScore);
 
-        PanelWarning.gameObject.SetActive(false);
+        PanelWarning.SetActive(false);
 
         doShowHUD(false);
 
@@ -366,7 +366,7 @@ public class GameHUD : MonoSingleton<GameHUD>
 
     private void onPlayerDie()
     {
-        PanelWarning.gameObject.SetActive(false);
+        PanelWarning.SetActive(false);
 
         hudSkillRegion.UnbindPlayer();
         hudWeaponRegion.UnbindPlayer();

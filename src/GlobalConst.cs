@@ -48,7 +48,7 @@ public static class GlobalConst
 	// Time Constraint.
 	//
 	public const float CROSSFADE_COLOR_TIME = 0.2f;
-	public const float CROSSFADE_HELATH_TIME = 0.2f;
+	public const float CROSSFADE_HEALTH_TIME = 0.2f;
 	// HUDHealthBar
 	public static readonly float REQ_SPEED = 1.3f;
 	/// <summary>

@@ -40,8 +40,8 @@ public class HUDCharacterSelect : MonoBehaviour
     public void Start()
     {
         hudList[0].GO.GetComponent<Button>().onClick.AddListener(() => OnClicked(hudList[0].GO));
-        hudList[1].GO.gameObject.GetComponent<Button>().onClick.AddListener(() => OnClicked(hudList[1].GO));
-        hudList[2].GO.gameObject.GetComponent<Button>().onClick.AddListener(() => OnClicked(hudList[2].GO));
+        hudList[1].GO.GetComponent<Button>().onClick.AddListener(() => OnClicked(hudList[1].GO));
+        hudList[2].GO.GetComponent<Button>().onClick.AddListener(() => OnClicked(hudList[2].GO));
     }
 
     /// <summary>

@@ -28,12 +28,12 @@ public class HUDWeaponModifier : MonoBehaviour
 				OnClicked(hudList[0].GO);
 			});
 
-		 hudList[1].GO.gameObject.GetComponent<Button>().onClick.AddListener(
+		 hudList[1].GO.GetComponent<Button>().onClick.AddListener(
 			 delegate{
 				OnClicked(hudList[1].GO);
 			});
 
-		 hudList[2].GO.gameObject.GetComponent<Button>().onClick.AddListener(
+		 hudList[2].GO.GetComponent<Button>().onClick.AddListener(
 			 delegate{
 				OnClicked(hudList[2].GO);
 			});

@@ -103,7 +103,7 @@ public class HUDWeaponRegion : MonoBehaviour
 	{
 		if (thisAmmo.HasInfiniteSpareAmmo)
 		{
-			WeaponAmmo.text = "ammo unlimit";
+			WeaponAmmo.text = GlobalConst.AMMO_UNLIMIT;
 		}
 		else
 		{

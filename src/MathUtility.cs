@@ -40,7 +40,7 @@ public static class MathUtility
     /// Signed angle of the turn from the forward axis to dir about up: the yaw that turns an
     /// object looking along forward to look along dir.
     /// </summary>
-    public static float GetAngleByFoward(Vector3 dir, Vector3 forward, Vector3 up)
+    public static float GetAngleByForward(Vector3 dir, Vector3 forward, Vector3 up)
     {
         return GetAngle(forward, dir, up);
     }

@@ -50,7 +50,7 @@ public class NavigationManager : MonoSingleton<NavigationManager>
         }
     }
 
-    public List<Vector3> FindBestPath2(Vector3 ps, Vector3 pe) {
+    public List<Vector3> FindBestPathOnFloor(Vector3 ps, Vector3 pe) {
         PathFinder2D.Core.Domain.WorldPosition start_pos = new PathFinder2D.Core.Domain.WorldPosition(ps.x, ps.z);
         PathFinder2D.Core.Domain.WorldPosition dest_pos = new PathFinder2D.Core.Domain.WorldPosition(pe.x, pe.z);
         
@@ -84,7 +84,7 @@ public class NavigationManager : MonoSingleton<NavigationManager>
 
     protected List<Vector3> lastPath;
 
-    public List<Vector3> FindBestPath3(Vector3 ps, Vector3 pe) {
+    public List<Vector3> FindBestPathAStar(Vector3 ps, Vector3 pe) {
         // 400 is passed to FindAStarPath as given.
         lastPath = pathFinder.FindAStarPath(ps, pe, 400);
         return lastPath;

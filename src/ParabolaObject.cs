@@ -57,7 +57,7 @@ public class ParabolaObject : MonoBehaviour
 	/// Quadratic Bezier: P0 at T=0 and P2 at T=1. With P1 raised MaxH above the midpoint, the peak
 	/// is MaxH/2 above it.
 	/// </summary>
-	private Vector3 caclFormulaPos(Vector3 P0, Vector3 P1, Vector3 P2, float T)
+	private Vector3 calcFormulaPos(Vector3 P0, Vector3 P1, Vector3 P2, float T)
 	{
 		float oneMinusT = 1f - T;
 		return P0 * (oneMinusT * oneMinusT) + P1 * 2f * T * oneMinusT + P2 * (T * T);
@@ -95,7 +95,7 @@ public class ParabolaObject : MonoBehaviour
 		float T = 0f;
 		while (this.isMove)
 		{
-			base.transform.position = this.caclFormulaPos(startPos, controlPos, endPos, T);
+			base.transform.position = this.calcFormulaPos(startPos, controlPos, endPos, T);
 			// The target is fixed at start. T steps 0.02 every 0.05 s, about 2.5 s whatever the
 			// distance.
 			if (T >= 1f)

@@ -23,7 +23,7 @@ public class TManufacturerManager
         if (false == AllModifiers.ContainsKey(currWeapon.WeaponID))
         {
             TManufacturer_WeaponModifier modifier = new TManufacturer_WeaponModifier();
-            modifier.BuildAllPropertys(currWeapon.WeaponAmmoClass, currWeapon.HasInfiniteSpareAmmo());
+            modifier.BuildAllProperties(currWeapon.WeaponAmmoClass, currWeapon.HasInfiniteSpareAmmo());
             AllModifiers.Add(currWeapon.WeaponID, modifier);
         }
     }

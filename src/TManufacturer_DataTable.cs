@@ -141,7 +141,7 @@ public class TManufacturer_DataTable : Singleton<TManufacturer_DataTable>
                 parseElem.AllProps.Add(Convert.ToInt32(strProps[j]));
             }
 
-            // A repeated ammo key throws here, and a key with no row makes BuildAllPropertys throw
+            // A repeated ammo key throws here, and a key with no row makes BuildAllProperties throw
             // later.
             ElemsMap.Add(parseElem.ID, parseElem);
         }

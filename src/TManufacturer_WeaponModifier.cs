@@ -69,7 +69,7 @@ public class TManufacturer_WeaponModifier
 	}
 
 	// 这个主要是装载所需要的数据
-	public void BuildAllPropertys(string key, bool isInfiniteSpareAmmo)
+	public void BuildAllProperties(string key, bool isInfiniteSpareAmmo)
 	{
 		// Per-weapon copies are made so that price and count changes never touch the shared table.
 		AllProps = new Dictionary<int, TManufacturer_TPropertys>();

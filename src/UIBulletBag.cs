@@ -86,12 +86,12 @@ public class UIBulletBag:MonoBehaviour{
 			if (amount > 0)
 			{
 				int need = Mathf.Abs(amount);
-				refeshBullets(need);
+				refreshBullets(need);
 			}
 		}
   }
 
-  public void refeshBullets(int loadedCount) {
+  public void refreshBullets(int loadedCount) {
 		if (allNums > 0)
 		{
 			usedNums = allNums - loadedCount;

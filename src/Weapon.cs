@@ -474,7 +474,7 @@ public abstract class Weapon : MonoEnhance
             yield return new WaitForSeconds(reloadTime);
             // The magazine is refilled only after the full wait, and the state is restored
             // afterwards so that the active loop sees the new count.
-            FroceReloadAmmo();
+            ForceReloadAmmo();
             eState = EWEAPON_STATE.Active;
         }
     }
@@ -519,7 +519,7 @@ public abstract class Weapon : MonoEnhance
             eState = EWEAPON_STATE.Reloading;
         }
     }
-    public void FroceReloadAmmo()
+    public void ForceReloadAmmo()
     {
         AmmunitionComponent.ForceReloadAmmo();
     }

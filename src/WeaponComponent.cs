@@ -14,7 +14,7 @@ public abstract class WeaponComponent : MonoEnhance
         OwnerWeapon = thisWeapon;
     }
 
-    public void DeattachFrom()
+    public void DetachFrom()
     {
         OwnerWeapon = null;
     }

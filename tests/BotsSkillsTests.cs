@@ -272,8 +272,8 @@ public class BotsSkillsTests : HostTestBase
         Vector3 from = new Vector3(0.0f, 0.0f, 7.0f), to = new Vector3(0.0f, 0.0f, 13.0f);
         Assert.False(nav.isPassable(0, 10));
         Assert.True(nav.isPassable(3, 10));
-        List<Vector3> wave = nav.FindBestPath2(from, to);
-        List<Vector3> astar = nav.FindBestPath3(from, to);
+        List<Vector3> wave = nav.FindBestPathOnFloor(from, to);
+        List<Vector3> astar = nav.FindBestPathAStar(from, to);
         foreach (List<Vector3> path in new[] { wave, astar })
         {
             Assert.True(Flat(path.Last(), to) < 0.8f);
@@ -645,14 +645,14 @@ public class BotsSkillsTests : HostTestBase
 
         // Dune_W covers x -10.5 to -9.5, z -3 to 3: the cell (-10, 0) is walled.
         Vector3 walledEnd = new Vector3(-10.0f, 0.0f, 0.0f);
-        List<Vector3> walled = nav.FindBestPath3(new Vector3(-13.0f, 0.0f, 0.0f), walledEnd);
+        List<Vector3> walled = nav.FindBestPathAStar(new Vector3(-13.0f, 0.0f, 0.0f), walledEnd);
         Assert.False(nav.isPassable(-10, 0));
         Assert.True(nav.isPassable((int)walled.Last().x, (int)walled.Last().z));
         Assert.True(Flat(walled.Last(), walledEnd) <= 1.5f);
 
         // Across the map the 400 steps run out: the path leads part of the way.
         Vector3 from = new Vector3(-15.0f, 0.0f, -15.0f), far = new Vector3(15.0f, 0.0f, 15.0f);
-        List<Vector3> partial = nav.FindBestPath3(from, far);
+        List<Vector3> partial = nav.FindBestPathAStar(from, far);
         Assert.NotEqual(far, partial.Last());
         Assert.True(Flat(partial.Last(), far) < Flat(from, far) - 10.0f);
     }
