@@ -296,6 +296,11 @@ namespace Host
             }
             Input.PressKey(key);
             Settle();
+            // One more frame, so what the key set going on the next physics step (a cheat weapon) is in hand.
+            if (!Application.QuitRequested)
+            {
+                Step();
+            }
         }
 
         private static bool parseKey(string word, out KeyCode key)

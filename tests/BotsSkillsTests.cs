@@ -330,11 +330,13 @@ public class BotsSkillsTests : HostTestBase
         AISoldier bot = Bots[0];
         for (int k = 1; k <= 8; k++)
         {
-            // The key is read in the frame; the new gun comes in at the next physics step.
-            Run("key Alpha" + k, "wait 0.02");
+            Run("key Alpha" + k);
             Assert.Equal(14 + k, pawn.CurrWeapon.WeaponID);
             Assert.Matches(@"character Ann, team 0, at \([^)]*\), health \d+/\d+, weapon " + pawn.CurrWeapon.WeaponClass + ", ", Show());
         }
+        // The Minigun is in hand before the next command, so the aim stick fires it.
+        Run("key Alpha4", "stick StickAim 0 -1", "wait 1", "stick StickAim release");
+        Assert.True(pawn.CurrWeapon.AmmunitionComponent.TotalMagRemainingAmmoForHUD < 100);
 
         Run("key Alpha9");
         Assert.Equal(1000, Player.CurrentMoneys);
