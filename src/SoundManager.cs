@@ -20,7 +20,7 @@ public class SoundManager : MonoSingleton<SoundManager> {
 			soundObject.GetComponent<AudioSource> ().Play ();
 			// The copy is destroyed after the clip length, so each sound gets its own short-lived
 			// source.
-			Destroy (soundObject.gameObject, shootSound [clipIndex].length);
+			Destroy (soundObject, shootSound [clipIndex].length);
 		}
 	}
 	public void playHitSound(int clipIndex, Transform parent) {
@@ -30,7 +30,7 @@ public class SoundManager : MonoSingleton<SoundManager> {
             soundObject.transform.parent = parent;
 			soundObject.GetComponent<AudioSource> ().clip = hitSound [clipIndex];
 			soundObject.GetComponent<AudioSource> ().Play ();
-			Destroy (soundObject.gameObject, hitSound[clipIndex].length);
+			Destroy (soundObject, hitSound[clipIndex].length);
 		}
 	}
 }

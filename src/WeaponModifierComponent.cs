@@ -60,7 +60,7 @@ public class WeaponModifierComponent : WeaponComponent
 
 	public void NotifyPawnKilled()
 	{
-		// Only a positive value at index 32 counts. metronomeValue grows with every kill until
+		// Only a positive METRONOME value counts. metronomeValue grows with every kill until
 		// allValueCache sets it back to zero.
 		if (0f < this.allCachedValue[(int)EWEAPON_BULLETS.METRONOME])
 		{
@@ -71,8 +71,8 @@ public class WeaponModifierComponent : WeaponComponent
 	public float GetAdditionalDamage()
 	{
 		float bonus = 0f;
-		// If the ammo used equals one shot's consumption, index 30 applies. If the whole magazine
-		// is used, index 31 applies instead. The result is a fraction of HitDamage: 0.5 adds half
+		// If the ammo used equals one shot's consumption, ALPHA applies. If the whole magazine
+		// is used, OMEGA applies instead. The result is a fraction of HitDamage: 0.5 adds half
 		// the base damage.
 		if (this.OwnerWeapon.FireAmmoConsume == this.AmmoComponent.AmmoUsedCount)
 		{
